@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class DecorSlots : MonoBehaviour {
+	/// <summary>
+	/// Starts as an empty array, so the field is not null when no slots are assigned.
+	/// </summary>
+	public Transform[]			slots = new Transform[0];
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class FakePropSequence : MonoBehaviour {
+
+    public int iType;
+
+}
