@@ -1,0 +1,31 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Starts the game as the start does, in a save folder of its own, and runs its frames.</summary>
+public static class Launcher
+{
+	public static string NewSaveFolder()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dir);
+		// A fresh process would find the album folder again; PhotoManager keeps it for the process.
+		typeof(PhotoManager).GetField("_directoryPath", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+		return dir;
+	}
+
+	/// <summary>A launch of the app on the current save folder.</summary>
+	public static void Launch()
+	{
+		Program.RealTime = false;
+		Program.Launch();
+	}
+
+	public static void Frames(float seconds)
+	{
+		for (int i = 0; i < Math.Round(seconds / Engine.FrameTime); i++) Program.Frame();
+	}
+}
