@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
@@ -33,6 +34,7 @@ public static class Program
 	public static void Launch()
 	{
 		Engine.Reset();
+		Scenes.Register();
 		Engine.SceneLoaded -= Loaded;
 		Engine.SceneLoaded += Loaded;
 		bool saved = System.IO.File.Exists(System.IO.Path.Combine(Application.persistentDataPath, "player.dat"));
@@ -45,9 +47,16 @@ public static class Program
 	}
 
 	static void Loaded(string name) { Console.WriteLine("[scene] " + name); }
+	static readonly Dictionary<AScreen, bool> opened = new Dictionary<AScreen, bool>();
 
 	/// <summary>Runs one host command, then one frame so that it takes effect.</summary>
 	public static void Run(string line)
+	{
+		Execute(line);
+		Show();
+	}
+
+	static void Execute(string line)
 	{
 		string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		try
@@ -60,6 +69,7 @@ public static class Program
 					return;
 				case "quit": Application.Quit(); return;
 				case "key": Input.PressKey(Enum.Parse<KeyCode>(words[1])); break;
+				case "mouse": Mouse(words[1], words[2]); break;
 				case "click": Click(words); break;
 				default: Console.WriteLine("unknown command: " + words[0]); return;
 			}
@@ -77,14 +87,42 @@ public static class Program
 	{
 		string[] target = words[1].Split('.');
 		Type type = typeof(GameManager).Assembly.GetType(target[0]);
-		UnityEngine.Object component = type == null ? null : FindActive(type);
-		if (component == null) { Console.WriteLine("no active " + target[0]); return; }
-		MethodInfo method = Engine.Find(type, target[1], words.Length - 2);
-		if (method == null) { Console.WriteLine("no method " + words[1] + " with " + (words.Length - 2) + " arguments"); return; }
+		int count = words.Length - 2;
+		Component component = type == null ? null : Find(type);
+		if (type == null && FindNamed(target[0]) is GameObject named)
+			foreach (MonoBehaviour b in named.GetComponents<MonoBehaviour>())
+				if (Method(b.GetType(), target[1], count) != null) component = b;
+		if (component == null) { Console.WriteLine("no " + target[0] + " in the scene"); return; }
+		MethodInfo method = Method(component.GetType(), target[1], count);
+		if (method == null) { Console.WriteLine("no method " + words[1] + " with " + count + " arguments"); return; }
 		ParameterInfo[] parameters = method.GetParameters();
 		object[] args = new object[parameters.Length];
-		for (int i = 0; i < args.Length; i++) args[i] = Argument(words[i + 2], parameters[i].ParameterType);
-		Engine.Send(component, target[1], args);
+		for (int i = 0; i < args.Length; i++) args[i] = i < count ? Argument(words[i + 2], parameters[i].ParameterType) : parameters[i].DefaultValue;
+		Engine.Guard(() => method.Invoke(method.IsStatic ? null : component, args));
+	}
+
+	/// <summary>A method of that name, non-public or static too, taking that many arguments, the others optional.</summary>
+	static MethodInfo Method(Type type, string name, int count)
+	{
+		for (Type t = type; t != null; t = t.BaseType)
+			foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if (m.Name == name && m.GetParameters().Length >= count && m.GetParameters().Count(p => !p.IsOptional) <= count) return m;
+		return null;
+	}
+
+	/// <summary>mouse NAME Down|Up: the mouse pressed or released over that object's collider.</summary>
+	static void Mouse(string name, string action)
+	{
+		GameObject go = FindNamed(name);
+		if (go == null) { Console.WriteLine("no object " + name); return; }
+		bool down = action == "Down";
+		Input.SetMouse(0, down);
+		foreach (Component c in go.GetComponents<Component>())
+			if (c is MonoBehaviour b && b.enabled)
+			{
+				if (down) Engine.Send(b, "OnMouseEnter");
+				Engine.Send(b, down ? "OnMouseDown" : "OnMouseUp");
+			}
 	}
 
 	static object Argument(string word, Type type)
@@ -95,18 +133,28 @@ public static class Program
 		return Convert.ChangeType(word, type, CultureInfo.InvariantCulture);
 	}
 
-	public static UnityEngine.Object FindActive(Type type)
+	/// <summary>The object of that type, an active one first, as a wired button would reach it.</summary>
+	public static Component Find(Type type)
 	{
+		Component found = null;
 		foreach (GameObject go in Engine.SceneObjects())
-			if (go.activeInHierarchy && go.transform.GetComponent(type) is Component c) return c;
-		return null;
+			if (go.transform.GetComponent(type) is Component c && (found == null || go.activeInHierarchy && !found.gameObject.activeInHierarchy)) found = c;
+		return found;
 	}
 
-	public static GameObject FindNamed(string name)
+	/// <summary>An object by its name, an active one first; "Name/child/2" goes on down by child
+	/// name or by index.</summary>
+	public static GameObject FindNamed(string path)
 	{
+		string[] parts = path.Split('/');
 		GameObject found = null;
 		foreach (GameObject go in Engine.SceneObjects())
-			if (go.name == name && (found == null || go.activeInHierarchy && !found.activeInHierarchy)) found = go;
+			if (go.name == parts[0] && (found == null || go.activeInHierarchy && !found.activeInHierarchy)) found = go;
+		for (int i = 1; i < parts.Length && found != null; i++)
+		{
+			Transform t = found.transform;
+			found = (int.TryParse(parts[i], out int index) ? (index < t.childCount ? t.GetChild(index) : null) : t.Find(parts[i]))?.gameObject;
+		}
 		return found;
 	}
 
@@ -120,10 +168,76 @@ public static class Program
 			nextFrame = Math.Max(nextFrame, clock.Elapsed.TotalSeconds) + Engine.FrameTime;
 		}
 		Engine.Frame();
-		Report();
+		foreach (GameObject go in Engine.SceneObjects())
+			if (go.GetComponent<AScreen>() is AScreen s)
+			{
+				bool open = go.activeInHierarchy;
+				if (open && !(opened.TryGetValue(s, out bool was) && was)) Console.WriteLine("[screen] " + go.name);
+				opened[s] = open;
+			}
+		Sounds();
 	}
 
-	static void Report()
+	static readonly Dictionary<UnityEngine.Object, string> shown = new Dictionary<UnityEngine.Object, string>();
+	static DateTime saved;
+
+	/// <summary>Prints what changed on screen since the last command: the texts, sprites, pictures
+	/// and gauges of the visible widgets, those just hidden, and each write of the save.</summary>
+	public static void Show()
+	{
+		foreach (GameObject go in Engine.SceneObjects())
+			foreach (Component c in go.GetComponents<Component>())
+			{
+				string now = !go.activeInHierarchy || !(c is Behaviour b) || !b.enabled ? null : Describe(c);
+				shown.TryGetValue(c, out string before);
+				if (now != null && now != before) Console.WriteLine("  " + Path(go) + ": " + now);
+				else if (now == null && before != null && go.transform.parent != null && go.transform.parent.gameObject.activeInHierarchy)
+					Console.WriteLine("  " + Path(go) + ": hidden");
+				if (now != null || before != null) shown[c] = now;
+			}
+		string file = System.IO.Path.Combine(Application.persistentDataPath, "player.dat");
+		if (System.IO.File.Exists(file) && System.IO.File.GetLastWriteTimeUtc(file) != saved && GameData.data != null)
+		{
+			if (saved != default(DateTime))
+				Console.WriteLine("[save] player.dat written: avatar " + GameData.data.avatar + ", score " + GameData.data.totalScore + (GameData.data.isMusicMute ? ", music off" : "")
+					+ (GameData.data.isSoundMute ? ", sound off" : "") + ", quality " + GameData.data.iQuality + ", equipped " + string.Join(" ", GameData.data.gearEquipped));
+			saved = System.IO.File.GetLastWriteTimeUtc(file);
+		}
+	}
+
+	static string Describe(Component c)
+	{
+		string fill = c is UIBasicSprite s && s.fillAmount != 1f ? " fill " + s.fillAmount.ToString("0.00", CultureInfo.InvariantCulture) : "";
+		switch (c)
+		{
+			case UIToggle toggle: return toggle.value ? "on" : "off";
+			case UILabel l: return l.text.Length > 0 ? l.text.Replace("\n", " ") : null;
+			case UISprite sprite: return sprite.spriteName.Length > 0 || fill.Length > 0 ? ("sprite " + sprite.spriteName + fill).Trim() : null;
+			case UITexture t: return t.mainTexture != null || fill.Length > 0 ? ((t.mainTexture != null ? "picture " + (t.mainTexture.name.Length > 0 ? t.mainTexture.name : t.mainTexture.width + "x" + t.mainTexture.height) : "") + fill).Trim() : null;
+			default: return null;
+		}
+	}
+
+	/// <summary>Up to four levels of names, an index where siblings share a name: what FindNamed takes.</summary>
+	static string Path(GameObject go)
+	{
+		string path = "";
+		Transform t = go.transform;
+		for (int depth = 0; depth < 4 && t != null && t.GetComponent<AScreen>() == null; depth++, t = t.parent)
+		{
+			string name = t.name;
+			if (t.parent != null)
+			{
+				int same = 0;
+				foreach (Transform sibling in t.parent) if (sibling.name == name) same++;
+				for (int i = 0; same > 1 && i < t.parent.childCount; i++) if (t.parent.GetChild(i) == t) name = i.ToString();
+			}
+			path = path.Length == 0 ? name : name + "/" + path;
+		}
+		return path;
+	}
+
+	static void Sounds()
 	{
 		AudioManager audio = AudioManager.instance;
 		if (audio == null) return;

@@ -3,15 +3,42 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text.Json;
 using UnityEngine;
 
-public static class Scenes
+public static partial class Scenes
 {
 	public const string LevelName = "Level";
 
-	/// <summary>The first scene: the objects that live through every scene load.</summary>
+	/// <summary>Registers the builder of each scene the game loads by name.</summary>
+	public static void Register()
+	{
+		Engine.AddScene("Screens", Menu);
+	}
+
+	/// <summary>The first scene: the objects that live through every scene load, and the splash.</summary>
 	public static void Boot()
+	{
+		BootObjects();
+		GameObject menu = Go("Menu");
+		menu.AddComponent<MenuScreen>();
+		GameObject splash = Go("Splash", menu.transform, false);
+		ScreenSplashScreen splashScreen = splash.AddComponent<ScreenSplashScreen>();
+		for (int i = 0; i < 3; i++)
+		{
+			UITexture texture = Add<UITexture>("Splash" + i, splash.transform, false);
+			texture.mainTexture = Blank("Splash" + i);
+			texture.gameObject.AddComponent<UIPlaySound>();
+			texture.gameObject.AddComponent<SplashFadeIn>().splash = splashScreen;
+			splashScreen._screens.Add(texture);
+		}
+		Go("End", menu.transform, false);
+		Go("PhotoFail", menu.transform, false);
+	}
+
+	/// <summary>The objects of the first scene that every later scene keeps.</summary>
+	public static void BootObjects()
 	{
 		GameObject manager = new GameObject("GameManager");
 		Database database = manager.AddComponent<Database>();
@@ -33,6 +60,43 @@ public static class Scenes
 		new GameObject("Persistant").AddComponent<Persistant>();
 	}
 
+	// ---- building blocks ----
+
+	public static GameObject Go(string name, Transform parent = null, bool active = true)
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null) go.transform.parent = parent;
+		if (!active) go.SetActive(false);
+		return go;
+	}
+
+	public static T Add<T>(string name, Transform parent, bool active = true) where T : Component
+	{
+		return Go(name, parent, active).AddComponent<T>();
+	}
+
+	public static UILabel Label(string name, Transform parent, string text = "", bool active = true)
+	{
+		UILabel label = Add<UILabel>(name, parent, active);
+		label.text = text;
+		return label;
+	}
+
+	public static UIButton Button(string name, Transform parent, MonoBehaviour target, string method, bool active = true)
+	{
+		UIButton button = Add<UIButton>(name, parent, active);
+		if (target != null) button.onClick.Add(new EventDelegate(target, method));
+		return button;
+	}
+
+	/// <summary>A blank placeholder for a texture of the art.</summary>
+	public static Texture2D Blank(string name)
+	{
+		Texture2D texture = new Texture2D(4, 4);
+		texture.name = name;
+		return texture;
+	}
+
 	static AudioClip[] Clips(string prefix, int count)
 	{
 		AudioClip[] clips = new AudioClip[count];
@@ -48,15 +112,17 @@ public static class Scenes
 		JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
 		options.Converters.Add(new System.Text.Json.Serialization.JsonStringEnumConverter());
 		Dictionary<string, GearData> gear = new Dictionary<string, GearData>();
+		UIAtlas atlas = Engine.Prefab(new GameObject("IconAtlas").AddComponent<UIAtlas>());
 		foreach (JsonElement e in root.GetProperty("gear").EnumerateArray())
 		{
 			GearData data = e.Deserialize<GearData>(options);
-			data.attachmentsBoy = new GameObject[0];
-			data.attachmentsGirl = new GameObject[0];
+			data.attachmentsBoy = new[] { Engine.Prefab(new GameObject(data.name + "_Boy")) };
+			data.attachmentsGirl = new[] { Engine.Prefab(new GameObject(data.name + "_Girl")) };
+			data.iconAtlas = atlas;
 			gear[data.name] = data;
 			database.gearDataTable.Add(data);
 		}
-		database.gearDataTable.Sort((a, b) => a.slot.CompareTo(b.slot));
+		database.gearDataTable = database.gearDataTable.OrderBy(g => g.slot).ToList();
 		foreach (JsonElement e in root.GetProperty("levels").EnumerateArray())
 		{
 			LevelData level = new LevelData
@@ -64,7 +130,7 @@ public static class Scenes
 				name = e.GetProperty("name").GetString(),
 				caption = e.GetProperty("caption").GetString(),
 				nextLevel = e.GetProperty("nextLevel").GetInt32(),
-				icon = new Texture2D(2, 2),
+				icon = Blank(e.GetProperty("name").GetString() + "_Icon"),
 				color = Color.white,
 				gearToUnlock = new List<LevelGear>()
 			};

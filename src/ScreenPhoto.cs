@@ -312,6 +312,8 @@ public class ScreenPhoto : AScreen {
 	
 	public void DeletePhoto()
 	{
+		System.IO.File.Delete(Application.persistentDataPath + "/Album/" + (isTrickPhoto ? "Trick_" + iIndexNote : C.ACHIEVEMENTS_NAME[iIndexNote]));
+		PhotoManager.Init();
 		Singleton<Screens>.Get.GetScreen("ScreenPhoto").Close();
 		Singleton<Screens>.Get.GetScreen("ScreenAlbum").Open();
 	}

@@ -130,7 +130,7 @@ namespace DG.Tweening
 			completed = true;
 			killed = true;
 			running.Remove(this);
-			onComplete?.Invoke();
+			if (onComplete != null) Engine.Guard(() => onComplete());
 		}
 
 		float Eased(float f)

@@ -100,7 +100,16 @@ namespace UnityEngine
 			if (pendingScene != null) LoadNow();
 		}
 
-		internal static void RequestLoad(string name, AsyncOperation op) { pendingScene = name; pendingOperation = op; }
+		internal static void RequestLoad(string name, AsyncOperation op)
+		{
+			if (!builders.ContainsKey(name))
+			{
+				Debug.LogError("Scene '" + name + "' couldn't be loaded: the host has no builder for it.");
+				return;
+			}
+			pendingScene = name;
+			pendingOperation = op;
+		}
 
 		static void LoadNow()
 		{
@@ -110,8 +119,7 @@ namespace UnityEngine
 			foreach (GameObject go in SceneObjects())
 				if (go.transform.parent == null && !go.keptOnLoad) DestroyNow(go);
 			invokes.RemoveAll(i => Object.IsNull(i.target));
-			if (builders.TryGetValue(name, out Action builder)) Build(builder);
-			else Debug.LogError("Scene '" + name + "' couldn't be loaded: the host has no builder for it.");
+			Build(builders[name]);
 			if (op != null) op.Finish();
 			SceneLoaded?.Invoke(name);
 		}
@@ -217,7 +225,7 @@ namespace UnityEngine
 			return found;
 		}
 
-		internal static void Guard(Action action)
+		public static void Guard(Action action)
 		{
 			try { action(); }
 			catch (Exception e)
@@ -277,7 +285,11 @@ namespace UnityEngine
 			{
 				copy = CloneTree(source, map, pairs);
 				copy.name = source.name + "(Clone)";
-				foreach ((Component from, Component to) in pairs) CopyFields(from, to, map);
+				foreach ((Component from, Component to) in pairs)
+				{
+					CopyFields(from, to, map);
+					InitSerialized(to, 0);
+				}
 			}
 			finally { loading--; }
 			if (position.HasValue) copy.transform.position = position.Value;
@@ -320,6 +332,28 @@ namespace UnityEngine
 					if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField)))) continue;
 					if (!Copyable(f.FieldType)) continue;
 					f.SetValue(to, CopyValue(f.GetValue(from), map));
+				}
+		}
+
+		/// <summary>What the serializer gives a fresh script: no serialized string, list, array or
+		/// serializable class is left null.</summary>
+		internal static void InitSerialized(object o, int depth)
+		{
+			if (depth > 7) return;
+			for (Type t = o.GetType(); t != null && t != typeof(Component) && t != typeof(object); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					Type ft = f.FieldType;
+					if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || !Copyable(ft)) continue;
+					if (f.GetValue(o) != null || ft.IsValueType || typeof(Object).IsAssignableFrom(ft)) continue;
+					if (ft == typeof(string)) f.SetValue(o, "");
+					else if (ft.IsArray) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
+					else if (!ft.IsAbstract)
+					{
+						object v = Activator.CreateInstance(ft, true);
+						if (!(v is IList)) InitSerialized(v, depth + 1);
+						f.SetValue(o, v);
+					}
 				}
 		}
 

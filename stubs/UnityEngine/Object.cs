@@ -69,7 +69,7 @@ namespace UnityEngine
 		public static T CreateInstance<T>() where T : ScriptableObject, new() { return new T(); }
 	}
 
-	public sealed class GameObject : Object, IEnumerable<Component>
+	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
 		[SerializeField] bool m_Active = true;
@@ -126,6 +126,7 @@ namespace UnityEngine
 		public Component AddComponent(Type type)
 		{
 			Component c = (Component)Activator.CreateInstance(type, true);
+			Engine.InitSerialized(c, 0);
 			Attach(c);
 			if (inScene && activeInHierarchy) Engine.Activate(this);
 			return c;
@@ -133,10 +134,8 @@ namespace UnityEngine
 
 		public T GetComponent<T>() { return transform.GetComponent<T>(); }
 		public T GetComponentInChildren<T>() { return transform.GetComponentInChildren<T>(); }
+		public T[] GetComponents<T>() { return components.FindAll(c => c is T && !c.destroyed).ConvertAll(c => (T)(object)c).ToArray(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return transform.GetComponentsInChildren<T>(includeInactive); }
-
-		public IEnumerator<Component> GetEnumerator() { return components.GetEnumerator(); }
-		IEnumerator IEnumerable.GetEnumerator() { return components.GetEnumerator(); }
 	}
 
 	public class Component : Object
