@@ -19,6 +19,8 @@ public static class Program
 	public static void Main()
 	{
 		RealTime = true;
+		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("http_proxy")))
+			StartServer(System.IO.Path.Combine(Application.persistentDataPath, "server"));
 		Launch();
 		string line;
 		while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
@@ -28,6 +30,31 @@ public static class Program
 			Run(line);
 		}
 		if (!Engine.QuitRequested) Application.Quit();
+	}
+
+	/// <summary>Starts stubs/server on a free port of 127.0.0.1, keeping its data in that folder, and
+	/// makes it this process's HTTP proxy, so that the game's URLs reach it. It stops with the process.</summary>
+	public static Process StartServer(string folder, int port = 0)
+	{
+		if (port == 0)
+		{
+			System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+			probe.Start();
+			port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+		}
+		Process server = Process.Start(new ProcessStartInfo("dotnet") { ArgumentList = { System.IO.Path.Combine(AppContext.BaseDirectory, "Server.dll"), port.ToString(), folder } });
+		AppDomain.CurrentDomain.ProcessExit += (s, e) => { if (!server.HasExited) server.Kill(); };
+		for (int i = 0; i < 100; i++)
+		{
+			try
+			{
+				using (new System.Net.Sockets.TcpClient("127.0.0.1", port)) break;
+			}
+			catch (System.Net.Sockets.SocketException) { System.Threading.Thread.Sleep(100); }
+		}
+		Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + port);
+		return server;
 	}
 
 	/// <summary>Registers the scenes, builds the first one and runs its first frame.</summary>

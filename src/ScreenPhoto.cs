@@ -333,7 +333,7 @@ public class ScreenPhoto : AScreen {
 			photoData = PhotoManager.getBytesPicture(C.ACHIEVEMENTS_NAME[iIndexNote]);
 		}
 		
-		if(photoData.Length > 0)
+		if(photoData != null && photoData.Length > 0)
 		{
 			if(FacebookManager._instance != null)
 			{

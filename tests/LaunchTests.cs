@@ -47,6 +47,8 @@ public class LaunchTests
 
 		GameData.data.lastDate = DateTime.UtcNow.AddDays(-1);
 		GameData.Save();
+		// The date stream is seeded with the launch's second: a launch in another second.
+		System.Threading.Thread.Sleep(1000);
 		Launcher.Launch();
 		for (int i = 0; i < 6; i++) Assert.NotEqual(seeds[i], GameData.data.seedLevel[i]);
 		Assert.All(GameData.data.seedLevel, s => Assert.InRange(s, 1, 99998));

@@ -29,3 +29,20 @@ public static class Launcher
 		for (int i = 0; i < Math.Round(seconds / Engine.FrameTime); i++) Program.Frame();
 	}
 }
+
+public static class Wait
+{
+	/// <summary>Runs frames until the condition holds, for at most that many seconds of real time:
+	/// what the servers answer arrives in real time.</summary>
+	public static bool Until(System.Func<bool> condition, double seconds = 10)
+	{
+		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+		while (!condition())
+		{
+			if (clock.Elapsed.TotalSeconds > seconds) return false;
+			Program.Frame();
+			System.Threading.Thread.Sleep(5);
+		}
+		return true;
+	}
+}
