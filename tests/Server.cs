@@ -23,5 +23,10 @@ public static class Server
 		Process.WaitForExit();
 	}
 
-	public static string Stats(int player) { return File.ReadAllText(Path.Combine(Folder, "stats", player + ".json")); }
+	/// <summary>The stats the server holds for that player, empty before any.</summary>
+	public static string Stats(int player)
+	{
+		string file = Path.Combine(Folder, "stats", player + ".json");
+		return File.Exists(file) ? File.ReadAllText(file) : "";
+	}
 }

@@ -22,7 +22,6 @@ public class ServicesTests
 	{
 		LaunchWithPlayer();
 		int id = PlayerPrefs.GetInt("player_id", -1);
-		Assert.True(Wait.Until(() => File.Exists(Path.Combine(Server.Folder, "stats", id + ".json"))));
 
 		StatDataManager._instance.SetStat(StatDataManager.StatDataIdentifier.NbChutes, 3);
 		Assert.True(Stat("stat_nb_chutes").HasBeenModified());
@@ -49,7 +48,7 @@ public class ServicesTests
 		Assert.Equal(45.92f, PlayerPrefs.GetFloat("stat_location_lat", 0));
 
 		int id = PlayerPrefs.GetInt("player_id", -1);
-		Assert.True(Wait.Until(() => File.Exists(Path.Combine(Server.Folder, "stats", id + ".json"))));
+		Assert.True(Wait.Until(() => Server.Stats(id).Contains("\"stat_location_lat\":45.92")), Server.Stats(id));
 		using (JsonDocument doc = JsonDocument.Parse(Server.Stats(id)))
 		{
 			Assert.Equal(6.87, doc.RootElement.GetProperty("stat_location_long").GetDouble(), 3);

@@ -62,7 +62,8 @@ public static class StubServer
 			if (!Players().ContainsValue(id)) return Results.Json(new { error = "unknown player_id " + form["player_id"] });
 			try { JsonDocument.Parse(data).Dispose(); }
 			catch (JsonException e) { return Results.Json(new { error = "data_to_update is not JSON: " + e.Message }); }
-			File.WriteAllText(Path.Combine(folder, "stats", id + ".json"), data);
+			File.WriteAllText(Path.Combine(folder, "stats", id + ".tmp"), data);
+			File.Move(Path.Combine(folder, "stats", id + ".tmp"), Path.Combine(folder, "stats", id + ".json"), true);
 			Log("stats of player " + id + ": " + data);
 			return Results.Json(new { success = true });
 		});
