@@ -7,7 +7,8 @@ public static partial class Scenes
 {
 	static AnimationClip[] clips;
 
-	/// <summary>Every clip a body plays, blank; the idle, ride, walk and lying clips loop.</summary>
+	/// <summary>Every clip a body plays, the sequences' frames too, blank; the idle, ride, walk and
+	/// lying clips loop.</summary>
 	public static AnimationClip[] BodyClips()
 	{
 		if (clips != null) return clips;
@@ -18,6 +19,8 @@ public static partial class Scenes
 			"Secours_Cadavre_Snow", "Signal_Depart", "Slide_50_Middle", "Slide_50_Start", "VirageReleve_Middle", "VirageReleve_Start",
 			"Virage_Droite_Start", "Virage_Droite_Middle", "Virage_Droite_End", "Virage_Gauche_Start", "Virage_Gauche_Middle", "Virage_Gauche_End" };
 		for (int i = 0; i <= 28; i++) names.Add("PhotoAlbum_" + i.ToString("00"));
+		foreach (string type in System.Enum.GetNames(typeof(SequenceType)))
+			foreach (string step in new[] { "Start", "Middle", "End" }) names.Add("Sequence_" + type + "_" + step);
 		clips = names.ConvertAll(n => new AnimationClip
 		{
 			name = n,

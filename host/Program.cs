@@ -97,6 +97,8 @@ public static class Program
 				case "quit": Application.Quit(); return;
 				case "key": Input.PressKey(Enum.Parse<KeyCode>(words[1])); break;
 				case "mouse": Mouse(words[1], words[2]); break;
+				case "trigger": Trigger(words[1], "OnTriggerEnter"); break;
+				case "leave": Trigger(words[1], "OnTriggerExit"); break;
 				case "click": Click(words); break;
 				default: Console.WriteLine("unknown command: " + words[0]); return;
 			}
@@ -135,6 +137,21 @@ public static class Program
 			foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				if (m.Name == name && m.GetParameters().Length >= count && m.GetParameters().Count(p => !p.IsOptional) <= count) return m;
 		return null;
+	}
+
+	/// <summary>trigger|leave NAME: the Player enters or leaves the collider of the object of that
+	/// name (or that name and "(Clone)") nearest to it, as the physics engine would tell it.</summary>
+	static void Trigger(string name, string message)
+	{
+		Player player = Player.instance;
+		if (player == null) { Console.WriteLine("no player in this scene"); return; }
+		Collider nearest = null;
+		foreach (GameObject go in Engine.SceneObjects())
+			if (go.activeInHierarchy && (go.name == name || go.name == name + "(Clone)") && go.GetComponent<Collider>() is Collider c
+				&& (nearest == null || Vector3.Distance(go.transform.position, player.transform.position) < Vector3.Distance(nearest.transform.position, player.transform.position)))
+				nearest = c;
+		if (nearest == null) { Console.WriteLine("no active " + name + " with a collider"); return; }
+		foreach (MonoBehaviour b in player.gameObject.GetComponents<MonoBehaviour>()) Engine.Send(b, message, nearest);
 	}
 
 	/// <summary>mouse NAME Down|Up: the mouse pressed or released over that object's collider.</summary>
@@ -203,6 +220,27 @@ public static class Program
 				opened[s] = open;
 			}
 		Sounds();
+		Ride();
+	}
+
+	static GameObject track;
+	static int lane = -1, state = -1, riders;
+
+	/// <summary>In the level: each track reached, lane and state of the player.</summary>
+	static void Ride()
+	{
+		if (LevelManager.instance == null || Player.instance == null || Container.instance == null) { track = null; lane = state = -1; riders = 0; return; }
+		if (LevelManager.instance.currentTrack != track)
+		{
+			track = LevelManager.instance.currentTrack;
+			Track t = track.GetComponent<Track>();
+			Console.WriteLine("[track] " + track.name + " at z " + track.transform.position.z.ToString("0", CultureInfo.InvariantCulture)
+				+ (t.currentModule != null ? ", module " + t.currentModule.strName : "") + (t.currentEvent != null ? ", event " + t.currentEvent.id : ""));
+		}
+		if (Container.instance.iLane != lane) Console.WriteLine("[player] lane " + (lane = Container.instance.iLane));
+		int now = LevelManager.instance.arrLevelRiders.Count(r => r.activeSelf);
+		if (now != riders) Console.WriteLine("[riders] " + (riders = now) + " on the slope");
+		if (Player.instance.iState != state) Console.WriteLine("[player] " + (Player.State)(state = Player.instance.iState));
 	}
 
 	static readonly Dictionary<UnityEngine.Object, string> shown = new Dictionary<UnityEngine.Object, string>();

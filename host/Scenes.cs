@@ -15,6 +15,7 @@ public static partial class Scenes
 	public static void Register()
 	{
 		Engine.AddScene("Screens", Menu);
+		Engine.AddScene(LevelName, Level);
 	}
 
 	/// <summary>The first scene: the objects that live through every scene load, and the splash.</summary>
@@ -42,7 +43,7 @@ public static partial class Scenes
 	{
 		GameObject manager = new GameObject("GameManager");
 		Database database = manager.AddComponent<Database>();
-		LoadDatabase(database, Path.Combine(AppContext.BaseDirectory, "data", "Database.json"));
+		LoadDatabase(database, System.IO.Path.Combine(AppContext.BaseDirectory, "data", "Database.json"));
 		GameManager gameManager = manager.AddComponent<GameManager>();
 		gameManager.database = database;
 		gameManager.levelName = LevelName;
@@ -116,8 +117,8 @@ public static partial class Scenes
 		foreach (JsonElement e in root.GetProperty("gear").EnumerateArray())
 		{
 			GearData data = e.Deserialize<GearData>(options);
-			data.attachmentsBoy = new[] { Engine.Prefab(new GameObject(data.name + "_Boy")) };
-			data.attachmentsGirl = new[] { Engine.Prefab(new GameObject(data.name + "_Girl")) };
+			data.attachmentsBoy = new[] { Engine.Prefab(new GameObject(data.name + "_Boy", typeof(MeshRenderer))) };
+			data.attachmentsGirl = new[] { Engine.Prefab(new GameObject(data.name + "_Girl", typeof(MeshRenderer))) };
 			data.iconAtlas = atlas;
 			gear[data.name] = data;
 			database.gearDataTable.Add(data);

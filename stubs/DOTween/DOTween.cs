@@ -181,12 +181,12 @@ namespace DG.Tweening
 
 		public static TweenerCore<float, float, FloatOptions> To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
 		{
-			return new TweenerCore<float, float, FloatOptions>(null, getter, setter, (s, f) => s + (endValue - s) * f, duration);
+			return new TweenerCore<float, float, FloatOptions>(null, getter, setter, (s, f) => f >= 1 ? endValue : s + (endValue - s) * f, duration);
 		}
 
 		public static TweenerCore<Color, Color, ColorOptions> ToAlpha(DOGetter<Color> getter, DOSetter<Color> setter, float endValue, float duration)
 		{
-			return new TweenerCore<Color, Color, ColorOptions>(null, getter, setter, (s, f) => new Color(s.r, s.g, s.b, s.a + (endValue - s.a) * f), duration);
+			return new TweenerCore<Color, Color, ColorOptions>(null, getter, setter, (s, f) => new Color(s.r, s.g, s.b, f >= 1 ? endValue : s.a + (endValue - s.a) * f), duration);
 		}
 	}
 
@@ -206,7 +206,7 @@ namespace DG.Tweening
 	{
 		public static TweenerCore<float, float, FloatOptions> DOFade(this AudioSource target, float endValue, float duration)
 		{
-			return new TweenerCore<float, float, FloatOptions>(target, () => target.volume, v => target.volume = v, (s, f) => s + (endValue - s) * f, duration);
+			return new TweenerCore<float, float, FloatOptions>(target, () => target.volume, v => target.volume = v, (s, f) => f >= 1 ? endValue : s + (endValue - s) * f, duration);
 		}
 
 		public static int DOKill(this Component target, bool complete = false)

@@ -20,7 +20,7 @@ public class UIWidget : UIRect
 public abstract class UIBasicSprite : UIWidget
 {
 	[SerializeField] float mFillAmount = 1f;
-	public float fillAmount { get { return mFillAmount; } set { mFillAmount = value; } }
+	public float fillAmount { get { return mFillAmount; } set { mFillAmount = Mathf.Clamp01(value); } }
 }
 
 public class UITexture : UIBasicSprite

@@ -25,7 +25,7 @@ namespace SWS
 
 		public void ChangeSpeed(float value) { speed = value; }
 
-		public void SetPath(PathManager newPath) { SetPath(newPath, false); }
+		public void SetPath(PathManager newPath) { SetPath(newPath, true); }
 		public void SetPath(PathManager newPath, bool moveToPath) { SetPath(newPath, moveToPath, false, 0); }
 
 		/// <summary>

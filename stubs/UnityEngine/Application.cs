@@ -52,7 +52,9 @@ namespace UnityEngine
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float deltaTime { get; private set; }
 		public static float unscaledDeltaTime { get { return Engine.FrameTime; } }
-		public static float time { get; private set; }
+		/// <summary>Kept in double, as the engine does, so a tiny time scale still moves it.</summary>
+		internal static double exactTime;
+		public static float time { get { return (float)exactTime; } }
 		public static float realtimeSinceStartup { get; private set; }
 		public static int frameCount { get; private set; }
 
@@ -60,11 +62,11 @@ namespace UnityEngine
 		{
 			frameCount++;
 			deltaTime = Engine.FrameTime * timeScale;
-			time += deltaTime;
+			exactTime += (double)Engine.FrameTime * timeScale;
 			realtimeSinceStartup += Engine.FrameTime;
 		}
 
-		internal static void Reset() { timeScale = 1f; fixedDeltaTime = 0.02f; time = 0; deltaTime = 0; }
+		internal static void Reset() { timeScale = 1f; fixedDeltaTime = 0.02f; exactTime = 0; deltaTime = 0; }
 	}
 
 	/// <summary>One global generator whose whole state is the int that `seed` reads and writes.</summary>

@@ -29,7 +29,7 @@ namespace UnityEngine
 		public static readonly List<Exception> Errors = new List<Exception>();
 		public static bool QuitRequested { get; internal set; }
 
-		internal class Invocation { public MonoBehaviour target; public string method; public float time; }
+		internal class Invocation { public MonoBehaviour target; public string method; public double time; }
 
 		/// <summary>Registers the builder that creates the objects of a scene.</summary>
 		public static void AddScene(string name, Action builder) { builders[name] = builder; }
@@ -86,7 +86,7 @@ namespace UnityEngine
 				if (b.started && b.live && b.enabled) Send(b, "Update");
 
 			foreach (Invocation inv in invokes.ToArray())
-				if (inv.time <= Time.time && invokes.Remove(inv) && !Object.IsNull(inv.target))
+				if (inv.time <= Time.exactTime && invokes.Remove(inv) && !Object.IsNull(inv.target))
 					Guard(() => Call(inv.target, inv.method));
 
 			Resume(c => !c.endOfFrame);
@@ -241,7 +241,7 @@ namespace UnityEngine
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			Coroutine c = new Coroutine { owner = owner, routine = routine };
-			if (!owner.gameObject.activeInHierarchy)
+			if (Object.IsNull(owner) || !owner.gameObject.activeInHierarchy)
 			{
 				Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
 				c.done = true;
@@ -406,21 +406,21 @@ namespace UnityEngine
 		internal bool done, endOfFrame;
 		internal int frame;
 		object waiting;
-		float until;
+		double until;
 
 		internal void Wait(object current)
 		{
 			waiting = current;
 			frame = Time.frameCount;
 			endOfFrame = current is WaitForEndOfFrame;
-			if (current is WaitForSeconds w) until = Time.time + w.seconds;
+			if (current is WaitForSeconds w) until = Time.exactTime + w.seconds;
 		}
 
 		internal bool Ready()
 		{
 			switch (waiting)
 			{
-				case WaitForSeconds _: return Time.time >= until;
+				case WaitForSeconds _: return Time.exactTime >= until;
 				case Coroutine c: return c.done;
 				case AsyncOperation op: return op.isDone;
 				case WWW www: return www.isDone;

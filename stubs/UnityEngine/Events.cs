@@ -29,7 +29,7 @@ namespace UnityEngine.Events
 				target = target,
 				method = methodName,
 				objectArgument = argument as Object,
-				argument = argument is Object ? null : Convert.ToString(argument, CultureInfo.InvariantCulture)
+				argument = argument == null || argument is Object ? null : Convert.ToString(argument, CultureInfo.InvariantCulture)
 			});
 		}
 

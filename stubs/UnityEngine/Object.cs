@@ -206,7 +206,7 @@ namespace UnityEngine
 	{
 		public void Invoke(string methodName, float time)
 		{
-			Engine.invokes.Add(new Engine.Invocation { target = this, method = methodName, time = Time.time + time });
+			Engine.invokes.Add(new Engine.Invocation { target = this, method = methodName, time = Time.exactTime + time });
 		}
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }

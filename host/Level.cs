@@ -1,0 +1,524 @@
+// The level scene (GameManager.levelName): LevelManager with its six levels and their placeholder
+// prefabs (tracks 99, 0, 1 and 2, a jump module, events 0 and 1, a rider, an obstacle, a decor, the
+// collectable), the tracker, container and player, the HUD and the sequence rig. Tracks are flat,
+// 100 units long along z; lane x is -8 + 4 * lane. Art is blank.
+using System.Collections.Generic;
+using SWS;
+using UnityEngine;
+using UnityEngine.Events;
+
+public static partial class Scenes
+{
+	const float TrackLength = 100f;
+
+	/// <summary>The level scene.</summary>
+	public static void Level()
+	{
+		Transform pool = Go("Pool").transform;
+		Tracker tracker = Add<Tracker>("Tracker", null);
+		Player player = Rig(tracker);
+
+		GameObject track99 = Track(99), track0 = Track(0), track1 = Track(1), track2 = Track(2);
+		GameObject module = Module(), event0 = Event(0), event1 = Event(1), rider = Rider(), obstacle = Obstacle(), decor = Decor();
+		Resources.Add("Collectable/Collectable_Medium", Collectable());
+
+		LevelManager manager = Add<LevelManager>("LevelManager", null);
+		manager.pool = pool;
+		manager.lstLevel = new ListLevel[6];
+		for (int i = 0; i < 6; i++)
+		{
+			ListLevel level = manager.lstLevel[i] = new ListLevel
+			{
+				id = i,
+				trackcount = new[] { 6, 7, 8, 9, 10, 12 }[i],
+				speedMod = 1f + 0.1f * i,
+				collectableCount = 10 + 2 * i
+			};
+			level.tracks.Add(new TrackParameter { _object = track99, _count = 1 });
+			level.tracks.Add(new TrackParameter { _object = track0, _count = 1 });
+			level.tracks.Add(new TrackParameter { _object = track1, _count = 3 });
+			level.tracks.Add(new TrackParameter { _object = track2, _count = 1 });
+			level.modules.Add(new ModuleParameter { _object = module, _count = i == 0 ? 1 : 2 });
+			level.events.Add(new EventParameter { _object = event0, _count = 1, _chance = 100 });
+			level.events.Add(new EventParameter { _object = event1, _count = 1, _chance = 100 });
+			level.riders.Add(new RiderParameter { _object = rider, _count = 6 });
+			level.obstacles.Add(new ObstacleParameter { _object = obstacle, _count = 3 });
+			level.decors.Add(new DecorParameter { _object = decor, _count = 8 });
+		}
+
+		Hud();
+		SceneManager scenes = Add<SceneManager>("SceneManager", null);
+		scenes.scenePhoto = Go("ScenePhoto", scenes.transform).transform;
+		scenes.sceneSequence = Sequence(scenes.transform).transform;
+	}
+
+	// ---- the player ----
+
+	static Player Rig(Tracker tracker)
+	{
+		tracker.myTransform = tracker.transform;
+		tracker.mySplineMove = tracker.gameObject.AddComponent<splineMove>();
+		tracker.speedRay = Add<ParticleSystem>("SpeedRay", tracker.transform, false);
+		Container container = Add<Container>("Container", tracker.transform);
+		Player player = Add<Player>("Player", container.transform);
+		player.transform.localPosition = new Vector3(0, 0.3f, 0);
+		player.myTransform = player.transform;
+		player.mySplineMove = player.gameObject.AddComponent<splineMove>();
+		player.myAnimation = Body("Body", player.transform);
+		BoxCollider collider = player.gameObject.AddComponent<BoxCollider>();
+		collider.size = new Vector3(1, 2, 1);
+		player.myCollider = collider;
+		player.gameObject.AddComponent<Rigidbody>();
+		player.ParticleSnow = Add<ParticleSystem>("ParticleSnow", player.transform);
+		player.ParticleQTE = Add<ParticleSystem>("ParticleQTE", player.transform);
+		player.ParticleRide = Add<ParticleSystem>("ParticleRide", player.transform);
+		player.ParticleRide2 = Add<ParticleSystem>("ParticleRide2", player.transform);
+		player.Snowdrop = Add<ParticleSystem>("Snowdrop", player.transform);
+		player.Trail1 = Add<TrailRenderer>("Trail1", player.transform);
+		player.Trail2 = Add<TrailRenderer>("Trail2", player.transform);
+
+		player.camRide = Add<Camera>("CamRide", tracker.transform);
+		player.camRide.transform.localPosition = new Vector3(0, 3, -6);
+		CameraRide ride = player.camRide.gameObject.AddComponent<CameraRide>();
+		ride.myTransform = ride.transform;
+		ride.playerTransform = container.transform;
+		tracker.mySkybox = player.camRide.gameObject.AddComponent<Skybox>();
+		player.camModule = Add<Camera>("CamModule", null, false);
+		CameraModule camModule = player.camModule.gameObject.AddComponent<CameraModule>();
+		camModule.refPlayerTransform = player.transform;
+		camModule.myTransform = camModule.transform;
+		camModule.myCam = player.camModule;
+		player.sequenceQTE = Go("SequenceQTE", null, false);
+		player.sequenceQTE.AddComponent<FondQTE>()._transform = Go("Fond", player.sequenceQTE.transform).transform;
+		return player;
+	}
+
+	// ---- prefabs ----
+
+	static Transform Point(string name, Transform parent, float x, float y, float z)
+	{
+		Transform t = Go(name, parent).transform;
+		t.localPosition = new Vector3(x, y, z);
+		return t;
+	}
+
+	static BoxCollider Box(GameObject go, string tag, Vector3 center, Vector3 size)
+	{
+		go.tag = tag;
+		BoxCollider box = go.AddComponent<BoxCollider>();
+		box.center = center;
+		box.size = size;
+		return box;
+	}
+
+	/// <summary>A path along the given local points; events[i] lists (method, argument) calls on WaypointsEvents.</summary>
+	static PathManager Path(string name, Transform parent, Vector3[] points, params (int waypoint, string method, object argument)[] calls)
+	{
+		PathManager path = Add<PathManager>(name, parent);
+		path.waypoints = new Transform[points.Length];
+		for (int i = 0; i < points.Length; i++) path.waypoints[i] = Point("WP" + i, path.transform, points[i].x, points[i].y, points[i].z);
+		WaypointsEvents events = path.gameObject.AddComponent<WaypointsEvents>();
+		events.waypoints = new ListEvent[points.Length];
+		for (int i = 0; i < points.Length; i++) events.waypoints[i] = new ListEvent();
+		foreach ((int waypoint, string method, object argument) in calls) events.waypoints[waypoint].events.AddPersistentCall(events, method, argument);
+		return path;
+	}
+
+	static Transform[] Slots(string name, Transform parent, params Vector3[] places)
+	{
+		Transform root = Go(name, parent).transform;
+		Transform[] slots = new Transform[places.Length];
+		for (int i = 0; i < places.Length; i++) slots[i] = Point(name + i, root, places[i].x, places[i].y, places[i].z);
+		return slots;
+	}
+
+	static GameObject Track(int id)
+	{
+		Track track = Add<Track>("Track_" + id, null);
+		Transform t = track.transform;
+		track.id = id;
+		track.bottom = Point("Bottom", t, 0, 0, 0);
+		track.top = Point("Top", t, 0, 0, TrackLength);
+		List<(int, string, object)> calls = new List<(int, string, object)> { (0, "VNTTrackBegin", null), (2, "VNTTrackEnd", null) };
+		if (id == 2)
+		{
+			Camera end = Add<Camera>("EndCamera", t, false);
+			end.transform.localPosition = new Vector3(6, 4, 70);
+			end.gameObject.AddComponent<CamFollow>();
+			calls.Insert(1, (1, "VNTBrakeEnd", null));
+			calls.Insert(2, (1, "VNTTrackSetCamera", end));
+		}
+		track.pathmanager = Path("Path", t, new[] { new Vector3(0, 0, 4), new Vector3(0, 0, TrackLength / 2), new Vector3(0, 0, TrackLength) }, calls.ToArray());
+		track.waypointEndModule = track.pathmanager.waypoints[1];
+		Box(Go("Ground", t), "Untagged", new Vector3(0, -5, TrackLength / 2), new Vector3(60, 10, TrackLength + 10));
+
+		track.moduleslots = Add<ModuleSlots>("ModuleSlots", t);
+		track.moduleslots.slots = Slots("ModuleSlot", track.moduleslots.transform, new Vector3(-4, 0, 60), new Vector3(0, 0, 60), new Vector3(4, 0, 60));
+		for (int i = 0; i < 3; i++) track.moduleslots.slots[i].gameObject.AddComponent<ModuleSlot>().iLane = i + 1;
+		track.decorslots = Add<DecorSlots>("DecorSlots", t);
+		track.decorslots.slots = Slots("DecorSlot", track.decorslots.transform, new Vector3(-18, 5, 50), new Vector3(18, 5, 50));
+		foreach (Transform slot in track.decorslots.slots)
+		{
+			slot.gameObject.AddComponent<DecorGenerator>()._decorcount = 3;
+			Box(slot.gameObject, "Generator", Vector3.zero, new Vector3(6, 2, 80));
+		}
+		track.eventslots = Add<EventSlots>("EventSlots", t);
+		track.eventslots.slots = Slots("EventSlot", track.eventslots.transform, new Vector3(0, 0, 55));
+		track.obstacleslots = Add<ObstacleSlots>("ObstacleSlots", t);
+		track.obstacleslots.slots = Slots("ObstacleSlot", track.obstacleslots.transform, new Vector3(0, 0, 75));
+		track.collectableslots = Add<ObstacleSlots>("CollectableSlots", t);
+		track.collectableslots.slots = Slots("CollectableSlot", track.collectableslots.transform,
+			new Vector3(0, 0.5f, 15), new Vector3(0, 0.5f, 25), new Vector3(0, 0.5f, 35), new Vector3(0, 0.5f, 45), new Vector3(0, 0.5f, 55), new Vector3(0, 0.5f, 65));
+		track.PanneauExpert = Go("PanneauExpert", t, false);
+		track.plancheDecor = Add<PlancheDecor>("PlancheDecor", t);
+		track.plancheDecor.rdrLeft = Add<MeshRenderer>("Left", track.plancheDecor.transform);
+		track.plancheDecor.rdrLeft2 = Add<MeshRenderer>("Left2", track.plancheDecor.transform);
+		track.plancheDecor.rdrRight = Add<MeshRenderer>("Right", track.plancheDecor.transform);
+		track.plancheDecor.matMountain = new Material { name = "Mountain" };
+		track.plancheDecor.matSnow = new Material { name = "Snow" };
+		return Engine.Prefab(track.gameObject);
+	}
+
+	/// <summary>A jump (type 0): spotting and entry triggers, the stop zone, the run-up band and its
+	/// result paths, and the riders' path.</summary>
+	static GameObject Module()
+	{
+		Module module = Add<Module>("Module", null);
+		Transform t = module.transform;
+		module.id = 0;
+		module.iType = 0;
+		module.trackNeeded = 1;
+		module.fLength = 20;
+		module.strName = "Tremplin";
+		Box(module.gameObject, "Decor", new Vector3(0, 1, 10), new Vector3(4, 2, 20));
+		Box(Go("TriggerReperage", t), "TriggerReperage", Vector3.zero, new Vector3(20, 4, 2)).transform.localPosition = new Vector3(0, 0, -40);
+		Box(Go("TriggerModule", t), "TriggerModule", Vector3.zero, new Vector3(4, 4, 1)).transform.localPosition = new Vector3(0, 0, -6);
+		module.zoneAttente = Point("ZoneAttente", t, 0, 0, -3);
+		ZoneArret zone = module.zoneAttente.gameObject.AddComponent<ZoneArret>();
+		zone._renderer = module.zoneAttente.gameObject.AddComponent<MeshRenderer>();
+		zone._spottedXS = new Material { name = "SpottedXS" };
+		zone._spottedS = new Material { name = "SpottedS" };
+		zone._spottedM = new Material { name = "SpottedM" };
+		zone._spottedL = new Material { name = "SpottedL" };
+		zone._notspotted = new Material { name = "NotSpotted" };
+
+		BandeElan band = Add<BandeElan>("BandeElan", t);
+		module.bandeElan = band.gameObject;
+		band.cursor = Point("Cursor", band.transform, 0, 0, 0);
+		(string tag, float from, float to, bool tooEarly)[] zones = { ("BandeRouge", 0, 3, true), ("BandeOrange", 3, 5, true), ("BandeVerte", 5, 7, false), ("BandeOrange", 7, 9, false), ("BandeRouge", 9, 12, false) };
+		List<MeshRenderer> bands = new List<MeshRenderer>();
+		foreach ((string tag, float from, float to, bool tooEarly) in zones)
+		{
+			GameObject zoneBand = Go(tag, band.transform);
+			Box(zoneBand, tag, new Vector3(0, -1, (from + to) / 2), new Vector3(2, 0.5f, to - from));
+			zoneBand.AddComponent<ResultElan>().isTooEarly = tooEarly;
+			if (tag != "BandeRouge") bands.Add(zoneBand.AddComponent<MeshRenderer>());
+		}
+		band.bande = bands.ToArray();
+
+		Vector3 P(float z, float y = 0) => new Vector3(0, y, z);
+		PathManager late = Path("PathRedLate", t, new[] { P(12), P(16) }, (1, "VNTModuleCrash", "ElanLate"));
+		PathManager early = Path("PathRedEarly", t, new[] { P(12), P(14) }, (1, "VNTModuleCrash", "ElanEarly"));
+		PathManager orange = Path("PathOrange", t, new[] { P(12), P(20, 2), P(30) }, (2, "VNTModuleEnd", true));
+		PathManager win = Path("PathWin", t, new[] { P(24), P(30) }, (1, "VNTModuleEnd", true));
+		PathManager green = Path("PathGreen", t, new[] { P(12), P(20, 4), P(30) }, (0, "VNTModuleQTETrick", win), (2, "VNTModuleEnd", true));
+		PathManager elan = Path("PathElan", t, new[] { P(0), P(12) }, (0, "VNTModuleQTEElan", band.gameObject), (1, "VNTModuleEndElan", null),
+			(1, "VNTModuleTakePath_ResultGreen", green), (1, "VNTModuleTakePath_ResultOrange", orange),
+			(1, "VNTModuleTakePath_ResultRedEarly", early), (1, "VNTModuleTakePath_ResultRedLate", late));
+		module.pathStart = Path("PathStart", t, new[] { P(-6), P(-3), P(0) }, (2, "VNTModuleTakePath_Elan", elan));
+		module.pathStartPNJ = Path("PathStartPNJ", t, new[] { P(-3), P(0) }, (1, "VNTModuleTakePath_Elan", elan));
+
+		module.additionalPart = Go("AdditionalPart", t, false).transform;
+		module.drapeau = Add<Drapeau>("Drapeau", t);
+		module.drapeau._signal = Go("Signal", module.drapeau.transform);
+		module.drapeau._material = new Material { name = "Drapeau" };
+		module.drapeau._textureUnSpotted = Blank("FlagUnspotted");
+		module.drapeau._textureXS = Blank("FlagXS");
+		module.drapeau._textureS = Blank("FlagS");
+		module.drapeau._textureM = Blank("FlagM");
+		module.drapeau._textureL = Blank("FlagL");
+		module.drapeau._textureXL = Blank("FlagXL");
+		module.drapeau._textureXXL = Blank("FlagXXL");
+		module.feedback1 = Add<Feedback>("Feedback1", t, false).gameObject;
+		module.feedback2 = Add<Feedback>("Feedback2", t, false).gameObject;
+		module.camReperage = Add<Camera>("CamReperage", t, false);
+		module.camReperage.gameObject.AddComponent<CameraReperage>().baseVec3 = new Vector3(12, 4, -12);
+		module.camReception = Add<Camera>("CamReception", t, false);
+		module.camElan = Add<Camera>("CamElan", t, false);
+		return Engine.Prefab(module.gameObject);
+	}
+
+	/// <summary>Event 0, a wounded rider lying on the track, or 1, a photographer; the body is what
+	/// the player can ride into, a rider model as the other riders.</summary>
+	static GameObject Event(int id)
+	{
+		EventModule module = Add<EventModule>("Event_" + id, null);
+		module.id = id;
+		module.trackNeeded = 1;
+		module.body = Body("Body", module.transform);
+		Box(module.body.gameObject, "Event", Vector3.zero, new Vector3(2, 1, 2));
+		module.body.gameObject.AddComponent<Rider>();
+		module.rider = module.body.gameObject;
+		module.zone1 = Box(Go("TriggerEvent", module.transform), "TriggerEvent", new Vector3(0, 0, -8), new Vector3(20, 4, 16)).transform;
+		module.zone2 = Box(Go("SkipEvent", module.transform), "SkipEvent", new Vector3(0, 0, 6), new Vector3(20, 4, 2)).transform;
+		return Engine.Prefab(module.gameObject);
+	}
+
+	static GameObject Rider()
+	{
+		TrackerRider tracker = Add<TrackerRider>("Rider", null);
+		tracker.tag = "TrackerRider";
+		tracker.myTransform = tracker.transform;
+		tracker.mySplineMove = tracker.gameObject.AddComponent<splineMove>();
+		ContainerRider container = Add<ContainerRider>("ContainerRider", tracker.transform);
+		container.myTransform = container.transform;
+		Rider rider = Add<Rider>("RiderBody", container.transform);
+		rider.transform.localPosition = new Vector3(0, 0.3f, 0);
+		Box(rider.gameObject, "Rider", Vector3.zero, new Vector3(1, 2, 1));
+		rider.myTransform = rider.transform;
+		rider.mySplineMove = rider.gameObject.AddComponent<splineMove>();
+		rider.mySplineMove.speed = 8;
+		rider.myAnimation = Body("Body", rider.transform);
+		rider.myTracker = tracker;
+		rider.myContainer = container;
+		rider.thumbUp = Go("ThumbUp", rider.transform, false);
+		tracker.myRider = rider;
+		container.myRider = rider;
+		return Engine.Prefab(tracker.gameObject);
+	}
+
+	static GameObject Obstacle()
+	{
+		Obstacle obstacle = Add<Obstacle>("Obstacle", null);
+		obstacle._name = "Photo";
+		Box(obstacle.gameObject, "Decor", new Vector3(0, 1, 0), new Vector3(1, 2, 1));
+		obstacle.myAnimation = Body("Body", obstacle.transform);
+		return Engine.Prefab(obstacle.gameObject);
+	}
+
+	static GameObject Decor()
+	{
+		Decor decor = Add<Decor>("Tree", null);
+		Box(decor.gameObject, "Decor", new Vector3(0, 2, 0), new Vector3(2, 4, 2));
+		decor.gameObject.AddComponent<MeshRenderer>();
+		decor.gameObject.AddComponent<RandomRotY>();
+		decor.gameObject.AddComponent<RandomSize>();
+		return Engine.Prefab(decor.gameObject);
+	}
+
+	/// <summary>A collectable worth 100 points that counts for one in the saved count.</summary>
+	static GameObject Collectable()
+	{
+		Collectable collectable = Add<Collectable>("Collectable_Medium", null);
+		collectable.id = 1;
+		Box(collectable.gameObject, "Collectable", Vector3.zero, new Vector3(1, 1, 1));
+		collectable.particle = Add<ParticleSystem>("Particle", collectable.transform);
+		return Engine.Prefab(collectable.gameObject);
+	}
+
+	// ---- HUD ----
+
+	static UISprite Sprite(string name, Transform parent, bool active = true)
+	{
+		UISprite sprite = Add<UISprite>(name, parent, active);
+		sprite.spriteName = name;
+		return sprite;
+	}
+
+	static GameObject ButtonPrefab()
+	{
+		UIButton button = Add<UIButton>("HudButton", null);
+		Label("Label", button.transform);
+		Add<UITexture>("Background", button.transform);
+		return Engine.Prefab(button.gameObject);
+	}
+
+	static UIButton TexturedButton(string name, Transform parent, MonoBehaviour target, string method)
+	{
+		UIButton button = Button(name, parent, target, method);
+		button.gameObject.AddComponent<UITexture>();
+		return button;
+	}
+
+	static void Hud()
+	{
+		Transform hud = Go("HUD").transform;
+		HudActions actions = Add<HudActions>("HudActions", hud);
+		Texture2D[] photos = new Texture2D[8];
+		for (int i = 0; i < photos.Length; i++) photos[i] = Blank("Button" + i);
+
+		PanelTop top = Add<PanelTop>("PanelTop", hud);
+		top.score = Add<ScoreGauge>("ScoreGauge", top.transform);
+		top.score.gauge = Sprite("Gauge", top.score.transform);
+		top.score.gaugeBis = Sprite("GaugeBis", top.score.transform);
+		top.score.star = Sprite("Star", top.score.transform);
+		top.score.check = Sprite("Check", top.score.transform);
+		top.score.lblPoints = Label("Points", top.score.transform);
+		top.totalScore = Label("TotalScore", top.transform);
+		top.message = Label("Message", top.transform);
+		PopupPause pause = Add<PopupPause>("PopupPause", hud);
+		top.buttonPause = Button("Pause", top.transform, pause, "Open").gameObject;
+
+		PanelButtons buttons = Add<PanelButtons>("PanelButtons", hud);
+		buttons.placeholders = Slots("Placeholder", buttons.transform, new Vector3(-300, 0, 0), new Vector3(-100, 0, 0), new Vector3(100, 0, 0), new Vector3(300, 0, 0), new Vector3(0, 150, 0));
+		GameObject prefab = ButtonPrefab();
+		PanelButtons.LayoutButtons Layout(PanelButtons.LayoutName name, params (string button, int position, string method, bool enabled)[] setups)
+		{
+			PanelButtons.LayoutButtons layout = new PanelButtons.LayoutButtons { name = name.ToString(), buttons = new List<PanelButtons.ButtonSetup>() };
+			foreach ((string button, int position, string method, bool enabled) in setups)
+				layout.buttons.Add(new PanelButtons.ButtonSetup { name = button, position = position, prefab = prefab, enabled = enabled, onClick = new List<EventDelegate> { new EventDelegate(actions, method) } });
+			return layout;
+		}
+		buttons.layouts = new List<PanelButtons.LayoutButtons>
+		{
+			Layout(PanelButtons.LayoutName.Sliding, ("Left", 0, "SlideLeft", true), ("Stop", 1, "StopSlide", true), ("Right", 2, "SlideRight", true), ("Fakie", 3, "SwitchFakie", true), ("Regular", 4, "SwitchRegular", true)),
+			Layout(PanelButtons.LayoutName.Stationing, ("Left", 0, "SlideLeft", true), ("Go", 1, "StartSlide", true), ("Right", 2, "SlideRight", true), ("Alert", 3, "Alert", false), ("Photo", 4, "Photo", false)),
+			Layout(PanelButtons.LayoutName.ModuleEntrySliding, ("Stop", 1, "StopSlideAtModuleEntry", true)),
+			Layout(PanelButtons.LayoutName.ModuleEntryStationing, ("QuitLeft", 0, "QuitModuleLeft", true), ("Go", 1, "StartModuleSlide", true), ("QuitRight", 2, "QuitModuleRight", true), ("Gesture", 3, "Gesture", false)),
+			Layout(PanelButtons.LayoutName.Module, ("Lower", 1, "PlayerLower", true), ("Land", 2, "PlayerLandTrick", true)),
+			Layout(PanelButtons.LayoutName.Fallen, ("GetUp", 1, "PlayerGetUp", true))
+		};
+
+		PanelBottom bottom = Add<PanelBottom>("PanelBottom", hud);
+		bottom.full = Go("Full", bottom.transform);
+		bottom._texture = Add<UITexture>("Tutorial", bottom.transform);
+		for (int i = 0; i < 30; i++) bottom.lstTexure.Add(i <= C.TUTO_GETUP ? Blank("Tuto" + i) : null);
+		Button("Close", bottom.transform, bottom, "QuitMessage");
+
+		PanelFlash flash = Add<PanelFlash>("PanelFlash", hud);
+		flash.texture = Add<UITexture>("Flash", flash.transform);
+		PopupOk ok = Add<PopupOk>("PopupOk", hud);
+		ok.message = Label("Message", ok.transform);
+		pause.btnMusic = Add<UIToggle>("BtnMusic", pause.transform);
+		pause.btnSound = Add<UIToggle>("BtnSound", pause.transform);
+		pause.textGraph = Label("TextGraph", pause.transform);
+		pause.texGraph = Add<UITexture>("TexGraph", pause.transform);
+		pause.texGraphLevel1 = Blank("Graph1");
+		pause.texGraphLevel2 = Blank("Graph2");
+		pause.texGraphLevel3 = Blank("Graph3");
+		pause.texGraphLevel4 = Blank("Graph4");
+		pause.popupOk = ok;
+
+		PanelQTE qte = Add<PanelQTE>("PanelQTE", hud);
+		qte.buttons = new UIButton[6];
+		for (int i = 0; i < 6; i++) qte.buttons[i] = TexturedButton("QTEButton" + i, qte.transform, qte, "ClickQTButton");
+		qte.images = photos;
+		qte.barFill = Add<UITexture>("BarFill", qte.transform);
+		qte.indication = Label("Indication", qte.transform);
+		qte.levels = new PanelQTE.LevelParams[6];
+		for (int i = 0; i < 6; i++) qte.levels[i] = new PanelQTE.LevelParams { startValue = 0.5f, emptySpeed = 0.1f + 0.02f * i, emptySpeedAcceleration = 0.01f, iButtonCount = 3 + i / 2, iButtonGrab = 2, buttonPercentAdded = 0.25f };
+
+		PanelQTEGrind grind = Add<PanelQTEGrind>("PanelQTEGrind", hud);
+		grind.buttons = new[] { TexturedButton("Gauche", grind.transform, grind, "ClickQTButtonGauche"), TexturedButton("Droite", grind.transform, grind, "ClickQTButtonDroite") };
+		grind.barPos = Add<UITexture>("BarPos", grind.transform);
+		grind.barNeg = Add<UITexture>("BarNeg", grind.transform);
+		grind.levels = new PanelQTEGrind.LevelParams[6];
+		for (int i = 0; i < 6; i++) grind.levels[i] = new PanelQTEGrind.LevelParams { emptySpeedMin = 0.2f, emptySpeedMax = 0.4f + 0.05f * i, increase = 0.05f };
+
+		PanelQTEVirage virage = Add<PanelQTEVirage>("PanelQTEVirage", hud);
+		virage.buttonleft = TexturedButton("Gauche", virage.transform, virage, "ClickQTButtonGauche");
+		virage.buttonright = TexturedButton("Droite", virage.transform, virage, "ClickQTButtonDroite");
+		virage.viragegauche = Go("VirageGauche", virage.transform);
+		virage.viragedroite = Go("VirageDroite", virage.transform);
+		virage.bargauche = Add<UITexture>("BarGauche", virage.transform);
+		virage.bardroite = Add<UITexture>("BarDroite", virage.transform);
+		virage.indication = Label("Indication", virage.transform);
+		virage.levels = new PanelQTEVirage.LevelParams[6];
+		for (int i = 0; i < 6; i++) virage.levels[i] = new PanelQTEVirage.LevelParams { count = 3 };
+
+		PanelPhotoQTE photo = Add<PanelPhotoQTE>("PanelPhotoQTE", hud);
+		photo.buttons = new UIButton[6];
+		for (int i = 0; i < 6; i++) photo.buttons[i] = TexturedButton("PhotoButton" + i, photo.transform, photo, "ClickQTButton");
+		photo.images = photos;
+		photo.barFill = Add<UITexture>("BarFill", photo.transform);
+		photo.PhotoCount = Label("PhotoCount", photo.transform);
+		photo.levels = new PanelPhotoQTE.LevelParams[6];
+		for (int i = 0; i < 6; i++) photo.levels[i] = new PanelPhotoQTE.LevelParams { emptySpeed = 0.1f + 0.02f * i, emptySpeedAcceleration = 0.01f, iButtonCount = 3 + i / 2, buttonPercentAdded = new[] { 0.2f, 0.15f, 0.1f, 0f, -0.1f, -0.2f, -0.3f, -0.4f } };
+
+		PanelFallQTE fallQte = Add<PanelFallQTE>("PanelFallQTE", hud);
+		fallQte.gameObject.AddComponent<UIPanel>();
+		fallQte.barFill = Add<UITexture>("BarFill", fallQte.transform);
+
+		PanelAccidentQTE accident = Add<PanelAccidentQTE>("PanelAccidentQTE", hud);
+		accident.gameObject.AddComponent<UIPanel>();
+		accident.placeholders = Slots("Placeholder", accident.transform, new Vector3(-200, 100, 0), new Vector3(0, 100, 0), new Vector3(200, 100, 0), new Vector3(-200, -100, 0), new Vector3(0, -100, 0), new Vector3(200, -100, 0));
+		accident.barFill = Add<UITexture>("BarFill", accident.transform);
+		accident.buttonGood = new PanelAccidentQTE.ButtonSetup { name = "Sécuriser", prefab = prefab, background = Color.green, onClick = new List<EventDelegate> { new EventDelegate(accident, "OnClickButtonGood") } };
+		accident.buttonBad = new PanelAccidentQTE.ButtonSetup { name = "Attendre", prefab = prefab, background = Color.white, onClick = new List<EventDelegate> { new EventDelegate(accident, "OnClickButtonBad") } };
+
+		PanelChooseType choose = Add<PanelChooseType>("PanelChooseType", hud);
+		choose.buttons = new[] { TexturedButton("Figure1", choose.transform, choose, "clicButton1"), TexturedButton("Figure2", choose.transform, choose, "clicButton2"),
+			TexturedButton("Figure3", choose.transform, choose, "clicButton3"), TexturedButton("Figure4", choose.transform, null, null) };
+		choose.images = new Texture[7];
+		for (int i = 0; i < 7; i++) choose.images[i] = Blank("Figure" + i);
+
+		PanelTrickSequence trick = Add<PanelTrickSequence>("PanelTrickSequence", hud);
+		trick.gameObject.AddComponent<UIPanel>();
+		trick.lblNbRotations = Label("NbRotations", trick.transform);
+	}
+
+	// ---- the sequence rig: three posed avatars per trick, fall or rescue, and the photo ----
+
+	static GameObject Sequence(Transform parent)
+	{
+		SceneSequence sequence = Add<SceneSequence>("SceneSequence", parent, false);
+		Transform t = sequence.transform;
+		sequence.background = Add<GUITexture>("Background", t);
+		Camera SequenceCamera(string name)
+		{
+			Camera camera = Add<Camera>(name, t, false);
+			camera.gameObject.AddComponent<Animation>().AddClip(new AnimationClip { name = name + "_Move", length = 3.25f }, name + "_Move");
+			return camera;
+		}
+		sequence.cameraJump = SequenceCamera("CameraJump");
+		sequence.cameraSlide = SequenceCamera("CameraSlide");
+		sequence.cameraSecours = SequenceCamera("CameraSecours");
+		sequence.propHolder = Go("PropHolder", t);
+		sequence.avatar1 = Body("Avatar1", sequence.propHolder.transform);
+		sequence.avatar2 = Body("Avatar2", sequence.propHolder.transform);
+		sequence.avatar3 = Body("Avatar3", sequence.propHolder.transform);
+		List<AnimationClip> grabs = new List<AnimationClip>();
+		foreach (AnimationClip clip in BodyClips()) if (clip.name.StartsWith("Grab_")) grabs.Add(clip);
+		sequence.grabs = grabs.ToArray();
+
+		Transform props = Go("Props", t).transform;
+		Transform ragdoll = Go("Ragdoll", props).transform;
+		ragdoll.gameObject.AddComponent<FakePropSequence>().iType = -1;
+		PhotoCapture camera = Add<PhotoCapture>("Photo", t);
+		camera.renderCamera = Add<Camera>("PhotoCamera", camera.transform);
+		camera.renderCamera.targetTexture = new RenderTexture(64, 48, 16);
+		camera.avatar = Body("PhotoAvatar", camera.transform);
+		PhotoFail fail = camera.gameObject.AddComponent<PhotoFail>();
+		fail.mat = new Material { name = "FailCaption" };
+		fail.avatar1 = camera.avatar;
+		fail.avatar2 = Body("PhotoAvatar2", camera.transform);
+		fail.avatar3 = Body("PhotoAvatar3", camera.transform);
+		foreach (System.Reflection.FieldInfo field in typeof(PhotoFail).GetFields())
+			if (field.Name.StartsWith("tex_")) field.SetValue(fail, Blank(field.Name.Substring(4)));
+
+		foreach (System.Reflection.FieldInfo field in typeof(SceneSequence).GetFields())
+		{
+			if (field.FieldType != typeof(SequenceParams)) continue;
+			SequenceType type = (SequenceType)System.Enum.Parse(typeof(SequenceType), Type(field.Name.Substring("sequence".Length)));
+			string[] steps = { "Start", "Middle", "End" };
+			field.SetValue(sequence, new SequenceParams
+			{
+				type = type,
+				background = Blank("Background_" + type),
+				animations = System.Array.ConvertAll(steps, step => Clip("Sequence_" + type + "_" + step)),
+				objects = new[] { ragdoll },
+				photos = new[] { camera },
+				isTrick = type < SequenceType.Slide
+			});
+		}
+		return sequence.gameObject;
+	}
+
+	static string Type(string field)
+	{
+		return field.Replace("Rotation180", "Rotation_180").Replace("Rotation360", "Rotation_360");
+	}
+
+	/// <summary>A clip of the sequences, one of every body's clips.</summary>
+	static AnimationClip Clip(string name) { return System.Array.Find(BodyClips(), c => c.name == name); }
+}
