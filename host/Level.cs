@@ -30,7 +30,7 @@ public static partial class Scenes
 			ListLevel level = manager.lstLevel[i] = new ListLevel
 			{
 				id = i,
-				trackcount = new[] { 6, 7, 8, 9, 10, 12 }[i],
+				trackcount = new[] { 8, 9, 10, 11, 12, 14 }[i],
 				speedMod = 1f + 0.1f * i,
 				collectableCount = 10 + 2 * i
 			};

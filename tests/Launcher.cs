@@ -28,6 +28,17 @@ public static class Launcher
 	{
 		for (int i = 0; i < Math.Round(seconds / Engine.FrameTime); i++) Program.Frame();
 	}
+
+	/// <summary>Runs frames until the condition holds, for at most that long in game time.</summary>
+	public static bool FramesUntil(Func<bool> condition, float seconds)
+	{
+		for (int i = 0; i < seconds / Engine.FrameTime; i++)
+		{
+			if (condition()) return true;
+			Program.Frame();
+		}
+		return condition();
+	}
 }
 
 public static class Wait

@@ -158,19 +158,20 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void AnOpenLevelSetsTheDifficultyAndOpensTheLoadingScreen()
+	public void AnOpenLevelSetsTheDifficultyAndLoadsTheLevelScene()
 	{
 		OpenMenu("ScreenLevels");
 		GameData.data.totalScore = 700;
 		Run("click ScreenLevels.ClicRight");
 		Launcher.Frames(1.2f);
 		Run("click ScreenLevels.StartGame Panneau");
-		Launcher.Frames(2.45f);
-		Assert.False(IsOpen("ScreenLoading"));
-		Launcher.Frames(0.1f);
+		Launcher.Frames(2.4f);
+		Assert.True(LevelManager.instance == null);
+		Launcher.Frames(0.2f);
 		Assert.Equal(1, Persistant.iDifficulty);
 		Assert.Equal(-1, Persistant.iLastLevelLaunched);
-		Assert.True(Persistant.iDifficulty == 1 && (IsOpen("ScreenLoading") || GameObject.FindObjectOfType<Screens>() == null));
+		Assert.Equal(1, LevelManager.instance.idLevel);
+		Assert.Null(GameObject.FindObjectOfType<Screens>());
 	}
 
 	[Fact]
