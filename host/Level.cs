@@ -210,13 +210,13 @@ public static partial class Scenes
 		foreach ((string tag, float from, float to, bool tooEarly) in zones)
 		{
 			GameObject zoneBand = Go(tag, band.transform);
-			Box(zoneBand, tag, new Vector3(0, -1, (from + to) / 2), new Vector3(2, 0.5f, to - from));
+			Box(zoneBand, tag, new Vector3(0, 0.1f, (from + to) / 2), new Vector3(2, 0.2f, to - from));
 			zoneBand.AddComponent<ResultElan>().isTooEarly = tooEarly;
 			if (tag != "BandeRouge") bands.Add(zoneBand.AddComponent<MeshRenderer>());
 		}
 		band.bande = bands.ToArray();
 
-		Vector3 P(float z, float y = 0) => new Vector3(0, y, z);
+		Vector3 P(float z, float y = 0) => new Vector3(0, y + 0.3f, z);
 		PathManager late = Path("PathRedLate", t, new[] { P(12), P(16) }, (1, "VNTModuleCrash", "ElanLate"));
 		PathManager early = Path("PathRedEarly", t, new[] { P(12), P(14) }, (1, "VNTModuleCrash", "ElanEarly"));
 		PathManager orange = Path("PathOrange", t, new[] { P(12), P(20, 2), P(30) }, (2, "VNTModuleEnd", true));

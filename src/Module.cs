@@ -186,6 +186,7 @@ public class Module : MonoBehaviour
 	/// </summary>
 	public void repere()
 	{
+		isRepere = true;
 		drapeau.setDrapeau(Persistant.iDifficulty, true);
 		zoneAttente.GetComponent<ZoneArret>().SetMaterial(true);
 	}

@@ -45,7 +45,8 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Where a ray, its direction of unit length, first meets the box grown by radius.</summary>
+		/// <summary>Where a ray, its direction of unit length, first meets the box grown by radius; as in
+		/// the engine, a ray that starts inside the box does not meet it.</summary>
 		internal bool Cast(Vector3 origin, Vector3 direction, float radius, out float distance)
 		{
 			distance = 0;
@@ -56,10 +57,12 @@ namespace UnityEngine
 			float[] c = { m_Center.x * scale.x, m_Center.y * scale.y, m_Center.z * scale.z };
 			float[] h = { Math.Abs(m_Size.x * scale.x) / 2 + radius, Math.Abs(m_Size.y * scale.y) / 2 + radius, Math.Abs(m_Size.z * scale.z) / 2 + radius };
 			float tmin = 0, tmax = float.MaxValue;
+			bool inside = true;
 			for (int a = 0; a < 3; a++)
 			{
 				lo[a] = c[a] - h[a];
 				hi[a] = c[a] + h[a];
+				inside &= po[a] > lo[a] && po[a] < hi[a];
 				if (Math.Abs(pd[a]) < 1e-8f)
 				{
 					if (po[a] < lo[a] || po[a] > hi[a]) return false;
@@ -71,7 +74,7 @@ namespace UnityEngine
 				if (tmin > tmax) return false;
 			}
 			distance = tmin;
-			return true;
+			return !inside;
 		}
 	}
 
