@@ -235,7 +235,10 @@ public static class Program
 			track = LevelManager.instance.currentTrack;
 			Track t = track.GetComponent<Track>();
 			Console.WriteLine("[track] " + track.name + " at z " + track.transform.position.z.ToString("0", CultureInfo.InvariantCulture)
-				+ (t.currentModule != null ? ", module " + t.currentModule.strName : "") + (t.currentEvent != null ? ", event " + t.currentEvent.id : ""));
+				+ (t.currentModule != null ? ", module " + t.currentModule.strName + " in lane " + t.currentModule.iLane + (t.currentModule.isRepere ? " (spotted)" : "") : "")
+				+ (t.currentEvent != null ? ", event " + t.currentEvent.id + " in lane " + t.currentEvent.iLane : "")
+				+ string.Concat(t.obstacleslots.GetComponentsInChildren<Obstacle>().Select(o => ", obstacle in lane " + o.iLane))
+				+ string.Concat(t.collectableslots.GetComponentsInChildren<Collectable>().Select(c => ", collectable at x " + c.transform.position.x.ToString("0", CultureInfo.InvariantCulture))));
 		}
 		if (Container.instance.iLane != lane) Console.WriteLine("[player] lane " + (lane = Container.instance.iLane));
 		int now = LevelManager.instance.arrLevelRiders.Count(r => r.activeSelf);
@@ -244,7 +247,8 @@ public static class Program
 	}
 
 	static readonly Dictionary<UnityEngine.Object, string> shown = new Dictionary<UnityEngine.Object, string>();
-	static DateTime saved;
+	static DateTime saved, started = DateTime.UtcNow;
+	static readonly Dictionary<string, DateTime> album = new Dictionary<string, DateTime>();
 
 	/// <summary>Prints what changed on screen since the last command: the texts, sprites, pictures
 	/// and gauges of the visible widgets, those just hidden, and each write of the save.</summary>
@@ -260,6 +264,13 @@ public static class Program
 					Console.WriteLine("  " + Path(go) + ": hidden");
 				if (now != null || before != null) shown[c] = now;
 			}
+		foreach (string photo in System.IO.Directory.GetFiles(System.IO.Path.Combine(Application.persistentDataPath, "Album")))
+		{
+			DateTime written = System.IO.File.GetLastWriteTimeUtc(photo);
+			if (written > started && (!album.TryGetValue(photo, out DateTime before) || before != written))
+				Console.WriteLine("[album] " + System.IO.Path.GetFileName(photo) + " saved");
+			album[photo] = written;
+		}
 		string file = System.IO.Path.Combine(Application.persistentDataPath, "player.dat");
 		if (System.IO.File.Exists(file) && System.IO.File.GetLastWriteTimeUtc(file) != saved && GameData.data != null)
 		{

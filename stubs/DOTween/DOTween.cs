@@ -76,6 +76,7 @@ namespace DG.Tweening
 			{
 				hooked = true;
 				Engine.Updaters += Update;
+				Engine.Resetting += running.Clear;
 			}
 			running.Add(t);
 		}
@@ -268,10 +269,11 @@ namespace DG.Tweening
 
 	public static class TweenExtensions
 	{
-		/// <summary>With complete, the tween first jumps to its end and calls its OnComplete.</summary>
+		/// <summary>With complete, the tween first jumps to its end and calls its OnComplete. Like the kit,
+		/// a null tween is ignored.</summary>
 		public static void Kill(this Tween t, bool complete = false)
 		{
-			if (t.killed) return;
+			if (t == null || t.killed) return;
 			if (complete && !t.completed && t.FullDuration < float.PositiveInfinity) t.Goto(t.FullDuration);
 			t.killed = true;
 			Tween.Stop(t);

@@ -23,6 +23,8 @@ namespace UnityEngine
 
 		/// <summary>Per-frame work of the tween and waypoint kits, run after the scripts' Update.</summary>
 		public static event Action Updaters;
+		/// <summary>Told when Reset clears everything, so the kits drop their running work.</summary>
+		internal static event Action Resetting;
 		/// <summary>Told the name of each scene once it is built.</summary>
 		public static event Action<string> SceneLoaded;
 		/// <summary>Every exception a script threw; the frame goes on, as in the engine.</summary>
@@ -63,6 +65,7 @@ namespace UnityEngine
 			foreach (GameObject go in SceneObjects())
 				if (go.transform.parent == null) DestroyNow(go);
 			destroyQueue.Clear(); invokes.Clear(); coroutines.Clear(); Errors.Clear();
+			Resetting?.Invoke();
 			pendingScene = null; QuitRequested = false;
 			Time.Reset();
 			Input.Clear();
