@@ -21,6 +21,14 @@ public static class Launcher
 	public static void Launch()
 	{
 		Program.RealTime = false;
+		// A launch is a new process: the game's statics start again from their first values.
+		PanelBottom.isInTuto = false;
+		AScreen.previousScreen = AScreen.currentScreen = null;
+		GearManager.ClearNewGearUnlocked();
+		Persistant.sMenuScreenToDisplay = string.Empty;
+		Persistant.iLastLevelLaunched = -1;
+		Persistant.iDifficulty = 0;
+		Persistant.hasWin = false;
 		Program.Launch();
 	}
 

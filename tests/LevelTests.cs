@@ -13,7 +13,6 @@ public class LevelTests
 		GameData.data.avatar = 0;
 		if (tutorialsSeen) for (int i = 0; i < 30; i++) GameData.data.tuto[i] = true;
 		Persistant.iDifficulty = difficulty;
-		Persistant.sMenuScreenToDisplay = "";
 		Application.LoadLevel(Scenes.LevelName);
 		Program.Frame();
 		Program.Frame();

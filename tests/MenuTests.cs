@@ -11,7 +11,6 @@ public class MenuTests
 	static void OpenMenu(string screen = "")
 	{
 		Launcher.NewSaveFolder();
-		Persistant.sMenuScreenToDisplay = "";
 		Launcher.Launch();
 		Persistant.sMenuScreenToDisplay = screen;
 		Application.LoadLevel("Screens");
@@ -26,7 +25,6 @@ public class MenuTests
 	public void TheSplashShowsEachTextureInTurnThenLoadsTheMenuOnTheTitle()
 	{
 		Launcher.NewSaveFolder();
-		Persistant.sMenuScreenToDisplay = "";
 		StringWriter output = new StringWriter();
 		TextWriter console = Console.Out;
 		Console.SetOut(output);

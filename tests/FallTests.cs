@@ -1,0 +1,235 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class FallTests
+{
+	static Player P { get { return Player.instance; } }
+
+	/// <summary>Rides until an obstacle is placed, then moves to its lane.</summary>
+	static void ToObstacle(int security)
+	{
+		LevelTests.StartLevel(0);
+		Launcher.Frames(3f);
+		LevelManager.instance.iTotalSecurity = security;
+		Assert.True(Launcher.FramesUntil(() => LevelManager.instance.arrLevelObstacles.Any(o => o.activeInHierarchy), 30));
+		Obstacle obstacle = LevelManager.instance.arrLevelObstacles.First(o => o.activeInHierarchy).GetComponent<Obstacle>();
+		Container.instance.iLane = obstacle.iLane;
+		Container.instance.resetPosition(false);
+	}
+
+	[Fact]
+	public void ASurvivedFallPlaysTheFallSequenceThenTheGetUpChallengeLetsTheRideGoOn()
+	{
+		ToObstacle(100);
+		Program.Run("trigger Obstacle");
+		Assert.Equal((int)Player.State.CHUTE, P.iState);
+		Assert.Equal(100 - 5 * 0, LevelManager.instance.iTotalSecurity);
+		Assert.Equal(1, GameData.data.iFallCount);
+		Assert.Equal(1, PlayerPrefs.GetInt("stat_nb_chutes", 0));
+		SceneSequence sequence = Singleton<SceneManager>.Get.sceneSequence.GetComponent<SceneSequence>();
+		Assert.True(sequence.gameObject.activeSelf);
+		Assert.Equal(SequenceType.Fall, sequence.refType);
+		Assert.Contains(16, Persistant.arrFailMessage);
+
+		PanelFallQTE qte = Singleton<PanelFallQTE>.Get;
+		Assert.True(Launcher.FramesUntil(() => qte.GetComponent<UIPanel>().enabled, 5));
+		Assert.False(sequence.gameObject.activeSelf);
+		Assert.Equal("Relève-toi vite !", Singleton<PanelTop>.Get.message.text);
+		Assert.NotNull(Singleton<PanelButtons>.Get.GetButton("GetUp"));
+		for (int i = 0; i < 4 && qte.GetComponent<UIPanel>().enabled; i++)
+		{
+			Program.Run("click HudActions.PlayerGetUp");
+			Launcher.Frames(0.2f);
+		}
+		Assert.False(qte.GetComponent<UIPanel>().enabled);
+		Assert.Equal("Accident évité", Singleton<PanelTop>.Get.message.text);
+		Assert.True(Launcher.FramesUntil(() => P.iState == (int)Player.State.RIDE, 3.5f));
+		Launcher.Frames(1f);
+		Assert.True(Tracker.instance.mySplineMove.speed > 0);
+	}
+
+	[Fact]
+	public void TheSecurityRollDecidesAndEachSurvivedFallLowersItByTheDifficulty()
+	{
+		LevelTests.StartLevel(3);
+		LevelManager.instance.iTotalSecurity = 100;
+		Assert.True(Enumerable.Range(0, 50).All(_ => P.securityRoll()));
+		LevelManager.instance.iTotalSecurity = -1;
+		Assert.True(Enumerable.Range(0, 50).All(_ => !P.securityRoll()));
+		LevelManager.instance.iTotalSecurity = 100;
+		P.fall(0, "Module", false, null);
+		Assert.Equal(85, LevelManager.instance.iTotalSecurity);
+	}
+
+	[Fact]
+	public void ADeathTakesAFailPhotoForEachMessageAndTheMenuShowsThem()
+	{
+		ToObstacle(-1);
+		Program.Run("trigger Obstacle");
+		Assert.Equal((int)Player.State.MORT, P.iState);
+		Assert.Equal(new[] { 18, 17, 16 }, Persistant.arrFailMessage);
+		Assert.Equal(1, GameData.data.iDeathCount);
+		Assert.True(LevelTests.RideToTheMenu(8));
+		Launcher.Frames(0.1f);
+		foreach (int fail in new[] { 16, 17, 18 })
+			Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "Album", C.ACHIEVEMENTS_NAME[fail])));
+		Assert.Equal("ScreenPhoto", AScreen.currentScreen);
+		ScreenPhoto photo = (ScreenPhoto)Singleton<Screens>.Get.GetScreen("ScreenPhoto");
+		Assert.Equal(C.ACHIEVEMENTS_NAME[16], photo.photoFail.GetComponentInChildren<UILabel>().text);
+		Assert.Equal(C.FAIL_TEXT[16], photo.note.text);
+		Assert.Same(PhotoManager.GetPictureFail(16), photo.photoFail.mainTexture);
+	}
+
+	[Fact]
+	public void TheHelmetAndBackProtectorMessagesFollowTheEquippedGear()
+	{
+		Launcher.NewSaveFolder();
+		Launcher.Launch();
+		GameData.data.gearEquipped[0] = "Gear_Head_0";
+		GameData.data.gearEquipped[3] = "Gear_Dorsal_1";
+		for (int i = 0; i < 30; i++) GameData.data.tuto[i] = true;
+		Persistant.iDifficulty = 0;
+		Application.LoadLevel(Scenes.LevelName);
+		Launcher.Frames(0.1f);
+		P.fall(1, "Whoops", true, null);
+		Assert.Empty(Persistant.arrFailMessage.Intersect(new[] { 17, 18 }));
+	}
+
+	[Fact]
+	public void ARiderHittingTheFallenPlayerEndsTheRun()
+	{
+		ToObstacle(100);
+		Program.Run("trigger Obstacle");
+		PanelFallQTE qte = Singleton<PanelFallQTE>.Get;
+		Assert.True(Launcher.FramesUntil(() => qte.GetComponent<UIPanel>().enabled, 5));
+		Assert.True(Launcher.FramesUntil(() => !qte.GetComponent<UIPanel>().enabled, 10));
+		Rider killer = LevelManager.instance.arrLevelRiders.Select(r => r.GetComponent<TrackerRider>().myRider).Single(r => r.myTracker.gameObject.activeSelf && r.screwObstales);
+		Assert.Equal(Container.instance.iLane, killer.myContainer.iLane);
+		Program.Run("trigger RiderBody");
+		Assert.Equal((int)Player.State.MORT, P.iState);
+		Assert.Contains(12, Persistant.arrFailMessage);
+		Assert.Equal(SequenceType.FallGround, Singleton<SceneManager>.Get.sceneSequence.GetComponent<SceneSequence>().refType);
+		Assert.True(LevelTests.RideToTheMenu(8));
+		Assert.False(Persistant.hasWin);
+	}
+
+	/// <summary>Rides until an event of that id is on the track and the player is in its zone.</summary>
+	static EventModule ToEvent(int id)
+	{
+		LevelTests.StartLevel(0);
+		LevelManager.instance.iTotalSecurity = 100;
+		Assert.True(Launcher.FramesUntil(() => LevelManager.instance.currentTrack.GetComponent<Track>().currentEvent?.id == id, 60));
+		EventModule module = LevelManager.instance.currentTrack.GetComponent<Track>().currentEvent;
+		Assert.True(Launcher.FramesUntil(() => Tracker.instance.transform.position.z > module.transform.position.z - 20, 10));
+		Program.Run("trigger TriggerEvent");
+		Assert.Same(module, P.currentEvent);
+		return module;
+	}
+
+	[Fact]
+	public void StoppingBesideTheWoundedRiderOffersTheAlertWhichScoresAndPlaysTheRescue()
+	{
+		EventModule wounded = ToEvent(0);
+		Program.Run("click HudActions.StopSlide");
+		Launcher.Frames(1f);
+		Assert.True(Singleton<PanelButtons>.Get.GetButton("Alert").gameObject.activeSelf);
+		Assert.True(P.isInImmunityZone);
+		Program.Run("click HudActions.Alert");
+		Assert.Equal("Blessé signalé !", Singleton<PanelTop>.Get.message.text);
+		Launcher.Frames(1.1f);
+		SceneSequence sequence = Singleton<SceneManager>.Get.sceneSequence.GetComponent<SceneSequence>();
+		Assert.Equal(SequenceType.Secours, sequence.refType);
+		Assert.True(sequence.cameraSecours.gameObject.activeSelf);
+		Assert.False(wounded.gameObject.activeSelf);
+		Assert.True(Launcher.FramesUntil(() => P.iState == (int)Player.State.RIDE, 5));
+		Singleton<PanelTop>.Get.score.endLevel();
+		Assert.Equal(25, GameData.data.totalScore);
+	}
+
+	[Fact]
+	public void PassingTheWoundedRiderWarnsAndRidingIntoItFallsWithItsMessage()
+	{
+		EventModule wounded = ToEvent(0);
+		Program.Run("trigger SkipEvent");
+		Assert.False(wounded.gameObject.activeSelf);
+		Assert.Null(P.currentEvent);
+		Assert.Equal("Tuto" + C.TUTO_WOUNDED_NOT_SAVED, Singleton<PanelBottom>.Get._texture.mainTexture.name);
+		Assert.True(Singleton<PanelBottom>.Get.gameObject.activeSelf);
+
+		wounded = ToEvent(0);
+		Program.Run("trigger Body");
+		Assert.Equal((int)Player.State.CHUTE, P.iState);
+		Assert.Contains(13, Persistant.arrFailMessage);
+		Assert.False(wounded.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void PhotographingFromAnEdgeLaneStartsThePhotoChallengeWhoseWinScoresEachPhoto()
+	{
+		ToEvent(1);
+		Program.Run("click HudActions.SlideLeft");
+		Launcher.Frames(0.6f);
+		Program.Run("click HudActions.SlideLeft");
+		Launcher.Frames(0.6f);
+		Program.Run("click HudActions.StopSlide");
+		Launcher.Frames(1f);
+		Assert.True(Singleton<PanelButtons>.Get.GetButton("Photo").gameObject.activeSelf);
+		Program.Run("click HudActions.Photo");
+		PanelPhotoQTE qte = Singleton<PanelPhotoQTE>.Get;
+		Assert.True(Launcher.FramesUntil(() => qte.gameObject.activeSelf, 2));
+		Assert.Equal((int)Player.State.QTE_PHOTOS, P.iState);
+		int photos = 0;
+		while (qte.gameObject.activeSelf)
+		{
+			UIButton best = qte.buttons.Where(b => b.gameObject.activeSelf).OrderBy(b => System.Array.IndexOf(qte.images, b.GetComponent<UITexture>().mainTexture)).First();
+			Program.Run("click PanelPhotoQTE.ClickQTButton " + best.name);
+			photos++;
+			Launcher.Frames(0.6f);
+		}
+		Assert.True(Launcher.FramesUntil(() => P.iState == (int)Player.State.RIDE, 1));
+		Assert.Equal("Photos réussies !", Singleton<PanelTop>.Get.message.text);
+		Singleton<PanelTop>.Get.score.endLevel();
+		Assert.Equal(5 * int.Parse(qte.PhotoCount.text), GameData.data.totalScore);
+		Assert.True(photos > 0);
+	}
+
+	[Fact]
+	public void PhotographingFromAMiddleLaneSendsARider()
+	{
+		ToEvent(1);
+		Program.Run("click HudActions.StopSlide");
+		Launcher.Frames(1f);
+		Program.Run("click HudActions.Photo");
+		Assert.True(P.isDeadByPhoto);
+		Assert.Null(P.currentEvent);
+		Assert.Contains(LevelManager.instance.arrLevelRiders, r => r.activeSelf && r.GetComponent<TrackerRider>().myRider.screwObstales);
+	}
+
+	[Fact]
+	public void TheDebugKeysStartTheAccidentChallengeAddPointsAndChangeTheLayout()
+	{
+		LevelTests.StartLevel(0);
+		Launcher.Frames(3f);
+		Program.Run("key A");
+		PanelAccidentQTE accident = Singleton<PanelAccidentQTE>.Get;
+		Assert.True(accident.GetComponent<UIPanel>().enabled);
+		Assert.Equal((int)Player.State.STATIONING, P.iState);
+		Assert.Equal(6, accident.placeholders.Sum(p => p.childCount));
+		for (int i = 0; i < 4 && accident.GetComponent<UIPanel>().enabled; i++)
+		{
+			Program.Run("click PanelAccidentQTE.OnClickButtonGood");
+			Launcher.Frames(0.6f);
+		}
+		Assert.Equal("Zone sécurisée", Singleton<PanelTop>.Get.message.text);
+
+		Program.Run("key KeypadPlus");
+		Program.Run("key Alpha0");
+		Assert.Equal(0, Singleton<PanelButtons>.Get.placeholders.Sum(p => p.childCount));
+		Program.Run("key Alpha1");
+		Assert.NotNull(Singleton<PanelButtons>.Get.GetButton("Stop"));
+		Singleton<PanelTop>.Get.score.endLevel();
+		Assert.Equal(100 + accident.bonusPoints, GameData.data.totalScore);
+	}
+}
