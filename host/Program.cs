@@ -235,8 +235,8 @@ public static class Program
 			track = LevelManager.instance.currentTrack;
 			Track t = track.GetComponent<Track>();
 			Console.WriteLine("[track] " + track.name + " at z " + track.transform.position.z.ToString("0", CultureInfo.InvariantCulture)
-				+ (t.currentModule != null ? ", module " + t.currentModule.strName + " in lane " + t.currentModule.iLane + (t.currentModule.isRepere ? " (spotted)" : "") : "")
-				+ (t.currentEvent != null ? ", event " + t.currentEvent.id + " in lane " + t.currentEvent.iLane : "")
+				+ string.Concat(t.moduleslots.GetComponentsInChildren<Module>().Select(m => ", module " + m.strName + " in lane " + m.iLane + (m.isRepere ? " (spotted)" : "")))
+				+ string.Concat(t.eventslots.GetComponentsInChildren<EventModule>().Select(e => ", event " + e.id + " in lane " + e.iLane))
 				+ string.Concat(t.obstacleslots.GetComponentsInChildren<Obstacle>().Select(o => ", obstacle in lane " + o.iLane))
 				+ string.Concat(t.collectableslots.GetComponentsInChildren<Collectable>().Select(c => ", collectable at x " + c.transform.position.x.ToString("0", CultureInfo.InvariantCulture))));
 		}
