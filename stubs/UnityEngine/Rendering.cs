@@ -66,8 +66,8 @@ namespace UnityEngine
 		public float startSize { get; set; } = 1f;
 		public Color startColor { get; set; } = Color.white;
 		public float playbackSpeed { get; set; } = 1f;
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; }
+		/// <summary>There is nothing to emit: playing changes nothing.</summary>
+		public void Play() { }
 	}
 
 	public class GUIElement : Behaviour { }
