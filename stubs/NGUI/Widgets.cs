@@ -63,7 +63,7 @@ public class UIButton : UIButtonColor
 	public List<EventDelegate> onClick = new List<EventDelegate>();
 	[SerializeField] bool mEnabled = true;
 
-	/// <summary>A disabled button takes no click.</summary>
+	/// <summary>Whether the button takes clicks; the button only keeps it.</summary>
 	public bool isEnabled { get { return mEnabled; } set { mEnabled = value; } }
 }
 

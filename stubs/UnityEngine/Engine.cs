@@ -21,7 +21,7 @@ namespace UnityEngine
 		static string pendingScene;
 		static AsyncOperation pendingOperation;
 
-		/// <summary>Per-frame work of the tween and waypoint kits, run after the scripts' Update.</summary>
+		/// <summary>Per-frame work of the tween kits, run after the scripts' Update.</summary>
 		public static event Action Updaters;
 		/// <summary>Told when Reset clears everything, so the kits drop their running work.</summary>
 		internal static event Action Resetting;
