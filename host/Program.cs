@@ -1,5 +1,5 @@
 // The start: builds the first scene, runs frames at 30 a second and reads one command a line from
-// standard input (click, key, wait, quit), printing the log, each scene load and what it shows.
+// standard input (click, key, mouse, trigger, leave, wait, quit), printing the log, each scene load and what it shows.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
