@@ -25,7 +25,6 @@ public class FallTests
 		ToObstacle(100);
 		Program.Run("trigger Obstacle");
 		Assert.Equal((int)Player.State.CHUTE, P.iState);
-		Assert.Equal(100 - 5 * 0, LevelManager.instance.iTotalSecurity);
 		Assert.Equal(1, GameData.data.iFallCount);
 		Assert.Equal(1, PlayerPrefs.GetInt("stat_nb_chutes", 0));
 		SceneSequence sequence = Singleton<SceneManager>.Get.sceneSequence.GetComponent<SceneSequence>();

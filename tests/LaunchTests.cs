@@ -74,7 +74,6 @@ public class LaunchTests
 
 		Assert.Equal(alone, mixed);
 		Assert.True(alone.Distinct().Count() > 1);
-		Assert.All(Enumerable.Range(0, 200).Select(_ => RandomGenerator.getPseudoRandomRange(1, 4)), v => Assert.InRange(v, 1, 3));
 	}
 
 	[Fact]

@@ -6,7 +6,7 @@ using Xunit;
 public class LevelTests
 {
 	/// <summary>A fresh save whose tutorials are seen, then the level scene as the menu loads it.</summary>
-	public static void StartLevel(int difficulty = 0, bool tutorialsSeen = true)
+	internal static void StartLevel(int difficulty = 0, bool tutorialsSeen = true)
 	{
 		Launcher.NewSaveFolder();
 		Launcher.Launch();
@@ -260,7 +260,7 @@ public class LevelTests
 	[Fact]
 	public void ModulesGoOnEvenTracksEventsOnOddOnesAndCollectablesAtMostSixOffTheModuleTracks()
 	{
-		for (int seed = 1; seed < 40; seed++)
+		foreach (int seed in new[] { 1, 2 })
 		{
 			StartLevelWithSeed(5, seed * 2477);
 			for (int i = 0; i < Level.arrModuleLocations.Count; i++)

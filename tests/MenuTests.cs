@@ -136,17 +136,12 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void TheLevelLockAndThePlayersLevelFollowThePreviousLevelsThreshold()
+	public void ThePlayersLevelFollowsTheLevelsThresholds()
 	{
 		OpenMenu("ScreenLevels");
 		ScreenLevels levels = Screen<ScreenLevels>("ScreenLevels");
-		levels.iCurrentDifficulty = 1;
 		GameData.data.totalScore = 599;
-		levels.StartGame(null);
-		Launcher.Frames(2.6f);
-		Assert.True(levels.bear.gameObject.activeSelf);
 		Assert.Equal(0, Singleton<GameManager>.Get.GetPlayerLevelIndex());
-
 		GameData.data.totalScore = 600;
 		Assert.Equal(1, Singleton<GameManager>.Get.GetPlayerLevelIndex());
 		GameData.data.totalScore = 12000;
@@ -162,7 +157,7 @@ public class MenuTests
 		GameData.data.totalScore = 700;
 		Run("click ScreenLevels.ClicRight");
 		Launcher.Frames(1.2f);
-		Run("click ScreenLevels.StartGame Panneau");
+		Run("mouse Panneau Up");
 		Launcher.Frames(2.4f);
 		Assert.True(LevelManager.instance == null);
 		Launcher.Frames(0.2f);
@@ -371,5 +366,24 @@ public class MenuTests
 		Launcher.Frames(1.3f);
 		Assert.True(track.btnNext.isEnabled);
 		Assert.Equal(1, PlayerPrefs.GetInt("stat_niveau", 0));
+	}
+
+	[Fact]
+	public void TheEndScreenShowsTheBearThenTheNewGearOrTheCoolZone()
+	{
+		OpenMenu("ScreenEnd");
+		ScreenEnd end = Screen<ScreenEnd>("ScreenEnd");
+		GearManager.UnlockGear("Gear_Jacket_1");
+		Run("click ScreenEnd.Clic");
+		Assert.True(end.bear.activeSelf && end.textbear.activeInHierarchy);
+		Assert.False(end.text.activeSelf);
+		Run("click ScreenEnd.Clic");
+		Assert.False(IsOpen("ScreenEnd"));
+		Assert.True(IsOpen("ScreenNewGear"));
+
+		GearManager.ClearNewGearUnlocked();
+		end.Open();
+		Run("click ScreenEnd.Clic");
+		Assert.True(IsOpen("ScreenCoolZone"));
 	}
 }

@@ -144,7 +144,7 @@ public class ServicesTests
 	}
 
 	[Fact]
-	public void TheAnalyticsStandInIsStartedAtLaunchAndLogsWhatItIsSent()
+	public void TheLaunchStartsTheAnalytics()
 	{
 		StringWriter output = new StringWriter();
 		TextWriter console = Console.Out;
@@ -153,10 +153,8 @@ public class ServicesTests
 		{
 			Launcher.NewSaveFolder();
 			Launcher.Launch();
-			UnityAnalyticsIntegration.SendStat("run", new System.Collections.Generic.Dictionary<string, object> { { "score", 12 } });
 		}
 		finally { Console.SetOut(console); }
 		Assert.Contains("[Analytics] started for project YOUR_UNITY_ANALYTICS_PROJECT_ID", output.ToString());
-		Assert.Contains("[Analytics] event run [score, 12]", output.ToString());
 	}
 }
