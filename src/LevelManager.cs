@@ -838,6 +838,7 @@ public class LevelManager : MonoBehaviour
 
 	public void removeModule()
 	{
+		currentTrack.GetComponent<Track>().currentModule = null;
 		if (currentTrack.GetComponent<Track>().moduleslots == null)
 		{
 			return;
@@ -959,6 +960,7 @@ public class LevelManager : MonoBehaviour
 
 	public void removeEvent()
 	{
+		currentTrack.GetComponent<Track>().currentEvent = null;
 		for (int a = 0; a < currentTrack.GetComponent<Track>().eventslots.slots.Length; a++)
 		{
 			while (currentTrack.GetComponent<Track>().eventslots.slots[a].childCount > 0)

@@ -53,6 +53,8 @@ public class PanelBottom : Singleton<PanelBottom>
 		Singleton<PanelButtons>.Get.Hide();
 		Singleton<PanelTop>.Get.HidePause();
 
+		// The scale from before the first pop-up is kept, so a second one does not save the frozen scale.
+		if(!isInTuto) oldTimeScale=Time.timeScale;
 		isInTuto = true;
 		//on le met en mode OK
 		SaveManager.setTuto(id);
@@ -60,8 +62,6 @@ public class PanelBottom : Singleton<PanelBottom>
 		//on sauvegarde la position du joueur en prévision de la fonction de fix d'emplacement
 		oldVec3=Player.instance.myTransform.localPosition;
 
-		// The old scale is saved before it is overwritten, so QuitMessage can restore it.
-		oldTimeScale=Time.timeScale;
 		Time.timeScale = 0.0000001f;
 		Time.fixedDeltaTime = 0.000000002f;
 

@@ -133,6 +133,8 @@ public class PopupPause : MonoBehaviour
         Time.timeScale = 1f;
 	    Time.fixedDeltaTime = 0.02f;
 
+        // A quit run is not won, whatever an earlier run left.
+        Persistant.hasWin = false;
         // Tells the menu scene's Screens.Start to open the score screen.
         Persistant.sMenuScreenToDisplay = "ScreenScore";
         Application.LoadLevel("Screens");

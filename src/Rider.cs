@@ -489,6 +489,7 @@ public class Rider : MonoBehaviour
 		currentModule = null;
 		currentTrack = null;
 		currentPath = null;
+		iSpecialId = -1;
 		tmpVector3 = Vector3.zero;
 		tmpVector3.y = 0.3f;
 		myTransform.localPosition = tmpVector3;

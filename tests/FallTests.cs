@@ -100,6 +100,12 @@ public class FallTests
 	public void ARiderHittingTheFallenPlayerEndsTheRun()
 	{
 		ToObstacle(100);
+		// Riders that stood on the slope as walkers went back to the pool.
+		foreach (Rider walker in LevelManager.instance.arrLevelRiders.Select(r => r.GetComponent<TrackerRider>().myRider).Where(r => !r.myTracker.gameObject.activeSelf))
+		{
+			walker.iSpecialId = 2;
+			walker.DestroyRider();
+		}
 		Program.Run("trigger Obstacle");
 		PanelFallQTE qte = Singleton<PanelFallQTE>.Get;
 		Assert.True(Launcher.FramesUntil(() => qte.GetComponent<UIPanel>().enabled, 5));
@@ -109,6 +115,7 @@ public class FallTests
 		Program.Run("trigger RiderBody");
 		Assert.Equal((int)Player.State.MORT, P.iState);
 		Assert.Contains(12, Persistant.arrFailMessage);
+		Assert.DoesNotContain(14, Persistant.arrFailMessage);
 		Assert.Equal(SequenceType.FallGround, Singleton<SceneManager>.Get.sceneSequence.GetComponent<SceneSequence>().refType);
 		Assert.True(LevelTests.RideToTheMenu(8));
 		Assert.False(Persistant.hasWin);

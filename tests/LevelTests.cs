@@ -190,6 +190,7 @@ public class LevelTests
 		Assert.Equal("Tuto" + C.TUTO_MODULE_ARROWS, bottom._texture.mainTexture.name);
 		Assert.True(GameData.data.tuto[C.TUTO_MODULE_ARROWS]);
 		Assert.Equal(1e-7f, Time.timeScale);
+		bottom.ShowMessage(PanelBottom.MessageName.hudAnnonceModule);
 		Program.Run("click PanelBottom.QuitMessage");
 		Assert.True(bottom.gameObject.activeSelf);
 		Launcher.Frames(20.1f);
@@ -218,6 +219,33 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void TheModuleAndQuestionAnnouncementsShowOnlyOnTracksThatHoldThem()
+	{
+		StartLevel(0);
+		StartLevelWithSeed(0, 1);
+		PanelBottom bottom = Singleton<PanelBottom>.Get;
+		List<string> shown = new List<string>();
+		while (true)
+		{
+			// Each track that begins with a module or a wounded rider announces it, as on a first play.
+			GameData.data.tuto[PanelBottom.MessageName.hudAnnonceModule] = GameData.data.tuto[PanelBottom.MessageName.question] = false;
+			if (!Launcher.FramesUntil(() => bottom.gameObject.activeSelf, 60)) break;
+			Track track = Level.currentTrack.GetComponent<Track>();
+			shown.Add(bottom._texture.mainTexture.name);
+			if (shown.Last() == "Tuto" + PanelBottom.MessageName.hudAnnonceModule) Assert.Contains(track.moduleslots.slots, s => s.childCount > 0);
+			else
+			{
+				Assert.Equal("Tuto" + PanelBottom.MessageName.question, shown.Last());
+				Assert.Contains(track.eventslots.slots, s => s.childCount > 0 && s.GetChild(0).GetComponent<EventModule>().id == 0);
+			}
+			Launcher.Frames(20.1f);
+			Program.Run("click PanelBottom.QuitMessage");
+		}
+		Assert.Contains("Tuto" + PanelBottom.MessageName.hudAnnonceModule, shown);
+		Assert.Contains("Tuto" + PanelBottom.MessageName.question, shown);
+	}
+
+	[Fact]
 	public void ThePauseStopsTimeItsTogglesWorkAndQuittingReturnsToTheScoreScreen()
 	{
 		StartLevel(0);
@@ -234,11 +262,13 @@ public class LevelTests
 		Program.Run("click PopupOk.OnClickOk");
 		Assert.Equal(1f, Time.timeScale);
 
+		Persistant.hasWin = true;
 		Program.Run("click PopupPause.Open");
 		Program.Run("click PopupPause.QuitGame");
 		Launcher.Frames(0.1f);
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Equal("ScreenScore", AScreen.currentScreen);
+		Assert.Equal("Dommage ...", GameObject.FindObjectOfType<ScreenScore>().title.text);
 		Assert.Equal(0, GameData.data.iQuality);
 	}
 

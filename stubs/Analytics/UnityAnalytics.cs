@@ -7,6 +7,9 @@ namespace UnityEngine.Cloud.Analytics
 {
 	public enum AnalyticsResult { Ok, NotInitialized }
 
+	/// <summary>The player's gender, as SetUserGender takes it.</summary>
+	public enum Gender { Male, Female, Unknown }
+
 	public static class UnityAnalytics
 	{
 		static bool started;
