@@ -94,7 +94,7 @@ public static partial class Scenes
 		loading.barFill = Add<UITexture>("BarFill", loading.transform);
 		screens.screens = list.ToArray();
 
-		Levels(levels, cam);
+		Levels(levels, cam, ui);
 		Gear(gear);
 		Album(album);
 		photo.photoFail = Add<UITexture>("PhotoFail", photo.transform);
@@ -123,7 +123,7 @@ public static partial class Scenes
 		score.avatar = Body("Avatar", score.sceneScore);
 
 		newTrack.title = Label("Title", newTrack.transform);
-		newTrack.icon = LevelButton("Icon", newTrack.transform, 0);
+		newTrack.icon = LevelButton("Icon", newTrack.transform, 0, false);
 		newTrack.message = Label("Message", newTrack.transform);
 		newTrack.currentScore = Label("CurrentScore", newTrack.transform);
 		newTrack.unlockScore = Label("UnlockScore", newTrack.transform);
@@ -161,27 +161,28 @@ public static partial class Scenes
 
 	static Database Database() { return Singleton<GameManager>.Get.database; }
 
-	static ButtonLevel LevelButton(string name, Transform parent, int index)
+	static ButtonLevel LevelButton(string name, Transform parent, int index, bool caption = true)
 	{
 		ButtonLevel button = Add<ButtonLevel>(name, parent);
 		button.levelIndex = index;
 		button.gauge = Add<UITexture>("Gauge", button.transform);
 		button.levelImage = Add<UITexture>("Image", button.transform);
 		button.levelImage.mainTexture = Database().levelDataTable[index].icon;
-		button.levelCaption = Label("Caption", button.transform, Database().levelDataTable[index].caption);
+		if (caption) button.levelCaption = Label("Caption", button.transform, Database().levelDataTable[index].caption);
 		return button;
 	}
 
-	static void Levels(ScreenLevels levels, Camera cam)
+	static void Levels(ScreenLevels levels, Camera cam, Transform ui)
 	{
 		Transform t = levels.transform;
 		levels.label = Label("Label", t);
 		levels.label3 = Label("Label3", t);
 		levels.levelButtons = new ButtonLevel[6];
 		for (int i = 0; i < 6; i++) levels.levelButtons[i] = LevelButton("Level" + i, t, i);
-		levels.bearText = Label("BearText", t, "", false).gameObject;
-		levels.buttonText = Button("ButtonText", t, levels, "nextText", false).gameObject;
-		levels.labelText = Label("LabelText", t, "Suivant", false).gameObject;
+		// The bear's advice shows while ScreenLevels is closed, so it lies outside that screen.
+		levels.bearText = Label("BearText", ui, "", false).gameObject;
+		levels.buttonText = Button("ButtonText", ui, levels, "nextText", false).gameObject;
+		levels.labelText = Label("LabelText", ui, "Suivant", false).gameObject;
 		Button("Left", t, levels, "ClicLeft");
 		Button("Right", t, levels, "ClicRight");
 		levels._cam = cam;

@@ -123,6 +123,7 @@ public class MenuTests
 		Launcher.Frames(3.5f);
 		UILabel text = levels.bearText.GetComponent<UILabel>();
 		Assert.True(levels.bear.gameObject.activeSelf);
+		Assert.True(levels.bearText.activeInHierarchy && levels.buttonText.activeInHierarchy && levels.labelText.activeInHierarchy);
 		Assert.Equal("Hé ! Un bon conseil, ne surestime pas tes capacités !", text.text);
 		Run("click ScreenLevels.nextText");
 		Assert.Equal("Choisis des parcours adaptés à ton niveau ...", text.text);
@@ -366,6 +367,8 @@ public class MenuTests
 
 		After(650, 0, true, false, false);
 		ScreenNewTrack track = Screen<ScreenNewTrack>("ScreenNewTrack");
+		Assert.Equal("Level_1_Icon", track.icon.levelImage.mainTexture.name);
+		Assert.Empty(track.icon.GetComponentsInChildren<UILabel>());
 		Assert.Equal("Nouveau parcours débloqué !", track.title.text);
 		Assert.Equal("Tu as maintenant le niveau pour glisser sur le parcours Flocon !", track.message.text);
 		Launcher.Frames(1.3f);
