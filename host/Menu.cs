@@ -62,7 +62,6 @@ public static partial class Scenes
 		popupOk.message = Label("Message", popupOk.transform);
 		PopupConfirm confirm = Add<PopupConfirm>("PopupConfirm", ui);
 		confirm.message = Label("Message", confirm.transform);
-		Add<PopupConfirmData>("PopupConfirmData", ui);
 		PanelFlash flash = Add<PanelFlash>("PanelFlash", ui);
 		flash.texture = Add<UITexture>("Flash", flash.transform);
 		Go("FacebookManager").AddComponent<FacebookManager>();
@@ -157,6 +156,11 @@ public static partial class Scenes
 		settings.popupOk = popupOk;
 		settings.btnFbLogout = Button("BtnFbLogout", settings.transform, settings, "FacebookLogout");
 		settings.labelFbLogout = Label("LabelFbLogout", settings.transform, "Déconnexion Facebook");
+		// The reset wipes the progress and the album, so it asks first.
+		PopupConfirmData reset = Add<PopupConfirmData>("PopupConfirmData", settings.transform);
+		reset.text = "Effacer ta progression et ton album photo ?";
+		reset.onClickYes = new List<EventDelegate> { new EventDelegate(settings, "ResetGame"), new EventDelegate(confirm, "Close") };
+		reset.onClickNo = new List<EventDelegate> { new EventDelegate(confirm, "Close") };
 	}
 
 	static Database Database() { return Singleton<GameManager>.Get.database; }

@@ -302,7 +302,14 @@ public class MenuTests
 
 		GameData.data.avatar = 1;
 		PhotoManager.AddPhotoTrick(new Texture2D(8, 6), 2);
-		Run("click PopupSettings.ResetGame");
+		PopupConfirm confirm = Program.FindNamed("PopupConfirm").GetComponent<PopupConfirm>();
+		Run("click PopupConfirm.Open PopupConfirmData");
+		Assert.Equal("Effacer ta progression et ton album photo ?", confirm.message.text);
+		Run("click PopupConfirm.OnClickNo");
+		Assert.Equal(1, GameData.data.avatar);
+		Run("click PopupConfirm.Open PopupConfirmData");
+		Run("click PopupConfirm.OnClickYes");
+		Assert.False(confirm.gameObject.activeSelf);
 		Assert.Equal(-1, GameData.data.avatar);
 		Assert.Empty(Directory.GetFiles(Path.Combine(Application.persistentDataPath, "Album")));
 		Assert.Null(PhotoManager.GetPictureTrick(2));
