@@ -96,7 +96,7 @@ public static class Program
 					return;
 				case "quit": Application.Quit(); return;
 				case "key": Input.PressKey(Enum.Parse<KeyCode>(words[1])); break;
-				case "mouse": Mouse(words[1], words[2]); break;
+				case "mouse": Mouse(words[1], words[2], words.Length > 3 ? float.Parse(words[3], CultureInfo.InvariantCulture) : 0); break;
 				case "trigger": Trigger(words[1], "OnTriggerEnter"); break;
 				case "leave": Trigger(words[1], "OnTriggerExit"); break;
 				case "click": Click(words); break;
@@ -154,11 +154,13 @@ public static class Program
 		foreach (MonoBehaviour b in player.gameObject.GetComponents<MonoBehaviour>()) Engine.Send(b, message, nearest);
 	}
 
-	/// <summary>mouse NAME Down|Up: the mouse pressed or released over that object's collider.</summary>
-	static void Mouse(string name, string action)
+	/// <summary>mouse NAME Down|Up: the mouse pressed or released over that object's collider;
+	/// mouse NAME Move DX: the mouse moved by DX on x this frame, the button kept as it is.</summary>
+	static void Mouse(string name, string action, float dx)
 	{
 		GameObject go = FindNamed(name);
 		if (go == null) { Console.WriteLine("no object " + name); return; }
+		if (action == "Move") { Input.SetMouse(0, Input.GetMouseButton(0), dx); return; }
 		bool down = action == "Down";
 		Input.SetMouse(0, down);
 		foreach (Component c in go.GetComponents<Component>())
@@ -251,7 +253,8 @@ public static class Program
 	static readonly Dictionary<string, DateTime> album = new Dictionary<string, DateTime>();
 
 	/// <summary>Prints what changed on screen since the last command: the texts, sprites, pictures
-	/// and gauges of the visible widgets, those just hidden, and each write of the save.</summary>
+	/// and gauges of the visible widgets, the scroll bars, the body a drag turns, those just hidden,
+	/// and each write of the save.</summary>
 	public static void Show()
 	{
 		foreach (GameObject go in Engine.SceneObjects())
@@ -287,6 +290,8 @@ public static class Program
 		switch (c)
 		{
 			case UIToggle toggle: return toggle.value ? "on" : "off";
+			case UIProgressBar bar: return "value " + bar.value.ToString("0.00", CultureInfo.InvariantCulture);
+			case AvatarDragRotate drag: return drag.targetBody.name + " turned to " + drag.targetBody.transform.eulerAngles.y.ToString("0", CultureInfo.InvariantCulture) + "°";
 			case UILabel l: return l.text.Length > 0 ? l.text.Replace("\n", " ") : null;
 			case UISprite sprite: return sprite.spriteName.Length > 0 || fill.Length > 0 ? ("sprite " + sprite.spriteName + fill).Trim() : null;
 			case UITexture t: return t.mainTexture != null || fill.Length > 0 ? ((t.mainTexture != null ? "picture " + (t.mainTexture.name.Length > 0 ? t.mainTexture.name : t.mainTexture.width + "x" + t.mainTexture.height) : "") + fill).Trim() : null;

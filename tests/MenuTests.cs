@@ -382,4 +382,27 @@ public class MenuTests
 		Assert.True(track.btnNext.isEnabled);
 		Assert.Equal(1, PlayerPrefs.GetInt("stat_niveau", 0));
 	}
+
+	[Fact]
+	public void ADragTurnsTheGearAvatarAndTheArrowsScrollTheGearList()
+	{
+		OpenMenu("ScreenCoolZone");
+		Run("click ScreenCoolZone.Close");
+		Run("click ScreenGear.Open");
+		ScreenGear gear = Screen<ScreenGear>("ScreenGear");
+		Run("mouse SceneGear Down");
+		Run("mouse SceneGear Move 4");
+		Run("mouse SceneGear Up");
+		Run("mouse SceneGear Move 4");
+		Assert.Equal(340f, gear.avatar.transform.eulerAngles.y, 1);
+
+		UIProgressBar bar = gear.scrollView.verticalScrollBar;
+		Run("click ScrollNegative.OnPress true");
+		Assert.Equal(0.1f, bar.value, 3);
+		Launcher.Frames(3f);
+		Assert.Equal(1f, bar.value, 3);
+		Run("click ScrollPositive.OnPress true");
+		Run("click ScrollPositive.OnPress false");
+		Assert.Equal(0.9f, bar.value, 3);
+	}
 }
