@@ -64,6 +64,8 @@ public static class Program
 		Scenes.Register();
 		Engine.SceneLoaded -= Loaded;
 		Engine.SceneLoaded += Loaded;
+		Engine.SceneUnloading -= Show;
+		Engine.SceneUnloading += Show;
 		bool saved = System.IO.File.Exists(System.IO.Path.Combine(Application.persistentDataPath, "player.dat"));
 		Console.WriteLine("[scene] boot");
 		Engine.Build(Scenes.Boot);

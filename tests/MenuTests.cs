@@ -165,8 +165,11 @@ public class MenuTests
 		Launcher.Frames(1.2f);
 		Run("click ScreenLevels.StartGame Panneau");
 		Launcher.Frames(2.4f);
-		Assert.True(LevelManager.instance == null);
-		Launcher.Frames(0.2f);
+		ScreenLoading loading = Screen<ScreenLoading>("ScreenLoading");
+		Assert.True(Launcher.FramesUntil(() => loading.barFill.fillAmount == 0.5f, 1f));
+		Assert.True(IsOpen("ScreenLoading") && LevelManager.instance == null);
+		Launcher.Frames(0.3f);
+		Assert.Equal(0.9f, loading.barFill.fillAmount);
 		Assert.Equal(1, Persistant.iDifficulty);
 		Assert.Equal(-1, Persistant.iLastLevelLaunched);
 		Assert.Equal(1, LevelManager.instance.idLevel);

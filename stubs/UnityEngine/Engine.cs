@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's player loop: messages found by reflection, Invoke, coroutines,
-// Instantiate as a deep copy, end-of-frame destruction and scene loads through the host's builders.
+// Instantiate as a deep copy, end-of-frame destruction and scene loads through the host's builders
+// (async ones over some frames).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -25,6 +26,8 @@ namespace UnityEngine
 		public static event Action Updaters;
 		/// <summary>Told when Reset clears everything, so the kits drop their running work.</summary>
 		internal static event Action Resetting;
+		/// <summary>Told before a scene load takes the objects of the scene it replaces.</summary>
+		public static event Action SceneUnloading;
 		/// <summary>Told the name of each scene once it is built.</summary>
 		public static event Action<string> SceneLoaded;
 		/// <summary>Every exception a script threw; the frame goes on, as in the engine.</summary>
@@ -100,7 +103,8 @@ namespace UnityEngine
 			destroyQueue.Clear();
 			Input.EndFrame();
 
-			if (pendingScene != null) LoadNow();
+			// An async load goes on for some frames before the scene activates.
+			if (pendingScene != null && (pendingOperation == null || pendingOperation.Loaded())) LoadNow();
 		}
 
 		internal static void RequestLoad(string name, AsyncOperation op)
@@ -119,6 +123,7 @@ namespace UnityEngine
 			string name = pendingScene;
 			AsyncOperation op = pendingOperation;
 			pendingScene = null;
+			SceneUnloading?.Invoke();
 			foreach (GameObject go in SceneObjects())
 				if (go.transform.parent == null && !go.keptOnLoad) DestroyNow(go);
 			invokes.RemoveAll(i => Object.IsNull(i.target));
@@ -436,6 +441,15 @@ namespace UnityEngine
 	{
 		public bool isDone { get; private set; }
 		public float progress { get; private set; }
+		int frames;
+		/// <summary>One frame of loading: progress rises a tenth a frame to 0.9, where the scene is
+		/// loaded and activates the frame after.</summary>
+		internal bool Loaded()
+		{
+			if (frames == 9) return true;
+			progress = ++frames / 10f;
+			return false;
+		}
 		internal void Finish() { isDone = true; progress = 1f; }
 	}
 }
