@@ -119,10 +119,11 @@ public class MenuTests
 		ScreenLevels levels = Screen<ScreenLevels>("ScreenLevels");
 		Run("click ScreenLevels.ClicRight");
 		Launcher.Frames(1.2f);
-		Run("click ScreenLevels.StartGame Panneau");
+		Run("mouse Panneau Up");
 		Launcher.Frames(3.5f);
 		UILabel text = levels.bearText.GetComponent<UILabel>();
 		Assert.True(levels.bear.gameObject.activeSelf);
+		Assert.True(levels.bearText.activeInHierarchy && levels.buttonText.activeInHierarchy && levels.labelText.activeInHierarchy);
 		Assert.Equal("Hé ! Un bon conseil, ne surestime pas tes capacités !", text.text);
 		Run("click ScreenLevels.nextText");
 		Assert.Equal("Choisis des parcours adaptés à ton niveau ...", text.text);
@@ -159,8 +160,11 @@ public class MenuTests
 		Launcher.Frames(1.2f);
 		Run("mouse Panneau Up");
 		Launcher.Frames(2.4f);
-		Assert.True(LevelManager.instance == null);
-		Launcher.Frames(0.2f);
+		ScreenLoading loading = Screen<ScreenLoading>("ScreenLoading");
+		Assert.True(Launcher.FramesUntil(() => loading.barFill.fillAmount == 0.5f, 1f));
+		Assert.True(IsOpen("ScreenLoading") && LevelManager.instance == null);
+		Launcher.Frames(0.3f);
+		Assert.Equal(0.9f, loading.barFill.fillAmount);
 		Assert.Equal(1, Persistant.iDifficulty);
 		Assert.Equal(-1, Persistant.iLastLevelLaunched);
 		Assert.Equal(1, LevelManager.instance.idLevel);
@@ -296,7 +300,14 @@ public class MenuTests
 
 		GameData.data.avatar = 1;
 		PhotoManager.AddPhotoTrick(new Texture2D(8, 6), 2);
-		Run("click PopupSettings.ResetGame");
+		PopupConfirm confirm = Program.FindNamed("PopupConfirm").GetComponent<PopupConfirm>();
+		Run("click PopupConfirm.Open PopupConfirmData");
+		Assert.Equal("Effacer ta progression et ton album photo ?", confirm.message.text);
+		Run("click PopupConfirm.OnClickNo");
+		Assert.Equal(1, GameData.data.avatar);
+		Run("click PopupConfirm.Open PopupConfirmData");
+		Run("click PopupConfirm.OnClickYes");
+		Assert.False(confirm.gameObject.activeSelf);
 		Assert.Equal(-1, GameData.data.avatar);
 		Assert.Empty(Directory.GetFiles(Path.Combine(Application.persistentDataPath, "Album")));
 		Assert.Null(PhotoManager.GetPictureTrick(2));
@@ -361,6 +372,8 @@ public class MenuTests
 
 		After(650, 0, true, false, false);
 		ScreenNewTrack track = Screen<ScreenNewTrack>("ScreenNewTrack");
+		Assert.Equal("Level_1_Icon", track.icon.levelImage.mainTexture.name);
+		Assert.Empty(track.icon.GetComponentsInChildren<UILabel>());
 		Assert.Equal("Nouveau parcours débloqué !", track.title.text);
 		Assert.Equal("Tu as maintenant le niveau pour glisser sur le parcours Flocon !", track.message.text);
 		Launcher.Frames(1.3f);
@@ -385,5 +398,28 @@ public class MenuTests
 		end.Open();
 		Run("click ScreenEnd.Clic");
 		Assert.True(IsOpen("ScreenCoolZone"));
+	}
+
+	[Fact]
+	public void ADragTurnsTheGearAvatarAndTheArrowsScrollTheGearList()
+	{
+		OpenMenu("ScreenCoolZone");
+		Run("click ScreenCoolZone.Close");
+		Run("click ScreenGear.Open");
+		ScreenGear gear = Screen<ScreenGear>("ScreenGear");
+		Run("mouse SceneGear Down");
+		Run("mouse SceneGear Move 4");
+		Run("mouse SceneGear Up");
+		Run("mouse SceneGear Move 4");
+		Assert.Equal(340f, gear.avatar.transform.eulerAngles.y, 1);
+
+		UIProgressBar bar = gear.scrollView.verticalScrollBar;
+		Run("click ScrollNegative.OnPress true");
+		Assert.Equal(0.1f, bar.value, 3);
+		Launcher.Frames(3f);
+		Assert.Equal(1f, bar.value, 3);
+		Run("click ScrollPositive.OnPress true");
+		Run("click ScrollPositive.OnPress false");
+		Assert.Equal(0.9f, bar.value, 3);
 	}
 }
