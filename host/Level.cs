@@ -3,6 +3,7 @@
 // collectable), the tracker, container and player, the HUD and the sequence rig. Tracks are flat,
 // 100 units long along z; lane x is -8 + 4 * lane. Art is blank.
 using System.Collections.Generic;
+using System.Linq;
 using SWS;
 using UnityEngine;
 using UnityEngine.Events;
@@ -19,7 +20,19 @@ public static partial class Scenes
 		Player player = Rig(tracker);
 
 		GameObject track99 = Track(99), track0 = Track(0), track1 = Track(1), track2 = Track(2);
-		GameObject module = Module(), event0 = Event(0), event1 = Event(1), rider = Rider(), obstacle = Obstacle(), decor = Decor();
+		GameObject jump = Module(), rail = Rail(), box = BoxModule(), whoops = Whoops(), virage = Virage();
+		GameObject event0 = Event(0), event1 = Event(1), rider = Rider(), obstacle = Obstacle(), decor = Decor();
+		// The modules of each level, (prefab, count): the jump alone on the first two, the other
+		// four types on level 2, and mixes of all five on the harder ones.
+		(GameObject module, int count)[][] modules =
+		{
+			new[] { (jump, 1) },
+			new[] { (jump, 2) },
+			new[] { (rail, 1), (box, 1), (whoops, 1), (virage, 1) },
+			new[] { (jump, 1), (rail, 1), (box, 1), (whoops, 1) },
+			new[] { (jump, 1), (rail, 1), (box, 1), (whoops, 1), (virage, 1) },
+			new[] { (jump, 2), (rail, 1), (box, 1), (whoops, 1), (virage, 1) }
+		};
 		Resources.Add("Collectable/Collectable_Medium", Collectable());
 
 		LevelManager manager = Add<LevelManager>("LevelManager", null);
@@ -38,7 +51,7 @@ public static partial class Scenes
 			level.tracks.Add(new TrackParameter { _object = track0, _count = 1 });
 			level.tracks.Add(new TrackParameter { _object = track1, _count = 3 });
 			level.tracks.Add(new TrackParameter { _object = track2, _count = 1 });
-			level.modules.Add(new ModuleParameter { _object = module, _count = i == 0 ? 1 : 2 });
+			foreach ((GameObject module, int count) in modules[i]) level.modules.Add(new ModuleParameter { _object = module, _count = count });
 			level.events.Add(new EventParameter { _object = event0, _count = 1, _chance = 100 });
 			level.events.Add(new EventParameter { _object = event1, _count = 1, _chance = 100 });
 			level.riders.Add(new RiderParameter { _object = rider, _count = 6 });
@@ -179,20 +192,23 @@ public static partial class Scenes
 		return Engine.Prefab(track.gameObject);
 	}
 
-	/// <summary>A jump (type 0): spotting and entry triggers, the stop zone, the run-up band and its
-	/// result paths, and the riders' path.</summary>
-	static GameObject Module()
+	/// <summary>What every module has, as the jump has it: the solid body, the spotting trigger 40
+	/// units before it, the entry trigger, the stop zone, the flag, the feedbacks, the cameras and
+	/// an additional part (hidden).</summary>
+	static Module ModuleBase(string name, string strName, int id, int type, float length, bool threeLanes = false)
 	{
-		Module module = Add<Module>("Module", null);
+		Module module = Add<Module>(name, null);
 		Transform t = module.transform;
-		module.id = 0;
-		module.iType = 0;
+		module.id = id;
+		module.iType = type;
 		module.trackNeeded = 1;
-		module.fLength = 20;
-		module.strName = "Tremplin";
-		Box(module.gameObject, "Decor", new Vector3(0, 1, 10), new Vector3(4, 2, 20));
+		module.fLength = length;
+		module.strName = strName;
+		module.isTaking3Lanes = threeLanes;
+		float width = threeLanes ? 12 : 4;
+		Box(module.gameObject, "Decor", new Vector3(0, 1, length / 2), new Vector3(width, 2, length));
 		Box(Go("TriggerReperage", t), "TriggerReperage", Vector3.zero, new Vector3(20, 4, 2)).transform.localPosition = new Vector3(0, 0, -40);
-		Box(Go("TriggerModule", t), "TriggerModule", Vector3.zero, new Vector3(4, 4, 1)).transform.localPosition = new Vector3(0, 0, -6);
+		Box(Go("TriggerModule", t), "TriggerModule", Vector3.zero, new Vector3(width, 4, 1)).transform.localPosition = new Vector3(0, 0, -6);
 		module.zoneAttente = Point("ZoneAttente", t, 0, 0, -3);
 		ZoneArret zone = module.zoneAttente.gameObject.AddComponent<ZoneArret>();
 		zone._renderer = module.zoneAttente.gameObject.AddComponent<MeshRenderer>();
@@ -201,32 +217,6 @@ public static partial class Scenes
 		zone._spottedM = new Material { name = "SpottedM" };
 		zone._spottedL = new Material { name = "SpottedL" };
 		zone._notspotted = new Material { name = "NotSpotted" };
-
-		BandeElan band = Add<BandeElan>("BandeElan", t);
-		module.bandeElan = band.gameObject;
-		band.cursor = Point("Cursor", band.transform, 0, 0, 0);
-		(string tag, float from, float to, bool tooEarly)[] zones = { ("BandeRouge", 0, 3, true), ("BandeOrange", 3, 5, true), ("BandeVerte", 5, 7, false), ("BandeOrange", 7, 9, false), ("BandeRouge", 9, 12, false) };
-		List<MeshRenderer> bands = new List<MeshRenderer>();
-		foreach ((string tag, float from, float to, bool tooEarly) in zones)
-		{
-			GameObject zoneBand = Go(tag, band.transform);
-			Box(zoneBand, tag, new Vector3(0, 0.1f, (from + to) / 2), new Vector3(2, 0.2f, to - from));
-			zoneBand.AddComponent<ResultElan>().isTooEarly = tooEarly;
-			if (tag != "BandeRouge") bands.Add(zoneBand.AddComponent<MeshRenderer>());
-		}
-		band.bande = bands.ToArray();
-
-		Vector3 P(float z, float y = 0) => new Vector3(0, y + 0.3f, z);
-		PathManager late = Path("PathRedLate", t, new[] { P(12), P(16) }, (1, "VNTModuleCrash", "ElanLate"));
-		PathManager early = Path("PathRedEarly", t, new[] { P(12), P(14) }, (1, "VNTModuleCrash", "ElanEarly"));
-		PathManager orange = Path("PathOrange", t, new[] { P(12), P(20, 2), P(30) }, (2, "VNTModuleEnd", true));
-		PathManager win = Path("PathWin", t, new[] { P(24), P(30) }, (1, "VNTModuleEnd", true));
-		PathManager green = Path("PathGreen", t, new[] { P(12), P(20, 4), P(30) }, (0, "VNTModuleQTETrick", win), (2, "VNTModuleEnd", true));
-		PathManager elan = Path("PathElan", t, new[] { P(0), P(12) }, (0, "VNTModuleQTEElan", band.gameObject), (1, "VNTModuleEndElan", null),
-			(1, "VNTModuleTakePath_ResultGreen", green), (1, "VNTModuleTakePath_ResultOrange", orange),
-			(1, "VNTModuleTakePath_ResultRedEarly", early), (1, "VNTModuleTakePath_ResultRedLate", late));
-		module.pathStart = Path("PathStart", t, new[] { P(-6), P(-3), P(0) }, (2, "VNTModuleTakePath_Elan", elan));
-		module.pathStartPNJ = Path("PathStartPNJ", t, new[] { P(-3), P(0) }, (1, "VNTModuleTakePath_Elan", elan));
 
 		module.additionalPart = Go("AdditionalPart", t, false).transform;
 		module.drapeau = Add<Drapeau>("Drapeau", t);
@@ -245,6 +235,141 @@ public static partial class Scenes
 		module.camReperage.gameObject.AddComponent<CameraReperage>().baseVec3 = new Vector3(12, 4, -12);
 		module.camReception = Add<Camera>("CamReception", t, false);
 		module.camElan = Add<Camera>("CamElan", t, false);
+		return module;
+	}
+
+	/// <summary>A run-up band 12 units long from z: red, orange, green, orange, red.</summary>
+	static BandeElan Band(string name, Transform parent, float z)
+	{
+		BandeElan band = Add<BandeElan>(name, parent);
+		band.cursor = Point("Cursor", band.transform, 0, 0, 0);
+		(string tag, float from, float to, bool tooEarly)[] zones = { ("BandeRouge", 0, 3, true), ("BandeOrange", 3, 5, true), ("BandeVerte", 5, 7, false), ("BandeOrange", 7, 9, false), ("BandeRouge", 9, 12, false) };
+		List<MeshRenderer> bands = new List<MeshRenderer>();
+		foreach ((string tag, float from, float to, bool tooEarly) in zones)
+		{
+			GameObject zoneBand = Go(tag, band.transform);
+			Box(zoneBand, tag, new Vector3(0, 0.1f, (from + to) / 2), new Vector3(2, 0.2f, to - from));
+			zoneBand.AddComponent<ResultElan>().isTooEarly = tooEarly;
+			if (tag != "BandeRouge") bands.Add(zoneBand.AddComponent<MeshRenderer>());
+		}
+		band.bande = bands.ToArray();
+		// Moved once its parts are in (a new child keeps its place in the world).
+		band.transform.localPosition = new Vector3(0, 0, z);
+		return band;
+	}
+
+	static Vector3 P(float z, float y = 0) { return new Vector3(0, y + 0.3f, z); }
+
+	/// <summary>The entry paths of the player (from the entry trigger through the stop zone) and of
+	/// the riders (from the stop zone), both ending in the given handler.</summary>
+	static void Entry(Module module, string method, PathManager next)
+	{
+		module.pathStart = Path("PathStart", module.transform, new[] { P(-6), P(-3), P(0) }, (2, method, next));
+		module.pathStartPNJ = Path("PathStartPNJ", module.transform, new[] { P(-3), P(0) }, (1, method, next));
+	}
+
+	/// <summary>A run-up over the band: the challenge at its start, the graded result at its end
+	/// taking the green, orange or red path.</summary>
+	static PathManager Elan(string name, Transform parent, BandeElan band, float z, PathManager green, PathManager orange, PathManager red)
+	{
+		return Path(name, parent, new[] { P(z), P(z + 12) }, (0, "VNTModuleQTEElan", band.gameObject), (1, "VNTModuleEndElan", null),
+			(1, "VNTModuleTakePath_ResultGreen", green), (1, "VNTModuleTakePath_ResultOrange", orange), (1, "VNTModuleTakePath_ResultRed", red));
+	}
+
+	/// <summary>A jump (type 0): the run-up band and its result paths: green (trick challenge),
+	/// orange, early and late red.</summary>
+	static GameObject Module()
+	{
+		Module module = ModuleBase("Module", "Tremplin", 0, 0, 20);
+		Transform t = module.transform;
+		BandeElan band = Band("BandeElan", t, 0);
+		module.bandeElan = band.gameObject;
+
+		PathManager late = Path("PathRedLate", t, new[] { P(12), P(16) }, (1, "VNTModuleCrash", "ElanLate"));
+		PathManager early = Path("PathRedEarly", t, new[] { P(12), P(14) }, (1, "VNTModuleCrash", "ElanEarly"));
+		PathManager orange = Path("PathOrange", t, new[] { P(12), P(20, 2), P(30) }, (2, "VNTModuleEnd", true));
+		PathManager win = Path("PathWin", t, new[] { P(24), P(30) }, (1, "VNTModuleEnd", true));
+		PathManager green = Path("PathGreen", t, new[] { P(12), P(20, 4), P(30) }, (0, "VNTModuleQTETrick", win), (2, "VNTModuleEnd", true));
+		PathManager elan = Path("PathElan", t, new[] { P(0), P(12) }, (0, "VNTModuleQTEElan", band.gameObject), (1, "VNTModuleEndElan", null),
+			(1, "VNTModuleTakePath_ResultGreen", green), (1, "VNTModuleTakePath_ResultOrange", orange),
+			(1, "VNTModuleTakePath_ResultRedEarly", early), (1, "VNTModuleTakePath_ResultRedLate", late));
+		Entry(module, "VNTModuleTakePath_Elan", elan);
+		return Engine.Prefab(module.gameObject);
+	}
+
+	/// <summary>A rail (type 1): the run-up band with the trick choice, green and orange onto the
+	/// rail, red off it; the grind challenge along the rail, won at its end, then the landing with
+	/// the chosen trick (the recovery) and the exit.</summary>
+	static GameObject Rail()
+	{
+		Module module = ModuleBase("Module_Rail", "Rail", 1, 1, 56);
+		Transform t = module.transform;
+		BandeElan band = Band("BandeElan", t, 0);
+		module.bandeElan = band.gameObject;
+		Go("Rail", t).transform.localPosition = new Vector3(0, 1, 30);
+
+		PathManager landing = Path("PathRetablissement", t, new[] { P(48, 1), P(52), P(56) }, (0, "VNTModuleSequenceRetablissement", null), (2, "VNTModuleEnd", true));
+		PathManager grind = Path("PathGrind", t, new[] { P(12, 1), P(48, 1) }, (0, "VNTModuleQTEGrind", null), (1, "VNTModuleQTEGrindWin", null), (1, "VNTModuleTakePath_Retablissement", landing));
+		PathManager red = Path("PathRed", t, new[] { P(12), P(14) }, (1, "VNTModuleCrash", "QTEGrind"));
+		Entry(module, "VNTModuleTakePath_Elan", Elan("PathElan", t, band, 0, grind, grind, red));
+		return Engine.Prefab(module.gameObject);
+	}
+
+	/// <summary>A box (type 2): the run-up band with the trick choice; green and orange hop onto
+	/// the box, whose top starts with the recovery (the chosen trick on a green run-up), red falls
+	/// short of it; then the ride along the top and the exit.</summary>
+	static GameObject BoxModule()
+	{
+		Module module = ModuleBase("Module_Box", "Box", 2, 2, 40);
+		Transform t = module.transform;
+		BandeElan band = Band("BandeElan", t, 0);
+		module.bandeElan = band.gameObject;
+
+		PathManager top = Path("PathRetablissement", t, new[] { P(16, 1.5f), P(34, 1.5f), P(40) }, (0, "VNTModuleSequenceRetablissement", null), (2, "VNTModuleEnd", true));
+		PathManager hop = Path("PathHop", t, new[] { P(12), P(16, 1.5f) }, (1, "VNTModuleTakePath_Retablissement", top));
+		PathManager red = Path("PathRed", t, new[] { P(12), P(14) }, (1, "VNTModuleCrash", "Retablissement"));
+		Entry(module, "VNTModuleTakePath_Elan", Elan("PathElan", t, band, 0, hop, hop, red));
+		return Engine.Prefab(module.gameObject);
+	}
+
+	/// <summary>A whoops (type 3) across the three lanes: three bumps, each a run-up band whose
+	/// press is graded on the Module buttons, green and orange going on to the next bump, red
+	/// falling; then the exit.</summary>
+	static GameObject Whoops()
+	{
+		Module module = ModuleBase("Module_Whoops", "Whoops", 3, 3, 46, true);
+		Transform t = module.transform;
+		PathManager next = Path("PathExit", t, new[] { P(40), P(46) }, (1, "VNTModuleEnd", true));
+		for (int i = 2; i >= 0; i--)
+		{
+			BandeElan band = Band("BandeElan" + i, t, 14 * i);
+			if (i == 0) module.bandeElan = band.gameObject;
+			else band.hide();
+			next = Elan("PathElan" + i, t, band, 14 * i, next, next, next);
+		}
+		Entry(module, "VNTModuleTakePath_Elan", next);
+		return Engine.Prefab(module.gameObject);
+	}
+
+	/// <summary>A banked turn (type 4): from the stop zone into three turns, right, left and right,
+	/// each a challenge with its camera whose end takes the result (a lost turn falls); then the
+	/// exit, one lane further right.</summary>
+	static GameObject Virage()
+	{
+		Module module = ModuleBase("Module_Virage", "Virage relevé", 4, 4, 44);
+		Transform t = module.transform;
+		Go("Banking", module.additionalPart);
+		Camera[] cams = new Camera[3];
+		for (int i = 0; i < 3; i++) cams[i] = Add<Camera>("CamVirage" + i, t, false);
+		PathManager turns = Path("PathVirages", t, new[] { P(0), P(12), P(14), P(26), P(28), P(40), P(44) },
+			(0, "VNTPlayerSpeedChange", 3f), (0, "VNTModuleSetCam", cams[0]), (0, "VNTModuleQTEVirage", true), (1, "VNTModuleQTEVirageWin", null),
+			(2, "VNTModuleSetCam", cams[1]), (2, "VNTModuleQTEVirage", false), (3, "VNTModuleQTEVirageWin", null),
+			(4, "VNTModuleSetCam", cams[2]), (4, "VNTModuleQTEVirage", true), (5, "VNTModuleQTEVirageWin", null),
+			(6, "VNTModuleHideAdditional", null), (6, "VNTModuleEnd", true));
+		// After each turn's end, the result: a turn not won is lost there (the path is not taken).
+		WaypointsEvents events = turns.GetComponent<WaypointsEvents>();
+		foreach (int end in new[] { 1, 3, 5 }) events.waypoints[end].events.AddPersistentCall(events, "VNTModuleTakePath_ResultRed", turns);
+		Entry(module, "VNTModuleTakePath_Transition", turns);
 		return Engine.Prefab(module.gameObject);
 	}
 
@@ -448,8 +573,10 @@ public static partial class Scenes
 		accident.buttonBad = new PanelAccidentQTE.ButtonSetup { name = "Attendre", prefab = prefab, background = Color.white, onClick = new List<EventDelegate> { new EventDelegate(accident, "OnClickButtonBad") } };
 
 		PanelChooseType choose = Add<PanelChooseType>("PanelChooseType", hud);
+		// The fourth button, shown alone at difficulties 0 to 2 for a rail's or a box's recovery with
+		// the first image, picks as the first one does (the recovery's only choice there).
 		choose.buttons = new[] { TexturedButton("Figure1", choose.transform, choose, "clicButton1"), TexturedButton("Figure2", choose.transform, choose, "clicButton2"),
-			TexturedButton("Figure3", choose.transform, choose, "clicButton3"), TexturedButton("Figure4", choose.transform, null, null) };
+			TexturedButton("Figure3", choose.transform, choose, "clicButton3"), TexturedButton("Figure4", choose.transform, choose, "clicButton1") };
 		choose.images = new Texture[7];
 		for (int i = 0; i < 7; i++) choose.images[i] = Blank("Figure" + i);
 
@@ -485,6 +612,17 @@ public static partial class Scenes
 		Transform props = Go("Props", t).transform;
 		Transform ragdoll = Go("Ragdoll", props).transform;
 		ragdoll.gameObject.AddComponent<FakePropSequence>().iType = -1;
+		// A prop of each module type but the jump, shown (as its FakePropSequence type matches the
+		// module ridden) in the sequences its ride plays: the tricks, slides, landings and falls of
+		// the rail and the box, the fall of the whoops and of the banked turn.
+		List<(Transform prop, System.Func<SequenceType, bool> shows)> moduleProps = new List<(Transform, System.Func<SequenceType, bool>)>();
+		foreach ((string name, int type) in new[] { ("PropRail", 1), ("PropBox", 2), ("PropWhoops", 3), ("PropVirage", 4) })
+		{
+			Transform prop = Go(name, props).transform;
+			prop.gameObject.AddComponent<FakePropSequence>().iType = type;
+			bool slides = type <= 2;
+			moduleProps.Add((prop, s => s == SequenceType.Fall || slides && (s <= SequenceType.FallSlide50 || s == SequenceType.Retablissement)));
+		}
 		PhotoCapture camera = Add<PhotoCapture>("Photo", t);
 		camera.renderCamera = Add<Camera>("PhotoCamera", camera.transform);
 		camera.renderCamera.targetTexture = new RenderTexture(64, 48, 16);
@@ -507,7 +645,7 @@ public static partial class Scenes
 				type = type,
 				background = Blank("Background_" + type),
 				animations = System.Array.ConvertAll(steps, step => Clip("Sequence_" + type + "_" + step)),
-				objects = new[] { ragdoll },
+				objects = new[] { ragdoll }.Concat(moduleProps.Where(p => p.shows(type)).Select(p => p.prop)).ToArray(),
 				photos = new[] { camera },
 				isTrick = type < SequenceType.Slide
 			});

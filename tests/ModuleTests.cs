@@ -7,12 +7,14 @@ public class ModuleTests
 {
 	static Player P { get { return Player.instance; } }
 
-	/// <summary>Rides until the module's track is reached, spotting it first if asked.</summary>
-	public static Module RideToModule(int difficulty = 0, bool spot = true)
+	/// <summary>Rides the level of that difficulty until the track of its module of that type is
+	/// reached, spotting it first if asked.</summary>
+	public static Module RideToModule(int difficulty = 0, bool spot = true, int type = C.MODULE_TYPE_JUMP)
 	{
 		LevelTests.StartLevel(difficulty);
-		Assert.True(Launcher.FramesUntil(() => LevelManager.instance.currentTrack.GetComponent<Track>().currentModule != null, 60));
-		Module module = LevelManager.instance.currentTrack.GetComponent<Track>().currentModule;
+		Module Current() { return LevelManager.instance.currentTrack.GetComponent<Track>().currentModule; }
+		Assert.True(Launcher.FramesUntil(() => Current() != null && Current().iType == type, 150));
+		Module module = Current();
 		if (spot)
 		{
 			Program.Run("trigger TriggerReperage");
@@ -23,22 +25,48 @@ public class ModuleTests
 		return module;
 	}
 
-	/// <summary>Enters the module, stops at its entry and starts the run-up.</summary>
-	public static Module StartRunUp(bool spot = true)
+	/// <summary>Enters the module from its trigger, stops at its entry and starts again.</summary>
+	public static Module Enter(int difficulty = 0, bool spot = true, int type = C.MODULE_TYPE_JUMP)
 	{
-		Module module = RideToModule(0, spot);
+		Module module = RideToModule(difficulty, spot, type);
 		module.removeRiders();
 		Program.Run("trigger TriggerModule");
 		Program.Run("click HudActions.StopSlideAtModuleEntry");
 		Launcher.Frames(1f);
 		Program.Run("click HudActions.StartModuleSlide");
+		return module;
+	}
+
+	/// <summary>Enters the module and rides into its run-up.</summary>
+	public static Module StartRunUp(bool spot = true, int difficulty = 0, int type = C.MODULE_TYPE_JUMP)
+	{
+		Module module = Enter(difficulty, spot, type);
 		Assert.True(Launcher.FramesUntil(() => P.isInState(Player.playerState.QTEElan), 10));
 		return module;
 	}
 
-	static float Band(Module module, string tag, int which = 0)
+	static float Band(Module module, string tag, int which = 0, string band = "BandeElan")
 	{
-		return module.bandeElan.GetComponentsInChildren<BoxCollider>().Where(b => b.tag == tag).ElementAt(which).bounds.center.z;
+		return module.transform.Find(band).GetComponentsInChildren<BoxCollider>().Where(b => b.tag == tag).ElementAt(which).bounds.center.z;
+	}
+
+	/// <summary>Waits until the player is over the green of the band, then presses as given.</summary>
+	static void PressOnGreen(Module module, string command, string band = "BandeElan")
+	{
+		float green = Band(module, "BandeVerte", 0, band);
+		Assert.True(Launcher.FramesUntil(() => P.transform.position.z >= green, 15));
+		Program.Run(command);
+	}
+
+	static int Score()
+	{
+		Singleton<PanelTop>.Get.score.endLevel();
+		return GameData.data.totalScore;
+	}
+
+	static bool Shown(string prop)
+	{
+		return Singleton<SceneManager>.Get.sceneSequence.transform.Find("Props/" + prop).gameObject.activeSelf;
 	}
 
 	[Fact]
@@ -189,97 +217,173 @@ public class ModuleTests
 		Assert.Equal((int)Player.State.CHUTE, P.iState);
 	}
 
-	/// <summary>Drives a module path's handlers as its waypoints would, on a module of that type.</summary>
-	static WaypointsEvents DriveModule(int type)
-	{
-		Module module = RideToModule();
-		module.iType = type;
-		module.removeRiders();
-		Program.Run("trigger TriggerModule");
-		P.mySplineMove.Stop();
-		WaypointsEvents events = module.pathStart.GetComponent<WaypointsEvents>();
-		events.launchEvents(P.gameObject, 0);
-		return events;
-	}
+	// ---- the rail, the box, the whoops and the banked turn of level 2 (and the box of level 3) ----
 
 	[Fact]
-	public void TheGrindChallengeHoldsWhileTheRightSideIsPressedAndIsWonAtTheRailsEnd()
+	public void TheRailsRunUpChoosesTheRecoveryItsGrindIsHeldToTheRailsEndAndTheLandingScoresThirty()
 	{
-		WaypointsEvents events = DriveModule(1);
-		events.VNTModuleQTEGrind();
+		Module module = StartRunUp(true, 2, C.MODULE_TYPE_RAIL);
+		Assert.Equal("Rail", module.strName);
+		PanelChooseType choose = Singleton<PanelChooseType>.Get;
+		Assert.True(choose.gameObject.activeSelf && !choose.isJump);
+		Assert.Equal(new[] { false, false, false, true }, choose.buttons.Select(b => b.gameObject.activeSelf));
+		PressOnGreen(module, "click PanelChooseType.clicButton1");
+		Assert.Equal(SequenceType.Retablissement, P.refFigureType);
+		Assert.Equal("Parfait !", Singleton<PanelTop>.Get.message.text);
+
 		PanelQTEGrind grind = Singleton<PanelQTEGrind>.Get;
-		Launcher.Frames(0.2f);
-		Assert.True(grind.gameObject.activeSelf);
+		Assert.True(Launcher.FramesUntil(() => grind.gameObject.activeSelf, 5));
 		Assert.Equal((int)Player.State.QTE_GRIND_VALIDATION, P.iState);
-		for (int i = 0; i < 20; i++)
+		Assert.Equal(4, P.iModulePart);
+		for (int i = 0; i < 40 && grind.gameObject.activeSelf; i++)
 		{
 			Program.Run(grind.buttons[0].gameObject.activeSelf ? "click PanelQTEGrind.ClickQTButtonGauche" : "click PanelQTEGrind.ClickQTButtonDroite");
 			Launcher.Frames(0.2f);
 		}
-		Assert.True(grind.gameObject.activeSelf);
-		events.VNTModuleQTEGrindWin();
 		Assert.False(grind.gameObject.activeSelf);
+		Assert.NotNull(P.currentModule);
+		Assert.True(P.isInSequence);
+		Assert.Equal(6, P.iModulePart);
+		Assert.Equal(SequenceType.Retablissement, Singleton<SceneManager>.Get.sceneSequence.GetComponent<SceneSequence>().refType);
+		Assert.True(Shown("PropRail") && !Shown("PropBox"));
+		Assert.True(Launcher.FramesUntil(() => !P.isInSequence, 6));
+		Assert.Equal("Bonne réception !", Singleton<PanelTop>.Get.message.text);
+		Assert.True(Launcher.FramesUntil(() => P.currentModule == null, 10));
 		Assert.Equal((int)Player.State.RIDE, P.iState);
+		Assert.False(Directory.Exists(Path.Combine(Application.persistentDataPath, "Album")) && Directory.GetFiles(Path.Combine(Application.persistentDataPath, "Album"), "Trick_*").Any());
+		Assert.Equal(25 + 10 + 30, Score());
 	}
 
 	[Fact]
 	public void AnUnheldGrindFallsOffTheRail()
 	{
-		WaypointsEvents events = DriveModule(1);
+		Module module = StartRunUp(true, 2, C.MODULE_TYPE_RAIL);
+		PressOnGreen(module, "click PanelChooseType.clicButton1");
 		LevelManager.instance.iTotalSecurity = 100;
-		events.VNTModuleQTEGrind();
-		Assert.True(Launcher.FramesUntil(() => P.currentModule == null, 10), "state " + P.iState + " pos " + Singleton<PanelQTEGrind>.Get.barPos.fillAmount + " neg " + Singleton<PanelQTEGrind>.Get.barNeg.fillAmount + " active " + Singleton<PanelQTEGrind>.Get.gameObject.activeSelf + " errors " + string.Join("|", Engine.Errors));
+		Assert.True(Launcher.FramesUntil(() => Singleton<PanelQTEGrind>.Get.gameObject.activeSelf, 5));
+		Assert.True(Launcher.FramesUntil(() => P.currentModule == null, 10));
 		Assert.Contains(5, Persistant.arrFailMessage);
 		Assert.Equal("Mauvais équilibre !", Singleton<PanelTop>.Get.message.text);
 		Assert.Equal(SequenceType.FallSlide50, Singleton<SceneManager>.Get.sceneSequence.GetComponent<SceneSequence>().refType);
+		Assert.True(Shown("PropRail"));
+		Assert.True(Launcher.FramesUntil(() => P.iState == (int)Player.State.CHUTE && !P.isInSequence, 8));
 	}
 
 	[Fact]
-	public void EachBankedTurnIsWonOnTheOppositeSideUpToSixTapsAndLostOnTheOtherSide()
+	public void TheBoxsRecoveryPlaysTheChosenTrickWithItsPhotoAndLandsForThirtyPoints()
 	{
-		WaypointsEvents events = DriveModule(4);
-		PanelQTEVirage virage = Singleton<PanelQTEVirage>.Get;
-		for (int turn = 1; turn <= 7; turn++)
+		Module module = StartRunUp(true, 3, C.MODULE_TYPE_BOX);
+		Assert.Equal("Box", module.strName);
+		PanelChooseType choose = Singleton<PanelChooseType>.Get;
+		Assert.Equal(new[] { true, true, true, false }, choose.buttons.Select(b => b.gameObject.activeSelf));
+		PressOnGreen(module, "click PanelChooseType.clicButton2");
+		Assert.Equal(SequenceType.Rotation_360, P.refFigureType);
+		Assert.Equal(0, P.iResultQTE);
+		Assert.True(Launcher.FramesUntil(() => P.isInSequence && P.iModulePart == 6, 5));
+		Assert.Equal(SequenceType.Rotation_360, Singleton<SceneManager>.Get.sceneSequence.GetComponent<SceneSequence>().refType);
+		Assert.True(Launcher.FramesUntil(() => !P.isInSequence && Singleton<PanelTop>.Get.message.text == "Bonne réception !", 6));
+		Assert.Contains(3, Persistant.arrTrickDone);
+		Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "Album", "Trick_3")));
+		Assert.True(Launcher.FramesUntil(() => P.currentModule == null, 10));
+		Assert.Equal((int)Player.State.RIDE, P.iState);
+		Assert.Equal(25 + 10 + 30, Score());
+	}
+
+	[Fact]
+	public void ARunUpOntoTheBoxWithoutPressFailsTheRecoveryAndFalls()
+	{
+		Module module = StartRunUp(true, 2, C.MODULE_TYPE_BOX);
+		LevelManager.instance.iTotalSecurity = 100;
+		Assert.True(Launcher.FramesUntil(() => P.currentModule == null, 20));
+		Assert.Contains(4, Persistant.arrFailMessage);
+		Assert.Equal("Rétablissement raté ...", Singleton<PanelTop>.Get.message.text);
+		Assert.Equal(SequenceType.Fall, Singleton<SceneManager>.Get.sceneSequence.GetComponent<SceneSequence>().refType);
+		Assert.True(Shown("PropBox") && !Shown("PropRail"));
+	}
+
+	[Fact]
+	public void EachBumpOfTheWhoopsIsPressedOnItsGreenForTenPointsAndMoreSpeedThenTheRideGoesOnBesideIt()
+	{
+		Module module = StartRunUp(true, 2, C.MODULE_TYPE_WHOOPS);
+		Assert.Equal("Whoops", module.strName);
+		Assert.True(module.isTaking3Lanes);
+		int lane = module.iLane;
+		for (int bump = 0; bump < 3; bump++)
 		{
-			events.VNTModuleQTEVirage(true);
-			Launcher.Frames(0.2f);
+			Assert.True(Launcher.FramesUntil(() => P.isInState(Player.playerState.QTEElan) && P.refBandeElan.name == "BandeElan" + bump, 10));
+			Assert.False(Singleton<PanelChooseType>.Get.gameObject.activeSelf);
+			Assert.NotNull(Singleton<PanelButtons>.Get.GetButton("Lower"));
+			Assert.Equal((1f + 0.25f * bump) * LevelManager.instance.fSpeedMod, P.mySplineMove.speed, 3);
+			PressOnGreen(module, "click HudActions.PlayerLower", "BandeElan" + bump);
+			Assert.Equal(0, P.iResultQTE);
+			Assert.Equal("Parfait !", Singleton<PanelTop>.Get.message.text);
+		}
+		Assert.True(Launcher.FramesUntil(() => P.currentModule == null, 10));
+		Assert.Equal(0f, P.iSpeedWhoops);
+		Assert.Equal(lane == 1 ? 3 : 1, Container.instance.iLane);
+		Assert.Equal((int)Player.State.RIDE, P.iState);
+		Assert.Equal(25 + 10 + 3 * 10, Score());
+	}
+
+	[Fact]
+	public void AWhoopsBumpWithoutPressLosesControlAndFalls()
+	{
+		Module module = StartRunUp(true, 2, C.MODULE_TYPE_WHOOPS);
+		PressOnGreen(module, "click HudActions.PlayerLower", "BandeElan0");
+		LevelManager.instance.iTotalSecurity = 100;
+		Assert.True(Launcher.FramesUntil(() => P.currentModule == null, 20));
+		Assert.Contains(0, Persistant.arrFailMessage);
+		Assert.Equal(SequenceType.Fall, Singleton<SceneManager>.Get.sceneSequence.GetComponent<SceneSequence>().refType);
+		Assert.True(Shown("PropWhoops"));
+	}
+
+	[Fact]
+	public void EachBankedTurnIsWonByTappingTheOppositeSideAsOftenAsAskedAndTheRideLeavesItOnTheRight()
+	{
+		Module module = Enter(2, true, C.MODULE_TYPE_VIRAGE);
+		Assert.Equal("Virage relevé", module.strName);
+		int lane = module.iLane;
+		PanelQTEVirage virage = Singleton<PanelQTEVirage>.Get;
+		for (int turn = 1; turn <= 3; turn++)
+		{
+			Assert.True(Launcher.FramesUntil(() => virage.gameObject.activeSelf, 10));
+			Assert.Equal((int)Player.State.QTE_VIRAGES_VALIDATION, P.iState);
 			Assert.Equal(0.5f, Time.timeScale);
-			Assert.Equal("Appuie " + P.iVirageReleveCount + " fois !", virage.indication.text);
-			Assert.True(virage.buttonleft.gameObject.activeSelf && !virage.buttonright.gameObject.activeSelf);
-			for (int tap = 0; tap < System.Math.Min(turn, 6) && virage.gameObject.activeSelf; tap++)
+			Assert.True(module.additionalPart.gameObject.activeSelf);
+			Assert.Equal("Appuie " + turn + " fois !", virage.indication.text);
+			bool right = turn != 2;
+			Assert.True(virage.buttonleft.gameObject.activeSelf == right && virage.buttonright.gameObject.activeSelf == !right);
+			for (int tap = 0; tap < turn; tap++)
 			{
-				Program.Run("click PanelQTEVirage.ClickQTButtonGauche");
+				Program.Run(right ? "click PanelQTEVirage.ClickQTButtonGauche" : "click PanelQTEVirage.ClickQTButtonDroite");
 				Launcher.Frames(0.1f);
 			}
 			Assert.False(virage.gameObject.activeSelf);
 			Assert.Equal(0, P.iResultQTE);
-			events.VNTModuleQTEVirageWin();
+			Assert.Equal("Parfait !", Singleton<PanelTop>.Get.message.text);
+			Assert.Equal(1f, Time.timeScale);
 		}
-		Assert.Equal(6, P.iVirageReleveCount);
-		Assert.Equal(1f, Time.timeScale);
-
-		LevelManager.instance.iTotalSecurity = 100;
-		events.VNTModuleQTEVirage(false);
-		Launcher.Frames(0.2f);
-		Program.Run("click PanelQTEVirage.ClickQTButtonGauche");
-		Launcher.Frames(0.1f);
-		Assert.Null(P.currentModule);
-		Assert.Contains(1, Persistant.arrFailMessage);
+		Assert.True(Launcher.FramesUntil(() => P.currentModule == null, 10));
+		Assert.False(module.additionalPart.gameObject.activeSelf);
+		Assert.Equal(System.Math.Min(lane + 2, 4), Container.instance.iLane);
+		Assert.Equal((int)Player.State.RIDE, P.iState);
+		Assert.Equal(25 + 10 + 3 * 10, Score());
 	}
 
 	[Fact]
-	public void TheRecoveryPlaysTheChosenTrickAndLandsForThirtyPoints()
+	public void ABankedTurnTappedOnTheWrongSideOrNotAtAllFalls()
 	{
-		WaypointsEvents events = DriveModule(2);
-		P.iResultQTE = 0;
-		P.refFigureType = SequenceType.Rotation_180;
-		P.refFigureRotation = 180;
-		events.VNTModuleSequenceRetablissement();
-		Assert.True(P.isInSequence);
-		Assert.Equal(0, P.currentModule.iType);
-		Assert.True(Launcher.FramesUntil(() => !P.isInSequence && Singleton<PanelTop>.Get.message.text == "Bonne réception !", 6));
-		Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "Album", "Trick_2")));
-		Singleton<PanelTop>.Get.score.endLevel();
-		Assert.Equal(25 + 30, GameData.data.totalScore);
+		foreach (string press in new[] { "click PanelQTEVirage.ClickQTButtonDroite", null })
+		{
+			Enter(2, true, C.MODULE_TYPE_VIRAGE);
+			LevelManager.instance.iTotalSecurity = 100;
+			Assert.True(Launcher.FramesUntil(() => Singleton<PanelQTEVirage>.Get.gameObject.activeSelf, 10));
+			if (press != null) Program.Run(press);
+			Assert.True(Launcher.FramesUntil(() => P.currentModule == null, 10));
+			Assert.Contains(1, Persistant.arrFailMessage);
+			Assert.False(Singleton<PanelQTEVirage>.Get.gameObject.activeSelf);
+			Assert.Equal(1f, Time.timeScale);
+			Assert.True(Shown("PropVirage"));
+		}
 	}
 }
