@@ -1,7 +1,8 @@
 // The level scene (GameManager.levelName): LevelManager with its six levels and their placeholder
-// prefabs (tracks 99, 0, 1 and 2, a jump module, events 0 and 1, a rider, an obstacle, a decor, the
-// collectable), the tracker, container and player, the HUD and the sequence rig. Tracks are flat,
-// 100 units long along z; lane x is -8 + 4 * lane. Art is blank.
+// prefabs (tracks 99, 0, 1 and 2; the modules: a jump, a rail, a box, a whoops and a banked turn;
+// events 0 and 1, a rider, an obstacle, a decor, the collectable), the tracker, container and
+// player, the HUD and the sequence rig. Tracks are flat, 100 units long along z; lane x is
+// -8 + 4 * lane. Art is blank.
 using System.Collections.Generic;
 using System.Linq;
 using SWS;
