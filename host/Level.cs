@@ -574,8 +574,8 @@ public static partial class Scenes
 		accident.buttonBad = new PanelAccidentQTE.ButtonSetup { name = "Attendre", prefab = prefab, background = Color.white, onClick = new List<EventDelegate> { new EventDelegate(accident, "OnClickButtonBad") } };
 
 		PanelChooseType choose = Add<PanelChooseType>("PanelChooseType", hud);
-		// The fourth button, shown alone at difficulties 0 to 2 for a rail's or a box's recovery with
-		// the first image, picks as the first one does (the recovery's only choice there).
+		// The fourth button, shown alone at difficulties 0 to 2 for a recovery, picks as the first one
+		// does: clicButton's recovery at those difficulties is set by index 0 alone.
 		choose.buttons = new[] { TexturedButton("Figure1", choose.transform, choose, "clicButton1"), TexturedButton("Figure2", choose.transform, choose, "clicButton2"),
 			TexturedButton("Figure3", choose.transform, choose, "clicButton3"), TexturedButton("Figure4", choose.transform, choose, "clicButton1") };
 		choose.images = new Texture[7];

@@ -177,8 +177,8 @@ public class PanelChooseType : Singleton<PanelChooseType>
 		}
 		else
 		{
-			// For a recovery at difficulty 0..2 only buttons[3] shows; it is not routed through
-			// clicButton1..3, so clicking it sets no trick here.
+			// For a recovery at difficulty 0..2 only buttons[3] shows, with the first image; it picks
+			// as clicButton1 does.
 			switch (Persistant.iDifficulty)
 			{
 			case 0:
