@@ -466,6 +466,15 @@ public static partial class Scenes
 		return button;
 	}
 
+	/// <summary>A side button of the grind and the banked turn, its art a blank placeholder, so the
+	/// report shows which side the challenge asks for.</summary>
+	static UIButton SideButton(string name, Transform parent, MonoBehaviour target, string method)
+	{
+		UIButton button = TexturedButton(name, parent, target, method);
+		button.GetComponent<UITexture>().mainTexture = Blank("Button" + name);
+		return button;
+	}
+
 	static void Hud()
 	{
 		Transform hud = Go("HUD").transform;
@@ -535,15 +544,15 @@ public static partial class Scenes
 		for (int i = 0; i < 6; i++) qte.levels[i] = new PanelQTE.LevelParams { startValue = 0.5f, emptySpeed = 0.1f + 0.02f * i, emptySpeedAcceleration = 0.01f, iButtonCount = 3 + i / 2, iButtonGrab = 2, buttonPercentAdded = 0.25f };
 
 		PanelQTEGrind grind = Add<PanelQTEGrind>("PanelQTEGrind", hud);
-		grind.buttons = new[] { TexturedButton("Gauche", grind.transform, grind, "ClickQTButtonGauche"), TexturedButton("Droite", grind.transform, grind, "ClickQTButtonDroite") };
+		grind.buttons = new[] { SideButton("Gauche", grind.transform, grind, "ClickQTButtonGauche"), SideButton("Droite", grind.transform, grind, "ClickQTButtonDroite") };
 		grind.barPos = Add<UITexture>("BarPos", grind.transform);
 		grind.barNeg = Add<UITexture>("BarNeg", grind.transform);
 		grind.levels = new PanelQTEGrind.LevelParams[6];
 		for (int i = 0; i < 6; i++) grind.levels[i] = new PanelQTEGrind.LevelParams { emptySpeedMin = 0.2f, emptySpeedMax = 0.4f + 0.05f * i, increase = 0.05f };
 
 		PanelQTEVirage virage = Add<PanelQTEVirage>("PanelQTEVirage", hud);
-		virage.buttonleft = TexturedButton("Gauche", virage.transform, virage, "ClickQTButtonGauche");
-		virage.buttonright = TexturedButton("Droite", virage.transform, virage, "ClickQTButtonDroite");
+		virage.buttonleft = SideButton("Gauche", virage.transform, virage, "ClickQTButtonGauche");
+		virage.buttonright = SideButton("Droite", virage.transform, virage, "ClickQTButtonDroite");
 		virage.viragegauche = Go("VirageGauche", virage.transform);
 		virage.viragedroite = Go("VirageDroite", virage.transform);
 		virage.bargauche = Add<UITexture>("BarGauche", virage.transform);
