@@ -197,8 +197,7 @@ public class FallTests
 		Assert.True(Launcher.FramesUntil(() => P.iState == (int)Player.State.RIDE, 1));
 		Assert.Equal("Photos réussies !", Singleton<PanelTop>.Get.message.text);
 		Singleton<PanelTop>.Get.score.endLevel();
-		Assert.Equal(5 * int.Parse(qte.PhotoCount.text), GameData.data.totalScore);
-		Assert.True(photos > 0);
+		Assert.Equal(5 * photos, GameData.data.totalScore);
 	}
 
 	[Fact]

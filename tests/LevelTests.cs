@@ -222,14 +222,23 @@ public class LevelTests
 	public void TheModuleAndQuestionAnnouncementsShowOnlyOnTracksThatHoldThem()
 	{
 		StartLevel(0);
-		StartLevelWithSeed(0, 1);
+		StartLevelWithSeed(0, 8);
 		PanelBottom bottom = Singleton<PanelBottom>.Get;
 		List<string> shown = new List<string>();
+		// A reused track that holds no module or no event keeps no current one.
+		bool stale = false;
 		while (true)
 		{
 			// Each track that begins with a module or a wounded rider announces it, as on a first play.
 			GameData.data.tuto[PanelBottom.MessageName.hudAnnonceModule] = GameData.data.tuto[PanelBottom.MessageName.question] = false;
-			if (!Launcher.FramesUntil(() => bottom.gameObject.activeSelf, 60)) break;
+			bool Shown()
+			{
+				Track current = Level.currentTrack?.GetComponent<Track>();
+				stale |= current?.currentEvent != null && current.eventslots.slots.All(s => s.childCount == 0)
+					|| current?.currentModule != null && current.moduleslots.slots.All(s => s.childCount == 0);
+				return bottom.gameObject.activeSelf;
+			}
+			if (!Launcher.FramesUntil(Shown, 60)) break;
 			Track track = Level.currentTrack.GetComponent<Track>();
 			shown.Add(bottom._texture.mainTexture.name);
 			if (shown.Last() == "Tuto" + PanelBottom.MessageName.hudAnnonceModule) Assert.Contains(track.moduleslots.slots, s => s.childCount > 0);
@@ -243,6 +252,7 @@ public class LevelTests
 		}
 		Assert.Contains("Tuto" + PanelBottom.MessageName.hudAnnonceModule, shown);
 		Assert.Contains("Tuto" + PanelBottom.MessageName.question, shown);
+		Assert.False(stale);
 	}
 
 	[Fact]

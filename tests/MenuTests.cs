@@ -382,22 +382,42 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void TheEndScreenShowsTheBearThenTheNewGearOrTheCoolZone()
+	public void TheEndScreenShowsTheBearThenEachNewGearAndTheGearScreenOrTheCoolZone()
 	{
 		OpenMenu("ScreenEnd");
 		ScreenEnd end = Screen<ScreenEnd>("ScreenEnd");
+		GameData.data.avatar = 0;
 		GearManager.UnlockGear("Gear_Jacket_1");
+		GearManager.UnlockGear("Gear_Ski_1");
 		Run("click ScreenEnd.Clic");
 		Assert.True(end.bear.activeSelf && end.textbear.activeInHierarchy);
 		Assert.False(end.text.activeSelf);
 		Run("click ScreenEnd.Clic");
 		Assert.False(IsOpen("ScreenEnd"));
 		Assert.True(IsOpen("ScreenNewGear"));
+		// Each gear just unlocked in turn, the next one at each close, then the gear screen.
+		ScreenNewGear newGear = Screen<ScreenNewGear>("ScreenNewGear");
+		foreach ((string slot, string gear) in new[] { ("Veste", "Jacket_1"), ("Skis", "Ski_1") })
+		{
+			Assert.Equal("Nouveau matos débloqué !", newGear.title.text);
+			Assert.Equal(slot, newGear.gearType.text);
+			Assert.Equal(GearManager.GetGearData("Gear_" + gear).info, newGear.gearInfo.text);
+			Assert.Equal("icon_Gear_" + gear + "_M", newGear.gearIcon.spriteName);
+			Run("click ScreenNewGear.Close");
+		}
+		Assert.True(IsOpen("ScreenGear"));
+		Assert.False(IsOpen("ScreenNewGear"));
+		Assert.Empty(GearManager.GetNewGearUnlocked());
 
-		GearManager.ClearNewGearUnlocked();
 		end.Open();
 		Run("click ScreenEnd.Clic");
 		Assert.True(IsOpen("ScreenCoolZone"));
+		// With nothing unlocked, the screen shows the next gear and its close leads to the Cool Zone.
+		Singleton<Screens>.Get.screens.ToList().ForEach(s => s.gameObject.SetActive(false));
+		newGear.Open();
+		Assert.Equal("Prochain matos...", newGear.title.text);
+		Run("click ScreenNewGear.Close");
+		Assert.True(IsOpen("ScreenCoolZone") && !IsOpen("ScreenGear") && !IsOpen("ScreenNewGear"));
 	}
 
 	[Fact]

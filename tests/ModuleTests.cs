@@ -156,7 +156,7 @@ public class ModuleTests
 	}
 
 	[Fact]
-	public void ARunUpWithoutPressFallsShortOfTheLandingAndLeavingAnUnspottedModuleCountsItWithItsMessage()
+	public void ARunUpWithoutPressJumpsTooLongAndLeavingAnUnspottedModuleCountsItWithItsMessage()
 	{
 		Module module = StartRunUp(false);
 		Assert.False(module.bandeElan.GetComponent<BandeElan>().isDisplayed);
@@ -362,6 +362,11 @@ public class ModuleTests
 			Assert.Equal(0, P.iResultQTE);
 			Assert.Equal("Parfait !", Singleton<PanelTop>.Get.message.text);
 			Assert.Equal(1f, Time.timeScale);
+			// At the turn's end the win puts back the sequence rig and the module camera.
+			Transform end = module.transform.Find("PathVirages/WP" + (2 * turn - 1));
+			Assert.True(Launcher.FramesUntil(() => P.transform.position.z >= end.position.z, 5));
+			Assert.False(P.sequenceQTE.activeSelf);
+			Assert.True(P.camModule.gameObject.activeSelf);
 		}
 		Assert.True(Launcher.FramesUntil(() => P.currentModule == null, 10));
 		Assert.False(module.additionalPart.gameObject.activeSelf);
