@@ -299,8 +299,9 @@ public static partial class Scenes
 	}
 
 	/// <summary>A rail (type 1): the run-up band with the trick choice, green and orange onto the
-	/// rail, red off it; the grind challenge along the rail, won at its end, then the landing with
-	/// the chosen trick (the recovery) and the exit.</summary>
+	/// rail, red off it; on green first the trick challenge, whose win plays a slide grab; the grind
+	/// challenge along the rail, won at its end, then the landing with the chosen trick (the
+	/// recovery) and the exit.</summary>
 	static GameObject Rail()
 	{
 		Module module = ModuleBase("Module_Rail", "Rail", 1, 1, 56);
@@ -312,13 +313,16 @@ public static partial class Scenes
 		PathManager landing = Path("PathRetablissement", t, new[] { P(48, 1), P(52), P(56) }, (0, "VNTModuleSequenceRetablissement", null), (2, "VNTModuleEnd", true));
 		PathManager grind = Path("PathGrind", t, new[] { P(12, 1), P(48, 1) }, (0, "VNTModuleQTEGrind", null), (1, "VNTModuleQTEGrindWin", null), (1, "VNTModuleTakePath_Retablissement", landing));
 		PathManager red = Path("PathRed", t, new[] { P(12), P(14) }, (1, "VNTModuleCrash", "QTEGrind"));
-		Entry(module, "VNTModuleTakePath_Elan", Elan("PathElan", t, band, 0, grind, grind, red));
+		// The hop onto the rail, where the challenge stops the ride until its win goes on to the grind.
+		PathManager green = Path("PathGreen", t, new[] { P(12), P(12, 1) }, (0, "VNTModuleQTETrick", grind));
+		Entry(module, "VNTModuleTakePath_Elan", Elan("PathElan", t, band, 0, green, grind, red));
 		return Engine.Prefab(module.gameObject);
 	}
 
 	/// <summary>A box (type 2): the run-up band with the trick choice; green and orange hop onto
-	/// the box, whose top starts with the recovery (the chosen trick on a green run-up), red falls
-	/// short of it; then the ride along the top and the exit.</summary>
+	/// the box (on green with the trick challenge, whose win plays a slide grab), whose top starts
+	/// with the recovery (the chosen trick on a green run-up), red falls short of it; then the ride
+	/// along the top and the exit.</summary>
 	static GameObject BoxModule()
 	{
 		Module module = ModuleBase("Module_Box", "Box", 2, 2, 40);
@@ -327,7 +331,7 @@ public static partial class Scenes
 		module.bandeElan = band.gameObject;
 
 		PathManager top = Path("PathRetablissement", t, new[] { P(16, 1.5f), P(34, 1.5f), P(40) }, (0, "VNTModuleSequenceRetablissement", null), (2, "VNTModuleEnd", true));
-		PathManager hop = Path("PathHop", t, new[] { P(12), P(16, 1.5f) }, (1, "VNTModuleTakePath_Retablissement", top));
+		PathManager hop = Path("PathHop", t, new[] { P(12), P(16, 1.5f) }, (0, "VNTModuleQTETrick", top), (1, "VNTModuleTakePath_Retablissement", top));
 		PathManager red = Path("PathRed", t, new[] { P(12), P(14) }, (1, "VNTModuleCrash", "Retablissement"));
 		Entry(module, "VNTModuleTakePath_Elan", Elan("PathElan", t, band, 0, hop, hop, red));
 		return Engine.Prefab(module.gameObject);

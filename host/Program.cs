@@ -297,6 +297,7 @@ public static class Program
 			case UILabel l: return l.text.Length > 0 ? l.text.Replace("\n", " ") : null;
 			case UISprite sprite: return sprite.spriteName.Length > 0 || fill.Length > 0 ? ("sprite " + sprite.spriteName + fill).Trim() : null;
 			case UITexture t: return t.mainTexture != null || fill.Length > 0 ? ((t.mainTexture != null ? "picture " + (t.mainTexture.name.Length > 0 ? t.mainTexture.name : t.mainTexture.width + "x" + t.mainTexture.height) : "") + fill).Trim() : null;
+			case GUITexture g: return g.texture != null ? "picture " + g.texture.name : null;
 			default: return null;
 		}
 	}

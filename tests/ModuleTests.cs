@@ -50,12 +50,39 @@ public class ModuleTests
 		return module.transform.Find(band).GetComponentsInChildren<BoxCollider>().Where(b => b.tag == tag).ElementAt(which).bounds.center.z;
 	}
 
-	/// <summary>Waits until the player is over the green of the band, then presses as given.</summary>
-	static void PressOnGreen(Module module, string command, string band = "BandeElan")
+	/// <summary>Waits until the player is over the green (or the first zone of that tag) of the
+	/// band, then presses as given.</summary>
+	static void PressOn(Module module, string command, string band = "BandeElan", string tag = "BandeVerte")
 	{
-		float green = Band(module, "BandeVerte", 0, band);
-		Assert.True(Launcher.FramesUntil(() => P.transform.position.z >= green, 15));
+		float zone = Band(module, tag, 0, band);
+		Assert.True(Launcher.FramesUntil(() => P.transform.position.z >= zone, 15));
 		Program.Run(command);
+	}
+
+	/// <summary>Wins the trick challenge on its timed buttons, which starts the sequence of the win.</summary>
+	static void WinTrickChallenge()
+	{
+		PanelQTE qte = Singleton<PanelQTE>.Get;
+		Assert.True(Launcher.FramesUntil(() => qte.gameObject.activeSelf, 5));
+		Assert.Equal((int)Player.State.QTE_TRICK_VALIDATION, P.iState);
+		while (qte.gameObject.activeSelf)
+		{
+			UIButton timed = qte.buttons.Single(b => b.gameObject.activeSelf && b.GetComponent<UITexture>().mainTexture == qte.images[7]);
+			Program.Run("click PanelQTE.ClickQTButton " + timed.name);
+			Launcher.Frames(0.6f);
+		}
+		Assert.True(P.isInSequence);
+	}
+
+	/// <summary>Wins the trick challenge of a rail or a box: a slide grab of the module's list plays,
+	/// then the ride goes on with 50 points.</summary>
+	static void WinSlideGrab(string prop, params SequenceType[] slides)
+	{
+		WinTrickChallenge();
+		Assert.Contains(Singleton<SceneManager>.Get.sceneSequence.GetComponent<SceneSequence>().refType, slides);
+		Assert.True(Shown(prop));
+		Assert.True(Launcher.FramesUntil(() => !P.isInSequence, 6));
+		Assert.Equal("Bonne réception !", Singleton<PanelTop>.Get.message.text);
 	}
 
 	static int Score()
@@ -109,16 +136,7 @@ public class ModuleTests
 		Assert.Equal(SequenceType.Droit, P.refFigureType);
 		Assert.Equal("Parfait !", Singleton<PanelTop>.Get.message.text);
 
-		PanelQTE qte = Singleton<PanelQTE>.Get;
-		Assert.True(Launcher.FramesUntil(() => qte.gameObject.activeSelf, 5));
-		Assert.Equal((int)Player.State.QTE_TRICK_VALIDATION, P.iState);
-		while (qte.gameObject.activeSelf)
-		{
-			UIButton timed = qte.buttons.Single(b => b.gameObject.activeSelf && b.GetComponent<UITexture>().mainTexture == qte.images[7]);
-			Program.Run("click PanelQTE.ClickQTButton " + timed.name);
-			Launcher.Frames(0.6f);
-		}
-		Assert.True(P.isInSequence);
+		WinTrickChallenge();
 		Assert.True(Launcher.FramesUntil(() => P.iState == (int)Player.State.RIDE, 6));
 		Assert.Contains(24, Persistant.arrTrickDone);
 		Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "Album", "Trick_24")));
@@ -200,36 +218,40 @@ public class ModuleTests
 	}
 
 	[Fact]
-	public void TheTrickChallengeIsLostOnANormalButtonAndFalls()
+	public void TheTrickChallengeOfAJumpOrARailIsLostOnANormalButtonAndFalls()
 	{
-		Module module = StartRunUp();
-		Assert.True(Launcher.FramesUntil(() => P.transform.position.z >= Band(module, "BandeVerte"), 15));
-		Program.Run("click PanelChooseType.clicButton2");
-		PanelQTE qte = Singleton<PanelQTE>.Get;
-		Assert.True(Launcher.FramesUntil(() => qte.gameObject.activeSelf, 5));
-		LevelManager.instance.iTotalSecurity = 100;
-		UIButton normal = qte.buttons.FirstOrDefault(b => b.gameObject.activeSelf && b.GetComponent<UITexture>().mainTexture == qte.images[6]);
-		Assert.NotNull(normal);
-		Program.Run("click PanelQTE.ClickQTButton " + normal.name);
-		Launcher.Frames(0.6f);
-		Assert.Null(P.currentModule);
-		Assert.Contains(7, Persistant.arrFailMessage);
-		Assert.Equal((int)Player.State.CHUTE, P.iState);
+		foreach ((int difficulty, int type) in new[] { (0, C.MODULE_TYPE_JUMP), (2, C.MODULE_TYPE_RAIL) })
+		{
+			Module module = StartRunUp(true, difficulty, type);
+			PressOn(module, "click PanelChooseType.clicButton1");
+			PanelQTE qte = Singleton<PanelQTE>.Get;
+			Assert.True(Launcher.FramesUntil(() => qte.gameObject.activeSelf, 5));
+			LevelManager.instance.iTotalSecurity = 100;
+			UIButton normal = qte.buttons.FirstOrDefault(b => b.gameObject.activeSelf && b.GetComponent<UITexture>().mainTexture == qte.images[6]);
+			Assert.NotNull(normal);
+			Program.Run("click PanelQTE.ClickQTButton " + normal.name);
+			Launcher.Frames(0.6f);
+			Assert.Null(P.currentModule);
+			Assert.Contains(7, Persistant.arrFailMessage);
+			Assert.Equal("Figure ratée !", Singleton<PanelTop>.Get.message.text);
+			Assert.Equal((int)Player.State.CHUTE, P.iState);
+		}
 	}
 
 	// ---- the rail, the box, the whoops and the banked turn of level 2 (and the box of level 3) ----
 
 	[Fact]
-	public void TheRailsRunUpChoosesTheRecoveryItsGrindIsHeldToTheRailsEndAndTheLandingScoresThirty()
+	public void TheRailsGreenRunUpWinsASlideGrabThenItsGrindIsHeldToTheRailsEndAndTheLandingScoresThirty()
 	{
 		Module module = StartRunUp(true, 2, C.MODULE_TYPE_RAIL);
 		Assert.Equal("Rail", module.strName);
 		PanelChooseType choose = Singleton<PanelChooseType>.Get;
 		Assert.True(choose.gameObject.activeSelf && !choose.isJump);
 		Assert.Equal(new[] { false, false, false, true }, choose.buttons.Select(b => b.gameObject.activeSelf));
-		PressOnGreen(module, "click PanelChooseType.clicButton1");
+		PressOn(module, "click PanelChooseType.clicButton1");
 		Assert.Equal(SequenceType.Retablissement, P.refFigureType);
 		Assert.Equal("Parfait !", Singleton<PanelTop>.Get.message.text);
+		WinSlideGrab("PropRail", SequenceType.Slide50, SequenceType.Slide50Nose, SequenceType.Slide50Tail);
 
 		PanelQTEGrind grind = Singleton<PanelQTEGrind>.Get;
 		Assert.True(Launcher.FramesUntil(() => grind.gameObject.activeSelf, 5));
@@ -251,14 +273,15 @@ public class ModuleTests
 		Assert.True(Launcher.FramesUntil(() => P.currentModule == null, 10));
 		Assert.Equal((int)Player.State.RIDE, P.iState);
 		Assert.False(Directory.Exists(Path.Combine(Application.persistentDataPath, "Album")) && Directory.GetFiles(Path.Combine(Application.persistentDataPath, "Album"), "Trick_*").Any());
-		Assert.Equal(25 + 10 + 30, Score());
+		Assert.Equal(25 + 10 + 50 + 30, Score());
 	}
 
 	[Fact]
-	public void AnUnheldGrindFallsOffTheRail()
+	public void AnOrangeRunUpGoesOnToTheGrindWhichUnheldFallsOffTheRail()
 	{
 		Module module = StartRunUp(true, 2, C.MODULE_TYPE_RAIL);
-		PressOnGreen(module, "click PanelChooseType.clicButton1");
+		PressOn(module, "click PanelChooseType.clicButton1", tag: "BandeOrange");
+		Assert.Equal(2, P.iResultQTE);
 		LevelManager.instance.iTotalSecurity = 100;
 		Assert.True(Launcher.FramesUntil(() => Singleton<PanelQTEGrind>.Get.gameObject.activeSelf, 5));
 		Assert.True(Launcher.FramesUntil(() => P.currentModule == null, 10));
@@ -270,23 +293,25 @@ public class ModuleTests
 	}
 
 	[Fact]
-	public void TheBoxsRecoveryPlaysTheChosenTrickWithItsPhotoAndLandsForThirtyPoints()
+	public void TheBoxsGreenRunUpWinsASlideGrabThenItsRecoveryPlaysTheChosenTrickWithItsPhoto()
 	{
 		Module module = StartRunUp(true, 3, C.MODULE_TYPE_BOX);
 		Assert.Equal("Box", module.strName);
 		PanelChooseType choose = Singleton<PanelChooseType>.Get;
 		Assert.Equal(new[] { true, true, true, false }, choose.buttons.Select(b => b.gameObject.activeSelf));
-		PressOnGreen(module, "click PanelChooseType.clicButton2");
+		PressOn(module, "click PanelChooseType.clicButton2");
 		Assert.Equal(SequenceType.Rotation_360, P.refFigureType);
 		Assert.Equal(0, P.iResultQTE);
-		Assert.True(Launcher.FramesUntil(() => P.isInSequence && P.iModulePart == 6, 5));
-		Assert.Equal(SequenceType.Rotation_360, Singleton<SceneManager>.Get.sceneSequence.GetComponent<SceneSequence>().refType);
-		Assert.True(Launcher.FramesUntil(() => !P.isInSequence && Singleton<PanelTop>.Get.message.text == "Bonne réception !", 6));
-		Assert.Contains(3, Persistant.arrTrickDone);
+		WinSlideGrab("PropBox", SequenceType.Slide50, SequenceType.Slide50Nose, SequenceType.Slide50Tail, SequenceType.Slide);
+		SceneSequence sequence = Singleton<SceneManager>.Get.sceneSequence.GetComponent<SceneSequence>();
+		Assert.True(Launcher.FramesUntil(() => P.isInSequence && sequence.refType == SequenceType.Rotation_360, 5));
+		Assert.True(Launcher.FramesUntil(() => Persistant.arrTrickDone.Contains(3), 6));
 		Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "Album", "Trick_3")));
+		Assert.False(P.isInSequence);
+		Assert.Equal("Bonne réception !", Singleton<PanelTop>.Get.message.text);
 		Assert.True(Launcher.FramesUntil(() => P.currentModule == null, 10));
 		Assert.Equal((int)Player.State.RIDE, P.iState);
-		Assert.Equal(25 + 10 + 30, Score());
+		Assert.Equal(25 + 10 + 50 + 30, Score());
 	}
 
 	[Fact]
@@ -314,7 +339,7 @@ public class ModuleTests
 			Assert.False(Singleton<PanelChooseType>.Get.gameObject.activeSelf);
 			Assert.NotNull(Singleton<PanelButtons>.Get.GetButton("Lower"));
 			Assert.Equal((1f + 0.25f * bump) * LevelManager.instance.fSpeedMod, P.mySplineMove.speed, 3);
-			PressOnGreen(module, "click HudActions.PlayerLower", "BandeElan" + bump);
+			PressOn(module, "click HudActions.PlayerLower", "BandeElan" + bump);
 			Assert.Equal(0, P.iResultQTE);
 			Assert.Equal("Parfait !", Singleton<PanelTop>.Get.message.text);
 		}
@@ -329,7 +354,7 @@ public class ModuleTests
 	public void AWhoopsBumpWithoutPressLosesControlAndFalls()
 	{
 		Module module = StartRunUp(true, 2, C.MODULE_TYPE_WHOOPS);
-		PressOnGreen(module, "click HudActions.PlayerLower", "BandeElan0");
+		PressOn(module, "click HudActions.PlayerLower", "BandeElan0");
 		LevelManager.instance.iTotalSecurity = 100;
 		Assert.True(Launcher.FramesUntil(() => P.currentModule == null, 20));
 		Assert.Contains(0, Persistant.arrFailMessage);
