@@ -575,7 +575,6 @@ public static partial class Scenes
 		for (int i = 0; i < 6; i++) photo.levels[i] = new PanelPhotoQTE.LevelParams { emptySpeed = 0.1f + 0.02f * i, emptySpeedAcceleration = 0.01f, iButtonCount = 3 + i / 2, buttonPercentAdded = new[] { 0.2f, 0.15f, 0.1f, 0f, -0.1f, -0.2f, -0.3f, -0.4f } };
 
 		PanelFallQTE fallQte = Add<PanelFallQTE>("PanelFallQTE", hud);
-		fallQte.bonusTime = 0.2f;
 		fallQte.gameObject.AddComponent<UIPanel>();
 		fallQte.barFill = Add<UITexture>("BarFill", fallQte.transform);
 

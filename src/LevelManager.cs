@@ -341,6 +341,8 @@ public class LevelManager : MonoBehaviour
 		// The content of the segment being left is returned to the pool before currentTrack moves
 		// on. The remove methods read currentTrack, so this order matters.
 		clearRidersForTrack();
+		// A rider sent at a player who left a module almost stopped goes with its track.
+		Player.instance.isDeadByQuittingModule = false;
 		removeModule();
 		removeEvent();
 		removeObstacle();
@@ -737,7 +739,7 @@ public class LevelManager : MonoBehaviour
 	{
 		for (int a = 0; a < instance.arrLevelRiders.Count; a++)
 		{
-			if (instance.arrLevelRiders[a].activeSelf && instance.arrLevelRiders[a].GetComponent<TrackerRider>().myRider.currentTrack == currentTrack)
+			if (instance.arrLevelRiders[a].activeSelf && instance.arrLevelRiders[a].GetComponent<TrackerRider>().myRider.currentTrack == currentTrack.GetComponent<Track>())
 			{
 				instance.arrLevelRiders[a].GetComponent<TrackerRider>().myRider.DestroyRider();
 			}

@@ -43,6 +43,8 @@ public class PanelAccidentQTE : Singleton<PanelAccidentQTE>
 	public     void Show()
 	{
 		GetComponent<UIPanel>().enabled = true;
+		_barTween.Kill(false);
+		RemoveButtons();
 		CreateButtons();
 		InitBar();
 	}

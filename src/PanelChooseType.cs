@@ -213,9 +213,8 @@ public class PanelChooseType : Singleton<PanelChooseType>
 				buttons[1].gameObject.SetActive(true);
 				buttons[1].GetComponent<UITexture>().mainTexture = images[0];
 				buttons[2].gameObject.SetActive(true);
-				// Shows images[3] while the matching click always sets BackFlip, unlike
-				// difficulties 4 and 5 where images[3] goes with FrontFlip.
-				buttons[2].GetComponent<UITexture>().mainTexture = images[3];
+				// The matching click always sets BackFlip, whose picture is images[6].
+				buttons[2].GetComponent<UITexture>().mainTexture = images[6];
 				break;
 				
 			case 4:

@@ -52,9 +52,9 @@ public class PanelFallQTE : Singleton<PanelFallQTE>
 	public void OnClickButton()
 	{
 		_barTween.Kill();
-		// Adds bonusTime directly to fillAmount; with 2.0 the target is above 1, and
-		// CheckBarProgress relies on the fill ending at exactly 1.0.
-		float target = barFill.fillAmount + bonusTime;
+		// The bonus equals bonusTime seconds of drain; with _emptyTime 10 and bonusTime 2, that is
+		// +0.2. The fill stops at 1.0, which CheckBarProgress takes as the win.
+		float target = barFill.fillAmount + ((1f / _emptyTime) * bonusTime);
 		// The drain is killed and replaced; when the refill finishes, CheckBarProgress restarts
 		// the drain or ends the sequence.
 		_barTween = DOTween.To(() => barFill.fillAmount, x => barFill.fillAmount = x, target, 0.125f).OnComplete(CheckBarProgress);

@@ -180,7 +180,6 @@ public class PanelQTE : Singleton<PanelQTE>
     switch (Array.IndexOf(images, button.GetComponent<UITexture>().mainTexture))
     {
       // Any other texture index adds fill only if that index is at most the current difficulty.
-      // iDifficultyQTE keeps the last such index for case 7.
       default:
         // Les boutons autorisés ont une case spéciale
         iDifficultyQTE = Array.IndexOf(images, button.GetComponent<UITexture>().mainTexture);
@@ -197,9 +196,7 @@ public class PanelQTE : Singleton<PanelQTE>
         newFillAmount = 0f;
         break;
       case 7: // Bouton chronométré
-        // Uses the buttonPercentAdded of iDifficultyQTE, the level remembered from an earlier
-        // default-case press, not the current difficulty.
-        newFillAmount = barFill.fillAmount + levels[iDifficultyQTE].buttonPercentAdded;
+        newFillAmount = barFill.fillAmount + levels[Persistant.iDifficulty].buttonPercentAdded;
         break;
     }
 
@@ -228,7 +225,7 @@ public class PanelQTE : Singleton<PanelQTE>
       {
         case 0:
             // Figure qte
-            if (iButtonPressed <= iButtonGrab)
+            if (canHazGrab && iButtonPressed <= iButtonGrab)
             {
               switch (Player.instance.refFigureType)
               {

@@ -86,8 +86,8 @@ public class PanelTop : Singleton<PanelTop>
     }
     
     /// <summary>
-    /// Non-permanent messages queue while one is visible and play in order after each pulse ends; a
-    /// permanent one replaces the text directly.
+    /// Non-permanent messages queue while one is visible and play in order after each pulse ends, or
+    /// once a permanent one is hidden; a permanent one replaces the text directly.
     /// </summary>
     public void ShowMessage(string text, bool permanent, float _size = 1.3f)
     {
@@ -116,6 +116,8 @@ public class PanelTop : Singleton<PanelTop>
     public void HideMessage()
     {
         message.gameObject.SetActive(false);
+        // No pulse is left to end, so the queue moves on here.
+        if (!tweener.IsActive()) OnMessageShown();
     }
     
     public void OnMessageShown()

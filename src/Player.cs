@@ -1538,7 +1538,7 @@ public class Player : MonoBehaviour {
 			
 			iState = (int)State.RIDE;
 			
-            Singleton<PanelQTE>.Get.Hide();
+            Singleton<PanelPhotoQTE>.Get.Hide();
 		}
     }
 
@@ -1627,10 +1627,16 @@ public class Player : MonoBehaviour {
 
     /// <summary>
     /// Plays the rescue sequence for the reported event. It reads currentEvent.rider before the
-    /// event is cleared.
+    /// event is cleared; if the player has left the event's trigger since, the ride goes on.
     /// </summary>
     public void alertImpact()
     {
+        if(currentEvent == null)
+        {
+            OnSequenceSecoursEnd();
+            return;
+        }
+
         Singleton<PanelTop>.Get.Hide();
         
 		var sceneSequence = Singleton<SceneManager>.Get.sceneSequence.GetComponent<SceneSequence>();
@@ -1816,6 +1822,7 @@ public class Player : MonoBehaviour {
         if(isDeadByQuittingModule)
         {
             isDeadByStop = true;
+            isDeadByQuittingModule = false;
         }
         else if((isInState((int)State.STATIONING)) && Tracker.instance.isStopped() && (_name == "Rider"))
         {
@@ -1900,6 +1907,7 @@ public class Player : MonoBehaviour {
                             else if(isDeadByPhoto)
                             {
                                 Persistant.AddFailMessage(11);
+                                isDeadByPhoto = false;
                             }
                             else
                             {

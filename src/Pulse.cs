@@ -11,7 +11,7 @@ public class Pulse : MonoBehaviour {
 
 	/// <summary>
 	/// Grows toward (1.28, 2, 2) over 0.5 s, then back, with no end; the tween is built only once,
-	/// here.
+	/// here, rewound while the object is inactive and killed with it.
 	/// </summary>
 	void Awake()
 	{
@@ -20,7 +20,17 @@ public class Pulse : MonoBehaviour {
 		tween = gameObject.transform.DOScale(vec3, 0.5f).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.InOutQuad);
 	}
 
+	void OnEnable()
+	{
+		this.tween.Play ();
+	}
+
 	void OnDisable()
+	{
+		this.tween.Rewind ();
+	}
+
+	void OnDestroy()
 	{
 		this.tween.Kill ();
 	}

@@ -163,6 +163,7 @@ public class SceneSequence : MonoBehaviour
         avatar2.transform.localEulerAngles = new Vector3(0.7164001f, 118.4095f, -7.71228f);
         avatar2.transform.localScale = new Vector3(0.5855825f, 0.5855825f, 0.5855825f);
 
+        SetObjectsActive(sequenceDroit, false);
         SetObjectsActive(sequenceFrontFlip, false);
         SetObjectsActive(sequenceBackFlip, false);
         SetObjectsActive(sequenceRotation180, false);
@@ -508,11 +509,11 @@ public class SceneSequence : MonoBehaviour
             NGUITools.DestroyChildren(_sequence.objects[0]);
         }
 
-        // An empty object is created so obj is never null; if a prefab is given this empty object
-        // is left behind in the scene.
+        // An empty object is created so obj is never null; a prefab's copy takes its place.
         GameObject obj = new GameObject();
         if (prefab != null)
         {
+            Destroy(obj);
             obj = (GameObject)Instantiate(prefab);
             obj.transform.parent = _sequence.objects[0];
             obj.transform.localPosition = Vector3.zero;
@@ -713,6 +714,7 @@ public class SceneSequence : MonoBehaviour
         GameObject obj = new GameObject();
         if (prefab != null)
         {
+            Destroy(obj);
             obj = (GameObject)Instantiate(prefab);
             obj.transform.parent = _sequence.objects[0];
             obj.transform.localPosition = Vector3.zero;

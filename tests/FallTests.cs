@@ -37,6 +37,10 @@ public class FallTests
 		Assert.False(sequence.gameObject.activeSelf);
 		Assert.Equal("Relève-toi vite !", Singleton<PanelTop>.Get.message.text);
 		Assert.NotNull(Singleton<PanelButtons>.Get.GetButton("GetUp"));
+		// Each tap refills the bar by a step.
+		Program.Run("click HudActions.PlayerGetUp");
+		Launcher.Frames(0.2f);
+		Assert.True(qte.GetComponent<UIPanel>().enabled);
 		for (int i = 0; i < 4 && qte.GetComponent<UIPanel>().enabled; i++)
 		{
 			Program.Run("click HudActions.PlayerGetUp");
@@ -152,6 +156,14 @@ public class FallTests
 		Assert.True(Launcher.FramesUntil(() => P.iState == (int)Player.State.RIDE, 5));
 		Singleton<PanelTop>.Get.score.endLevel();
 		Assert.Equal(25, GameData.data.totalScore);
+
+		// Leaving the event before the rescue plays lets the ride go on.
+		ToEvent(0);
+		Program.Run("click HudActions.StopSlide");
+		Launcher.Frames(1f);
+		Program.Run("click HudActions.Alert");
+		Program.Run("leave TriggerEvent");
+		Assert.True(Launcher.FramesUntil(() => P.iState == (int)Player.State.RIDE, 2));
 	}
 
 	[Fact]

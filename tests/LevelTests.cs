@@ -68,7 +68,13 @@ public class LevelTests
 		List<GameObject> tracks = new List<GameObject>();
 		for (int i = 0; i < 60 / Engine.FrameTime && LevelManager.instance != null; i++)
 		{
-			if (tracks.LastOrDefault() != Level.currentTrack) tracks.Add(Level.currentTrack);
+			if (tracks.LastOrDefault() != Level.currentTrack)
+			{
+				// The riders of the track left went back to the pool, though the pool may lay that track
+				// again ahead: each rider stands on its own track.
+				Assert.DoesNotContain(Level.arrLevelRiders, r => r.activeSelf && r.transform.position.z < r.GetComponent<TrackerRider>().myRider.currentTrack.bottom.position.z - 1);
+				tracks.Add(Level.currentTrack);
+			}
 			if (Level.isAtEnd) break;
 			Program.Frame();
 		}

@@ -40,6 +40,14 @@ public class MenuTests
 		Assert.Equal("ScreenTitle", AScreen.currentScreen);
 		Assert.True(IsOpen("ScreenTitle"));
 		Assert.False(IsOpen("ScreenLevels"));
+
+		// The play button pulses again when the title comes back.
+		Transform play = Screen<AScreen>("ScreenTitle").transform.Find("Play");
+		Run("click ScreenTitle.Close");
+		Run("click ScreenTitle.Open");
+		Vector3 scale = play.localScale;
+		Launcher.Frames(0.25f);
+		Assert.NotEqual(scale, play.localScale);
 	}
 
 	[Fact]

@@ -277,6 +277,29 @@ public class ModuleTests
 	}
 
 	[Fact]
+	public void LeavingAModuleFromItsStopClassesACrashOnALaterTrackAsNoStop()
+	{
+		Module module = RideToModule();
+		module.removeRiders();
+		Program.Run("trigger TriggerModule");
+		Program.Run("click HudActions.StopSlideAtModuleEntry");
+		Launcher.Frames(1f);
+		Program.Run("click HudActions.QuitModuleLeft");
+		Assert.Null(P.currentModule);
+		Assert.Equal((int)Player.State.RIDE, P.iState);
+		// The rider that may be sent at the player, left almost stopped, goes back to the pool.
+		foreach (Rider rider in LevelManager.instance.arrLevelRiders.Select(r => r.GetComponent<TrackerRider>().myRider).Where(r => r.screwObstales)) rider.DestroyRider();
+		GameObject track = LevelManager.instance.currentTrack;
+		LevelManager.instance.iTotalSecurity = 100;
+		Assert.True(Launcher.FramesUntil(() => LevelManager.instance.currentTrack != track && LevelManager.instance.arrLevelObstacles.Any(o => o.activeInHierarchy), 60));
+		Container.instance.iLane = LevelManager.instance.arrLevelObstacles.First(o => o.activeInHierarchy).GetComponent<Obstacle>().iLane;
+		Container.instance.resetPosition(false);
+		Program.Run("trigger Obstacle");
+		Assert.Equal((int)Player.State.CHUTE, P.iState);
+		Assert.Equal(SequenceType.Fall, Singleton<SceneManager>.Get.sceneSequence.GetComponent<SceneSequence>().refType);
+	}
+
+	[Fact]
 	public void AnOrangeRunUpGoesOnToTheGrindWhichUnheldFallsOffTheRail()
 	{
 		Module module = StartRunUp(true, 2, C.MODULE_TYPE_RAIL);
@@ -290,6 +313,17 @@ public class ModuleTests
 		Assert.Equal(SequenceType.FallSlide50, Singleton<SceneManager>.Get.sceneSequence.GetComponent<SceneSequence>().refType);
 		Assert.True(Shown("PropRail"));
 		Assert.True(Launcher.FramesUntil(() => P.iState == (int)Player.State.CHUTE && !P.isInSequence, 8));
+		// The message left waiting behind the fall's goes with it and shows no later.
+		UILabel message = Singleton<PanelTop>.Get.message;
+		UIPanel getUp = Singleton<PanelFallQTE>.Get.GetComponent<UIPanel>();
+		Assert.True(Launcher.FramesUntil(() => getUp.enabled, 2));
+		while (getUp.enabled)
+		{
+			Program.Run("click HudActions.PlayerGetUp");
+			Launcher.Frames(0.2f);
+		}
+		Assert.Equal("Accident évité", message.text);
+		Assert.True(Launcher.FramesUntil(() => !message.gameObject.activeSelf, 3));
 	}
 
 	[Fact]
@@ -299,6 +333,10 @@ public class ModuleTests
 		Assert.Equal("Box", module.strName);
 		PanelChooseType choose = Singleton<PanelChooseType>.Get;
 		Assert.Equal(new[] { true, true, true, false }, choose.buttons.Select(b => b.gameObject.activeSelf));
+		// The third button picks the back flip and shows its picture, as on the jump.
+		Assert.Same(choose.images[6], choose.buttons[2].GetComponent<UITexture>().mainTexture);
+		// The timed button fills by the step of the level played.
+		Singleton<PanelQTE>.Get.levels[0].buttonPercentAdded = 0f;
 		PressOn(module, "click PanelChooseType.clicButton2");
 		Assert.Equal(SequenceType.Rotation_360, P.refFigureType);
 		Assert.Equal(0, P.iResultQTE);

@@ -64,7 +64,7 @@ namespace DG.Tweening
 		internal LoopType loopType;
 		internal Ease ease = Ease.OutQuad;
 		internal TweenCallback onComplete;
-		internal bool ignoreTimeScale, started, completed, killed;
+		internal bool ignoreTimeScale, started, completed, killed, paused;
 
 		internal virtual void Startup() { }
 		internal abstract void Apply(float f);
@@ -93,7 +93,7 @@ namespace DG.Tweening
 					running.Remove(t);
 					continue;
 				}
-				t.Goto(t.position + (t.ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime));
+				if (!t.paused) t.Goto(t.position + (t.ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime));
 			}
 		}
 
@@ -279,7 +279,16 @@ namespace DG.Tweening
 			Tween.Stop(t);
 		}
 
-		public static T Play<T>(this T t) where T : Tween { return t; }
+		public static T Play<T>(this T t) where T : Tween { t.paused = false; return t; }
+
+		/// <summary>Sends the tween back to its start and pauses it there, until Play.</summary>
+		public static void Rewind(this Tween t)
+		{
+			t.Goto(0);
+			t.paused = true;
+		}
+
+		public static bool IsActive(this Tween t) { return t != null && !t.killed; }
 	}
 
 	public static class TweenSettingsExtensions
