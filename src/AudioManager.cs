@@ -72,6 +72,8 @@ public class AudioManager : MonoBehaviour
 
         // Stops any running cross-fade so it cannot keep changing the volume set below.
         killTweens();
+        // The fade source stops too, so the old track it was fading out is not left playing.
+        sourceMusicFade.Stop();
         currentMusic = _id;
 
         sourceMusic.time = 0;
@@ -103,8 +105,9 @@ public class AudioManager : MonoBehaviour
 		sourceMusicFade.Play();
 
 		sourceMusic.clip = musics[_id];
-		// The new track starts at the old track's position rather than at zero.
+		// The new track starts silent, at the old track's position rather than at zero.
 		sourceMusic.time = sourceMusicFade.time;
+		sourceMusic.volume = 0;
 		sourceMusic.Play();
 
         // Both fades are linear and take the same time; for example with _time 0.5 and _volume

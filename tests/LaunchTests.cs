@@ -108,6 +108,12 @@ public class LaunchTests
 		Assert.Same(audio.musics[2], audio.sourceMusicFade.clip);
 		Assert.Equal(0.5f, audio.sourceMusic.volume, 3);
 		Assert.Equal(0f, audio.sourceMusicFade.volume, 3);
+		// At the same volume the new track still fades in; a new track cuts the old one off.
+		audio.crossFadeMusic(1, 0.5f, 0.5f);
+		Launcher.Frames(0.1f);
+		Assert.Equal(0.1f, audio.sourceMusic.volume, 2);
+		audio.playMusic(2);
+		Assert.False(audio.sourceMusicFade.isPlaying);
 
 		audio.ToggleMusic();
 		Launcher.Launch();
