@@ -138,6 +138,7 @@ public class FacebookManager: MonoBehaviour
     /// </summary>
     public void LoginPlayer (bool mustSendPictureAfterLogin = true)
     {
+        _mustSendPictureAfterLoggedIn = mustSendPictureAfterLogin;
         if (!CheckConnection(_connectionCheckUrl)) {
             
             addDebugText("Pas de connexion au net !");
@@ -163,7 +164,9 @@ public class FacebookManager: MonoBehaviour
         } else {
             Debug.Log("Le joueur est déjà connecté à facebook !");
             addDebugText("Le joueur est déjà connecté à facebook !");
-            CheckIfCanSendPicture();
+            if (_mustSendPictureAfterLoggedIn) {
+                CheckIfCanSendPicture();
+            }
         }
     }
 
@@ -173,6 +176,9 @@ public class FacebookManager: MonoBehaviour
 
             addDebugText("LoginPlayerCallback error:");
             addDebugText(result.Error);
+            if (_mustSendPictureAfterLoggedIn) {
+                SendSharePictureCallback(false, result.Error);
+            }
 
         } else {
             addDebugText("Player login Ok");
@@ -201,7 +207,9 @@ public class FacebookManager: MonoBehaviour
                     }
                 } else {
                     addDebugText("connexion FBok, dans l'éditeur !");
-                    SendSharePictureCallback(false, "On est dans l'éditeur, 'peut pas faire la suite");
+                    if (_mustSendPictureAfterLoggedIn) {
+                        SendSharePictureCallback(false, "On est dans l'éditeur, 'peut pas faire la suite");
+                    }
                 }
             } catch(Exception e1) {
                 Debug.Log("Login error: " + e1.Message);
@@ -375,6 +383,9 @@ public class FacebookManager: MonoBehaviour
             }
         }catch(Exception ex) {
             Debug.Log("error on api call, message: " + ex.Message + ", stackstrace: " + ex.StackTrace);
+            if (_mustSendPictureAfterLoggedIn) {
+                SendSharePictureCallback(false, "Failed to check player permissions");
+            }
         }
     }
    
@@ -403,9 +414,8 @@ public class FacebookManager: MonoBehaviour
             HttpWebRequest testReq = (HttpWebRequest) HttpWebRequest.Create(URL);
             testReq.Timeout = 500;    
             testReq.Credentials = CredentialCache.DefaultNetworkCredentials;
-            HttpWebResponse resp = (HttpWebResponse) testReq.GetResponse();
-
-            return ((int)resp.StatusCode == 200);
+            using (HttpWebResponse resp = (HttpWebResponse) testReq.GetResponse())
+                return ((int)resp.StatusCode == 200);
         }
         catch
         {
@@ -437,6 +447,7 @@ public class FacebookManager: MonoBehaviour
         snap.Apply();
         
         byte[] screenshot = snap.EncodeToPNG();
+        Destroy(snap);
 
         SharePicture(screenshot, "titre du post", "lien du post", "description du post", TestFonctionCallback);
     }
@@ -459,6 +470,7 @@ public class FacebookManager: MonoBehaviour
         } else {
             SharePictureToFacebook(screenshot_name, title, link_text, description);
         }
+        www.Dispose();
     }
 
     void SharePictureToFacebook(string fileName, string title, string link_text, string description)

@@ -118,6 +118,13 @@ public class ServicesTests
 		string uploaded = Array.Find(after, f => Array.IndexOf(before, f) < 0);
 		Assert.StartsWith("100000000000001_", Path.GetFileName(uploaded));
 		Assert.Equal(File.ReadAllBytes(Path.Combine(Application.persistentDataPath, "Album", "Trick_4")), File.ReadAllBytes(uploaded));
+
+		// A plain login, logged in or not, shares nothing again.
+		FacebookManager._instance.LoginPlayer(false);
+		FacebookManager._instance.LogoutPlayer();
+		FacebookManager._instance.LoginPlayer(false);
+		Assert.True(FB.IsLoggedIn);
+		Assert.False(Wait.Until(() => Directory.GetFiles(Path.Combine(Server.Folder, "screenshots")).Length > after.Length, 1));
 		FacebookManager._instance.LogoutPlayer();
 	}
 

@@ -43,6 +43,8 @@ namespace UnityEngine
 		public string text { get; private set; }
 		public string error { get; private set; }
 		public bool isDone { get { return task.IsCompleted; } }
+		/// <summary>The reply is read in full when it arrives, so nothing is left to release.</summary>
+		public void Dispose() { }
 
 		public WWW(string url, WWWForm form)
 		{
