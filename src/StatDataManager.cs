@@ -211,7 +211,7 @@ public class StatDataManager : MonoBehaviour {
 		{
 			if(theStat.GetFloatValue() != 0f){
 				strJson += 
-				"\"" + theStat.GetDataIdentifier() + "\":" + theStat.GetFloatValue() + ", ";
+				"\"" + theStat.GetDataIdentifier() + "\":" + theStat.GetFloatValue().ToString(System.Globalization.CultureInfo.InvariantCulture) + ", ";
 			}else{
 				strJson += 
 				"\"" + theStat.GetDataIdentifier() + "\":" + theStat.GetIntValue() + ", ";
@@ -446,6 +446,7 @@ public class StatDataManager : MonoBehaviour {
 					statusOk = true;
 				else
 					statusOk = false;
+				response.Close();
 			}
 			catch
 			{

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
@@ -42,8 +43,11 @@ public class ServicesTests
 	public void WithTheGpsSettingTheLaunchStoresTheLocationAndSendsFloatsBesideInts()
 	{
 		Environment.SetEnvironmentVariable("GPS_LOCATION", "45.92,6.87");
+		// On a device whose decimal separator is a comma.
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
 		try { LaunchWithPlayer(); }
-		finally { Environment.SetEnvironmentVariable("GPS_LOCATION", null); }
+		finally { Environment.SetEnvironmentVariable("GPS_LOCATION", null); CultureInfo.CurrentCulture = culture; }
 		Assert.Equal(6.87f, PlayerPrefs.GetFloat("stat_location_long", 0));
 		Assert.Equal(45.92f, PlayerPrefs.GetFloat("stat_location_lat", 0));
 
