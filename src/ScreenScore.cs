@@ -85,8 +85,9 @@ public class ScreenScore : AScreen
 			LevelGear _g = GearManager.GetNextGearToUnlock();
 			LevelData _levelData = Singleton<GameManager>.Get.database.levelDataTable[Persistant.iDifficulty];
 		
-			// Offers gear when the next gear needs fewer points than this difficulty's nextLevel.
-			if(_g != null && _g.scoreRequired < _levelData.nextLevel)
+			// Offers gear when the next gear needs fewer points than this difficulty's nextLevel;
+			// a null row, as in Open, counts as reached.
+			if(_g != null && _levelData != null && _g.scoreRequired < _levelData.nextLevel)
 			{
 				Singleton<Screens>.Get.GetScreen("ScreenNewGear").Open();
 			}

@@ -379,6 +379,9 @@ public class MenuTests
 		Launcher.Frames(1.3f);
 		Assert.True(track.btnNext.isEnabled);
 		Assert.Equal(1, PlayerPrefs.GetInt("stat_niveau", 0));
+		// A difficulty without its level row, which Open accepts.
+		manager.database.levelDataTable[3] = null;
+		Assert.Equal("ScreenNewTrack", After(1450, 3, false, false, false));
 	}
 
 	[Fact]
