@@ -127,6 +127,7 @@ public class GameManager : Singleton<GameManager>
 		if (maxWait < 1) 
 		{
 			print("Timed out");
+			Input.location.Stop();
 			yield break;
 		}
 		

@@ -42,6 +42,7 @@ public class PhotoManager
 	public static void AddPhotoFail(Texture2D _picture, int _index)
 	{
 		SavePicture(_picture, C.ACHIEVEMENTS_NAME[_index]);
+		Object.Destroy(photosFail[_index]);
 		// Reloads from disk so the list holds the decoded copy of what was saved.
 		photosFail[_index] = LoadPicture(C.ACHIEVEMENTS_NAME[_index]);
 	}
@@ -49,6 +50,7 @@ public class PhotoManager
 	public static void AddPhotoTrick(Texture2D _picture, int _index)
 	{
 		SavePicture(_picture, "Trick_" + _index);
+		Object.Destroy(photosTrick[_index]);
 		photosTrick[_index] = LoadPicture("Trick_" + _index);
 	}
 	
