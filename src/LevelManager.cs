@@ -334,7 +334,7 @@ public class LevelManager : MonoBehaviour
 		{
 			isAtEnd = true;
 			Singleton<PanelTop>.Get.score.AddPoints(100, ScoreGauge.FillType.ShowSegment);
-			Player.instance.switchState(Player.STATE.END_LEVEL);
+			Player.instance.switchState(C.PLAYER_STATE_END);
 			return;
 		}
 
@@ -387,7 +387,7 @@ public class LevelManager : MonoBehaviour
 		{
 			isAtEnd = true;
 			Singleton<PanelTop>.Get.score.AddPoints(100, ScoreGauge.FillType.ShowSegment);
-			Player.instance.switchState(Player.STATE.END_LEVEL);
+			Player.instance.switchState(C.PLAYER_STATE_END);
 		}
 
 		// The next segment is chosen with the old index, and iCurrentTrack is incremented after

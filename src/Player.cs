@@ -33,35 +33,6 @@ public class Player : MonoBehaviour {
 		QTE_PHOTOS = 14
 	}
 
-	/// <summary>
-	/// The same states under the names the tracker and the level read, as the ints isInState
-	/// takes; the values are those of C.PLAYER_STATE_*.
-	/// </summary>
-	public static class STATE
-	{
-		/// <summary>The spotting look, during which the tracker keeps its slowed speed.</summary>
-		public const int INTRO = (int)State.REPERAGE;
-		/// <summary>Alerting beside a wounded rider.</summary>
-		public const int INDESTRUCTIBLE = (int)State.ALERT_IMPACT;
-		/// <summary>Taking photos in the photo QTE.</summary>
-		public const int RELOAD = (int)State.QTE_PHOTOS;
-		/// <summary>On the ground after a fall.</summary>
-		public const int GROUND_UP = (int)State.CHUTE;
-		/// <summary>Stopped in a lane, where a rider may come.</summary>
-		public const int READY_TO_FALL = (int)State.STATIONING;
-		public const int DEAD = (int)State.MORT;
-		/// <summary>Stopped to photograph.</summary>
-		public const int STUCKED = (int)State.PHOTO_IMPACT;
-		/// <summary>In the air on a trick.</summary>
-		public const int JUMPED = (int)State.QTE_TRICK_VALIDATION;
-		public const int END_LEVEL = C.PLAYER_STATE_END;
-	}
-
-	public static class playerState
-	{
-		public const int QTEElan = (int)State.QTE_ELAN_VALIDATION;
-	}
-
 	public static Player instance;
 
 	public Transform myTransform;

@@ -50,10 +50,10 @@ public class Tracker : MonoBehaviour {
 	void Update () {  
 		// While in these states, or inside a module, nothing here runs: no speed change, no
 		// braking, no sky scroll.
-		if(	Player.instance.isInState(Player.STATE.INTRO)
-		   || Player.instance.isInState(Player.STATE.INDESTRUCTIBLE)
-		   || Player.instance.isInState(Player.STATE.RELOAD)
-		   || Player.instance.isInState(Player.STATE.GROUND_UP)
+		if(	Player.instance.isInState(C.PLAYER_STATE_REPERAGE)
+		   || Player.instance.isInState(C.PLAYER_STATE_ALERTING)
+		   || Player.instance.isInState(C.PLAYER_STATE_QTE_PHOTO)
+		   || Player.instance.isInState(C.PLAYER_STATE_FALLEN)
 		   || Player.instance.currentModule != null)
 			return;
 		// With rotation locked on Z, any roll picked up elsewhere is cleared every frame.
@@ -82,15 +82,15 @@ public class Tracker : MonoBehaviour {
 				LevelManager.instance.reachNextTrack();
 			}
 		}
-		if(Player.instance.isInState(Player.STATE.READY_TO_FALL)
-		   || Player.instance.isInState(Player.STATE.DEAD)
-		   || Player.instance.isInState(Player.STATE.STUCKED)
+		if(Player.instance.isInState(C.PLAYER_STATE_BRAKING)
+		   || Player.instance.isInState(C.PLAYER_STATE_DEAD)
+		   || Player.instance.isInState(C.PLAYER_STATE_PHOTOGRAPHING)
 		   || Player.instance.isBrakingForEnd){
 			// On a too-hard track the rider never brakes, so the fall check below can trigger.
 			if(!Persistant.isTrackTooHard)
 				brake();
 		}
-		else if(!Player.instance.isInState(Player.STATE.JUMPED)){
+		else if(!Player.instance.isInState(C.PLAYER_STATE_QTE_TRICK)){
 			if(!Player.instance.isTurningLeft
 				&& !Player.instance.isTurningRight
 			   && !Player.instance.myAnimation.CurrentAnimIsPlaying() ){
@@ -163,13 +163,13 @@ public class Tracker : MonoBehaviour {
 			Player.instance.myAnimation.ChangeAnim("IdleSnow_Normal",0.5f);
 			if(Player.instance.currentEvent != null){
 				if(Player.instance.currentEvent.id == 0
-				   && !Player.instance.isInState(Player.STATE.DEAD)){
+				   && !Player.instance.isInState(C.PLAYER_STATE_DEAD)){
 					// Event 0 offers the alert button and grants immunity, unless the player is
 					// dead.
 					PanelButtons.Get.SetButton("Alert", true);
 					Player.instance.isInImmunityZone = true;					
 				}else if(Player.instance.currentEvent.id == 1
-				   && !Player.instance.isInState(Player.STATE.STUCKED))
+				   && !Player.instance.isInState(C.PLAYER_STATE_PHOTOGRAPHING))
 					PanelButtons.Get.SetButton("Photo", true);
 				   
 			}

@@ -463,7 +463,7 @@ public class WaypointsEvents : MonoBehaviour
     {
         if (isPlayer)
         {
-            Player.instance.switchState(Player.playerState.QTEElan);
+            Player.instance.switchState(C.PLAYER_STATE_QTE_ELAN);
             Player.instance.setBandeElan(_bandeElan);
             PanelButtons.Get.HideLayout();
             // Module types 0 to 2 open the type chooser, with the rookie slot only for type 0.

@@ -41,7 +41,7 @@ public class ModuleTests
 	public static Module StartRunUp(bool spot = true, int difficulty = 0, int type = C.MODULE_TYPE_JUMP)
 	{
 		Module module = Enter(difficulty, spot, type);
-		Assert.True(Launcher.FramesUntil(() => P.isInState(Player.playerState.QTEElan), 10));
+		Assert.True(Launcher.FramesUntil(() => P.isInState((int)Player.State.QTE_ELAN_VALIDATION), 10));
 		return module;
 	}
 
@@ -161,7 +161,7 @@ public class ModuleTests
 			foreach (bool isRepere in new[] { true, false })
 			{
 				module.isRepere = isRepere;
-				P.switchState(Player.playerState.QTEElan);
+				P.switchState((int)Player.State.QTE_ELAN_VALIDATION);
 				P.refBandeElan = module.bandeElan;
 				Vector3 position = P.transform.position;
 				position.z = Band(module, tag, which);
@@ -373,7 +373,7 @@ public class ModuleTests
 		int lane = module.iLane;
 		for (int bump = 0; bump < 3; bump++)
 		{
-			Assert.True(Launcher.FramesUntil(() => P.isInState(Player.playerState.QTEElan) && P.refBandeElan.name == "BandeElan" + bump, 10));
+			Assert.True(Launcher.FramesUntil(() => P.isInState((int)Player.State.QTE_ELAN_VALIDATION) && P.refBandeElan.name == "BandeElan" + bump, 10));
 			Assert.False(Singleton<PanelChooseType>.Get.gameObject.activeSelf);
 			Assert.NotNull(Singleton<PanelButtons>.Get.GetButton("Lower"));
 			Assert.Equal((1f + 0.25f * bump) * LevelManager.instance.fSpeedMod, P.mySplineMove.speed, 3);
