@@ -32,7 +32,7 @@ public class HudActions : Singleton<HudActions> {
 
     public void StopSlide()
     {
-        Player.instance.switchState(GlobalVar.State_Player.moveFreeze);
+        Player.instance.switchState(C.PLAYER_STATE_BRAKING);
     }
 
     public void StopSlideAtModuleEntry()
@@ -45,7 +45,7 @@ public class HudActions : Singleton<HudActions> {
     /// </summary>
     public void StartSlide()
     {
-        Player.instance.switchState(GlobalVar.State_Player.GoingUp);
+        Player.instance.switchState(C.PLAYER_STATE_NORMAL);
 		Singleton<PanelButtons>.Get.HideLayout();
 		Singleton<PanelButtons>.Get.ShowLayout(PanelButtons.LayoutName.Sliding);
     }
@@ -66,7 +66,7 @@ public class HudActions : Singleton<HudActions> {
 
     public void StartModuleSlide()
     {
-        Player.instance.switchState(GlobalVar.State_Player.GoingUp);
+        Player.instance.switchState(C.PLAYER_STATE_NORMAL);
 		Singleton<PanelButtons>.Get.HideLayout();
     }
 

@@ -188,7 +188,7 @@ public class PanelAccidentQTE : Singleton<PanelAccidentQTE>
 		// Key A freezes the player and opens the mini-game.
 		if (Input.GetKeyUp(KeyCode.A))
 		{
-			Player.instance.switchState(GlobalVar.State_Player.moveFreeze);
+			Player.instance.switchState(C.PLAYER_STATE_BRAKING);
 			Singleton<PanelButtons>.Get.HideLayout();
 			Singleton<PanelAccidentQTE>.Get.Show();
 		}

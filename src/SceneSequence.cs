@@ -487,7 +487,7 @@ public class SceneSequence : MonoBehaviour
         iTypeSequence = 1;
         iIndexPhoto = 0;
 
-        if (Player.instance.isInState(PlayerState.IMMOBILIZED))
+        if (Player.instance.isInState(C.PLAYER_STATE_DEAD))
         {
             Persistant.UseFailTempMessage();
         }
@@ -831,7 +831,7 @@ public class SceneSequence : MonoBehaviour
 
         // Operator precedence makes this (immobilized AND fall) OR (trick AND photo index set); a
         // fall photo needs the immobilized state, a trick photo needs an index from InitSequence.
-        if (Player.instance.iState == PlayerState.IMMOBILIZED && iTypeSequence == 1 || iTypeSequence == 0 && iIndexPhoto != -1)
+        if (Player.instance.iState == C.PLAYER_STATE_DEAD && iTypeSequence == 1 || iTypeSequence == 0 && iIndexPhoto != -1)
             TakePhoto();
 
         else
