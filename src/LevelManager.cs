@@ -630,7 +630,7 @@ public class LevelManager : MonoBehaviour
 					tmpRider.myAnimation.SetHandStuff(false);
 					tmpRider.playGlisse();
 					tmpRider.isBornToKill = _bornToKill;
-					tmpRider.switchState(Rider.STATE.FAST);
+					tmpRider.switchState(C.RIDER_RIDING);
 					return true;
 				}
 			}
@@ -658,7 +658,7 @@ public class LevelManager : MonoBehaviour
 								tmpRider.iSpecialId = 4;
 							}
 							tmpRider.isBornToKill = true;
-							tmpRider.switchState(Rider.STATE.IDLE);
+							tmpRider.switchState(C.RIDER_NORMAL);
 							return true;
 						}
 						break;
@@ -673,7 +673,7 @@ public class LevelManager : MonoBehaviour
 							tmpRider.myAnimation.SetHandStuff(false);
 							tmpRider.playGlisse();
 							tmpRider.isBornToKill = true;
-							tmpRider.switchState(Rider.STATE.FAST);
+							tmpRider.switchState(C.RIDER_RIDING);
 							tmpRider.iSpecialId = 1;
 							return true;
 						}
@@ -693,7 +693,7 @@ public class LevelManager : MonoBehaviour
 							}
 							tmpRider.myAnimation.SetHandStuff(true);
 							tmpRider.isBornToKill = true;
-							tmpRider.switchState(Rider.STATE.CROSS);
+							tmpRider.switchState(C.RIDER_WALKING);
 							tmpRider.iSpecialId = 2;
 							return true;
 						}
@@ -719,7 +719,7 @@ public class LevelManager : MonoBehaviour
 								tmpRider.myAnimation.PlayAnim("Anim_Marche_Snow", false);
 							}
 							tmpRider.isBornToKill = true;
-							tmpRider.switchState(Rider.STATE.FAKE_CRASH);
+							tmpRider.switchState(C.RIDER_CLIMBING);
 							tmpRider.iSpecialId = 3;
 							return true;
 						}
@@ -747,7 +747,7 @@ public class LevelManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Without _force, only riders in the FAST or ROAD_RESCUE state are removed.
+	/// Without _force, only riders in the RIDING or ZOMBIE state are removed.
 	/// </summary>
 	public void clearRiders(bool _force = false)
 	{
@@ -755,7 +755,7 @@ public class LevelManager : MonoBehaviour
 		{
 			if (instance.arrLevelRiders[a].activeSelf)
 			{
-				if (instance.arrLevelRiders[a].GetComponent<TrackerRider>().myRider.isInState(Rider.STATE.FAST) || instance.arrLevelRiders[a].GetComponent<TrackerRider>().myRider.isInState(Rider.STATE.ROAD_RESCUE) || _force)
+				if (instance.arrLevelRiders[a].GetComponent<TrackerRider>().myRider.isInState(C.RIDER_RIDING) || instance.arrLevelRiders[a].GetComponent<TrackerRider>().myRider.isInState(C.RIDER_ZOMBIE) || _force)
 				{
 					instance.arrLevelRiders[a].GetComponent<TrackerRider>().myRider.DestroyRider();
 				}

@@ -1156,7 +1156,7 @@ public class Player : MonoBehaviour {
 				}
 
                 // A rider who is waving is harmless unless flagged to hit the player.
-                if(_collider.gameObject.GetComponent<Rider>().isInState((int)Rider.State.SALUE) && !_collider.gameObject.GetComponent<Rider>().isBornToKill)
+                if(_collider.gameObject.GetComponent<Rider>().isInState(C.RIDER_SIGNALING_BEFOREMODULE) && !_collider.gameObject.GetComponent<Rider>().isBornToKill)
                     return;
 
 				SetColliderState(false);

@@ -7,29 +7,8 @@ using UnityEngine;
 /// </summary>
 public class Rider : MonoBehaviour
 {
-	/// <summary>
-	/// The states the level manager sets, as the ints switchState takes (see C.RIDER_*).
-	/// </summary>
-	public static class STATE
-	{
-		public const int IDLE = C.RIDER_NORMAL;
-		public const int FAST = C.RIDER_RIDING;
-		public const int ROAD_RESCUE = C.RIDER_ZOMBIE;
-		public const int CROSS = C.RIDER_WALKING;
-		public const int FAKE_CRASH = C.RIDER_CLIMBING;
-	}
-
-	public enum State
-	{
-		/// <summary>Waving to signal a departure.</summary>
-		SALUE = C.RIDER_SIGNALING_BEFOREMODULE
-	}
-
-	public static class RiderState
-	{
-		/// <summary>No rider state stands for a finished track: a rider moves on at each track end.</summary>
-		public const int TrackEnded = -1;
-	}
+	/// <summary>No rider is ever in this state, so a rider never matches it.</summary>
+	public const int NO_STATE = -1;
 
 	public int iSpecialId = -1;
 

@@ -868,7 +868,7 @@ public class WaypointsEvents : MonoBehaviour
         {
             LevelManager.instance.reachBeginTrack();
         }
-        else if (rider.isInState(Rider.RiderState.TrackEnded))
+        else if (rider.isInState(Rider.NO_STATE))
         {
             rider.reachEndTrack();
         }
@@ -882,7 +882,7 @@ public class WaypointsEvents : MonoBehaviour
             Player.instance.isTurningLeft = false;
             Player.instance.isTurningRight = false;
             LevelManager.instance.reachEndTrack();
-        }else if (!rider.isInState(Rider.RiderState.TrackEnded))
+        }else if (!rider.isInState(Rider.NO_STATE))
         {
             rider.reachEndTrack();
         }
