@@ -268,7 +268,7 @@ public class LevelManager : MonoBehaviour
 
 	private void DisplayTuto1()
 	{
-		Singleton<PanelBottom>.Get.ShowMessage(PanelBottom.MessageName.hudTuto1, true);
+		Singleton<PanelBottom>.Get.ShowMessage(C.TUTO_MODULE_ARROWS, true);
 	}
 	#endregion
 
@@ -355,10 +355,10 @@ public class LevelManager : MonoBehaviour
 		{
 			if (currentTrack.GetComponent<Track>().currentModule.isRepere)
 			{
-				Singleton<PanelBottom>.Get.ShowMessage(PanelBottom.MessageName.hudAnnonceReperage, true);
+				Singleton<PanelBottom>.Get.ShowMessage(C.TUTO_MODULE_SPOTTED, true);
 			}
 			else {
-				Singleton<PanelBottom>.Get.ShowMessage(PanelBottom.MessageName.hudAnnonceModule, true);
+				Singleton<PanelBottom>.Get.ShowMessage(C.TUTO_MODULE_UNSPOTTED, true);
 			}
 
 			// A module that spans all three lanes makes the player immune until reachEndTrack
@@ -368,10 +368,10 @@ public class LevelManager : MonoBehaviour
 				Player.instance.isInImmunityZone = true;
 			}
 		}
-		// Event id 0 shows the question hint.
+		// Event id 0 shows the wounded-rider hint.
 		if (currentTrack.GetComponent<Track>().currentEvent != null && currentTrack.GetComponent<Track>().currentEvent.id == 0)
 		{
-			Singleton<PanelBottom>.Get.ShowMessage(PanelBottom.MessageName.question, true);
+			Singleton<PanelBottom>.Get.ShowMessage(C.TUTO_EVENT_WOUNDED_SPOTTED, true);
 		}
 
 		// Track id 0 follows its path with linear interpolation. All other tracks use Catmull-Rom.

@@ -6,17 +6,6 @@ using System.Collections.Generic;
 /// </summary>
 public class PanelBottom : Singleton<PanelBottom> 
 {
-	/// <summary>
-	/// The tutorials the level announces, by their C.TUTO_* ids.
-	/// </summary>
-	public static class MessageName
-	{
-		public const int hudTuto1 = C.TUTO_MODULE_ARROWS;
-		public const int hudAnnonceReperage = C.TUTO_MODULE_SPOTTED;
-		public const int hudAnnonceModule = C.TUTO_MODULE_UNSPOTTED;
-		public const int question = C.TUTO_EVENT_WOUNDED_SPOTTED;
-	}
-
 	public   bool canClic = false;
 	public   GameObject full;
 	public UITexture _texture;

@@ -196,7 +196,7 @@ public class LevelTests
 		Assert.Equal("Tuto" + C.TUTO_MODULE_ARROWS, bottom._texture.mainTexture.name);
 		Assert.True(GameData.data.tuto[C.TUTO_MODULE_ARROWS]);
 		Assert.Equal(1e-7f, Time.timeScale);
-		bottom.ShowMessage(PanelBottom.MessageName.hudAnnonceModule);
+		bottom.ShowMessage(C.TUTO_MODULE_UNSPOTTED);
 		Program.Run("click PanelBottom.QuitMessage");
 		Assert.True(bottom.gameObject.activeSelf);
 		Launcher.Frames(20.1f);
@@ -236,7 +236,7 @@ public class LevelTests
 		while (true)
 		{
 			// Each track that begins with a module or a wounded rider announces it, as on a first play.
-			GameData.data.tuto[PanelBottom.MessageName.hudAnnonceModule] = GameData.data.tuto[PanelBottom.MessageName.question] = false;
+			GameData.data.tuto[C.TUTO_MODULE_UNSPOTTED] = GameData.data.tuto[C.TUTO_EVENT_WOUNDED_SPOTTED] = false;
 			bool Shown()
 			{
 				Track current = Level.currentTrack?.GetComponent<Track>();
@@ -247,17 +247,17 @@ public class LevelTests
 			if (!Launcher.FramesUntil(Shown, 60)) break;
 			Track track = Level.currentTrack.GetComponent<Track>();
 			shown.Add(bottom._texture.mainTexture.name);
-			if (shown.Last() == "Tuto" + PanelBottom.MessageName.hudAnnonceModule) Assert.Contains(track.moduleslots.slots, s => s.childCount > 0);
+			if (shown.Last() == "Tuto" + C.TUTO_MODULE_UNSPOTTED) Assert.Contains(track.moduleslots.slots, s => s.childCount > 0);
 			else
 			{
-				Assert.Equal("Tuto" + PanelBottom.MessageName.question, shown.Last());
+				Assert.Equal("Tuto" + C.TUTO_EVENT_WOUNDED_SPOTTED, shown.Last());
 				Assert.Contains(track.eventslots.slots, s => s.childCount > 0 && s.GetChild(0).GetComponent<EventModule>().id == 0);
 			}
 			Launcher.Frames(20.1f);
 			Program.Run("click PanelBottom.QuitMessage");
 		}
-		Assert.Contains("Tuto" + PanelBottom.MessageName.hudAnnonceModule, shown);
-		Assert.Contains("Tuto" + PanelBottom.MessageName.question, shown);
+		Assert.Contains("Tuto" + C.TUTO_MODULE_UNSPOTTED, shown);
+		Assert.Contains("Tuto" + C.TUTO_EVENT_WOUNDED_SPOTTED, shown);
 		Assert.False(stale);
 	}
 
