@@ -57,7 +57,7 @@ public class Rider : MonoBehaviour
 		switch (iState)
 		{
 		// A negative timer means this state is spent, so the countdown runs only once.
-		case 6:
+		case C.RIDER_PREPARING_SIGNAL:
 			if (fTimeBeforeGoing >= 0.0f)
 			{
 				fTimeBeforeGoing -= Time.deltaTime;
@@ -67,17 +67,17 @@ public class Rider : MonoBehaviour
                 }
 			}
 			break;
-		case 2:
+		case C.RIDER_SIGNALING_BEFOREMODULE:
 			if (fTimeBeforeGoing >= 0.0f)
 			{
 				fTimeBeforeGoing -= Time.deltaTime;
 				if (fTimeBeforeGoing <= 0.0f)
 				{
-					switchState(3);
+					switchState(C.RIDER_MODULE);
 				}
 			}
 			break;
-		case 4:
+		case C.RIDER_WAITING_AFTERMODULE:
 			if (fTimeBeforeGoing >= 0.0f)
 			{
 				// Waiting only counts down while Player.instance.iModulePart is 0 or less.
@@ -96,7 +96,7 @@ public class Rider : MonoBehaviour
 				}
 			}
 			break;
-		case 5:
+		case C.RIDER_RIDING:
 			if (!myAnimation.CurrentAnimIsPlaying())
 			{
 				playGlisse();
@@ -131,7 +131,7 @@ public class Rider : MonoBehaviour
 				}
 			}
 			break;
-		case 8:
+		case C.RIDER_WALKING:
 			if (isWalkingRight)
 			{
 				// Moves 0.05 units per frame, not per second, until ±8 × fScaleMod. The idle
@@ -179,25 +179,25 @@ public class Rider : MonoBehaviour
 		this.mySplineMove.reverse = false;
 		switch (this.iState)
 		{
-		case 0:
+		case C.RIDER_NORMAL:
 			break;
-		case 5:
+		case C.RIDER_RIDING:
 			this.fTimeBeforeGoing = 0.25f;
 			this.playRelance();
 			break;
-		case 1:
+		case C.RIDER_WAITING_BEFOREMODULE:
 			myAnimation.PlayAnimWithRandomTime("Idle_Normal");
 			break;
-		case 6:
+		case C.RIDER_PREPARING_SIGNAL:
             this.fTimeBeforeGoing = RandomGenerator.getRandomRange(1.0f, 3.0f);
 			myAnimation.ChangeAnim("Idle_Normal", 0.5f, false, false);
 			break;
-		case 2:
+		case C.RIDER_SIGNALING_BEFOREMODULE:
             this.isDoesntCare = false;
             this.fTimeBeforeGoing = RandomGenerator.getRandomRange(1.0f, 2.0f);
 			myAnimation.ChangeAnim("Signal_Depart", 0.5f, false, false);
 			break;
-		case 3:
+		case C.RIDER_MODULE:
 			myAnimation.ChangeAnim("Glisse_Normal", 0.5f, false, false);
 			this.setWayPoint(0);
 			this.mySplineMove.SetPath(currentPath, true, true, 0);
@@ -207,10 +207,10 @@ public class Rider : MonoBehaviour
 				currentModule.riderUse();
 			}
 			break;
-		case 4:
+		case C.RIDER_WAITING_AFTERMODULE:
 			myAnimation.ChangeAnim("Idle_Normal", 0.5f, false, false);
 			break;
-		case 8:
+		case C.RIDER_WALKING:
 			this.isWalkerIdle = false;
             // 50/50 choice. The walker starts at the opposite edge, facing 90° for right and 270°
             // for left.
@@ -292,7 +292,7 @@ public class Rider : MonoBehaviour
 	{
 		currentPath = _path;
 		currentModule = _module;
-		switchState(6);
+		switchState(C.RIDER_PREPARING_SIGNAL);
 		// A signal already seen while idle (state 1) doubles the first wait, e.g. 1–3 s becomes
 		// 2–6 s.
 		if (sawASignalBefore)
@@ -318,7 +318,7 @@ public class Rider : MonoBehaviour
 
 	public void signal()
 	{
-        switchState(2);
+        switchState(C.RIDER_SIGNALING_BEFOREMODULE);
 	}
 
 	public void postponeSignal()
@@ -333,21 +333,21 @@ public class Rider : MonoBehaviour
         isDoesntCare = true;
 		switch (iState)
 		{
-		case 1:
+		case C.RIDER_WAITING_BEFOREMODULE:
 			sawASignalBefore = true;
 			thumbUp.SetActive(true);
 			break;
-		case 6:
+		case C.RIDER_PREPARING_SIGNAL:
             fTimeBeforeGoing = RandomGenerator.getRandomRange(4.0f, 6.0f);
 			thumbUp.SetActive(true);
 			break;
 		// On 0 (50%), goes back to waiting and postpones once more. isDoesntCare is cleared first
 		// so the recursive call reaches state 6 and draws a 4–6 s wait instead of returning early.
-		case 2:
+		case C.RIDER_SIGNALING_BEFOREMODULE:
             if (RandomGenerator.getRandomRange(0, 2) == 0)
 			{
 				isDoesntCare = false;
-                switchState(6);
+                switchState(C.RIDER_PREPARING_SIGNAL);
                 postponeSignal();
 			}
 			else
@@ -367,12 +367,12 @@ public class Rider : MonoBehaviour
 	{
 		switch (iState)
 		{
-		case 1:
-		case 2:
-		case 6:
-			switchState(7);
+		case C.RIDER_WAITING_BEFOREMODULE:
+		case C.RIDER_SIGNALING_BEFOREMODULE:
+		case C.RIDER_PREPARING_SIGNAL:
+			switchState(C.RIDER_ZOMBIE);
 			break;
-		case 3:
+		case C.RIDER_MODULE:
 			DestroyRider();
 			break;
 		}
@@ -382,8 +382,8 @@ public class Rider : MonoBehaviour
 	{
 		switch (iState)
 		{
-		case 2:
-			switchState(3);
+		case C.RIDER_SIGNALING_BEFOREMODULE:
+			switchState(C.RIDER_MODULE);
 			// One second after the player starts, the player is told it hit this rider.
 			Invoke("FakeCollide", 1.0f);
 			break;
@@ -403,7 +403,7 @@ public class Rider : MonoBehaviour
 
 	public void QuitModule()
 	{
-        switchState(4);
+        switchState(C.RIDER_WAITING_AFTERMODULE);
 		// Values 0, 1 and 2 out of 0–9 give a 30% chance of a long 1–5 s pause. Otherwise the
 		// rider restarts after 0.1 s.
 		if (RandomGenerator.getRandomRange(0, 10) <= 2)
@@ -432,7 +432,7 @@ public class Rider : MonoBehaviour
 
         // Removed from the module's rider list before rejoining, while currentModule is still set.
         this.currentModule.arrRider.Remove(this.gameObject);
-        switchState(5);
+        switchState(C.RIDER_RIDING);
         myContainer.resetPosition(false);
         tmpVector3 = currentTrack.waypointEndModule.position;
         // Moves the shared end-of-module waypoint to 0.5 units ahead of this rider. This changes
@@ -478,7 +478,7 @@ public class Rider : MonoBehaviour
 		myContainer.myTransform.localPosition = Vector3.zero;
 		screwObstales = false;
         // Reset the state before turning off the tracker, so Update stops acting on the path.
-        switchState(0);
+        switchState(C.RIDER_NORMAL);
         myTracker.gameObject.SetActive(false);
         myTracker.mySplineMove.reverse = false;
         myTracker.mySplineMove.Stop();
