@@ -55,7 +55,7 @@ public class Module : MonoBehaviour
 				   	if(!LevelManager.instance.arrLevelRiders[tempInt2].activeSelf && LevelManager.instance.arrLevelRiders[tempInt2].GetComponent<TrackerRider>().myRider.iType == 0)
 					{
 						
-						arrRider.Add((LevelManager.instance.arrLevelRiders[tempInt2].GetComponent<TrackerRider>().myRider as Rider).gameObject); //is clean
+						arrRider.Add(LevelManager.instance.arrLevelRiders[tempInt2].GetComponent<TrackerRider>().myRider.gameObject); //is clean
 						
 						//position
 						tempVec3 = Vector3.zero;
@@ -77,7 +77,7 @@ public class Module : MonoBehaviour
 						//init
 						LevelManager.instance.arrLevelRiders[tempInt2].SetActive(true);
 						LevelManager.instance.arrLevelRiders[tempInt2].GetComponent<TrackerRider>().myRider.myAnimation.SetHandStuff(false);
-						LevelManager.instance.arrLevelRiders[tempInt2].GetComponent<TrackerRider>().myRider.switchState(1);
+						LevelManager.instance.arrLevelRiders[tempInt2].GetComponent<TrackerRider>().myRider.switchState(C.RIDER_WAITING_BEFOREMODULE);
 						// Riders are tied to the next track, which must already be set on the
 						// LevelManager.
 						LevelManager.instance.arrLevelRiders[tempInt2].GetComponent<TrackerRider>().myRider.currentTrack = LevelManager.instance.nextTrack.GetComponent<Track>();
@@ -106,7 +106,7 @@ public class Module : MonoBehaviour
 		{
 			for(int i = 0; i < arrRider.Count; i++)
 			{
-				if(arrRider[i].activeSelf && arrRider[i].GetComponent<Rider>().iState == 1) //is clean
+				if(arrRider[i].activeSelf && arrRider[i].GetComponent<Rider>().iState == C.RIDER_WAITING_BEFOREMODULE) //is clean
 				{
 					arrRider[i].GetComponent<Rider>().UseModule(pathStartPNJ, this);
 					return;
