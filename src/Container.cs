@@ -30,7 +30,7 @@ public class Container : MonoBehaviour {
 		
 		// The finished move puts the player back in state 0 and makes the current lane the
 		// reference for putAside.
-		Player.instance.switchState(0);
+		Player.instance.switchState(C.PLAYER_STATE_NORMAL);
 		iLaneBeforeChange = iLane;
 	}
 	
@@ -62,7 +62,7 @@ public class Container : MonoBehaviour {
 	{
 		// Lane changes are refused in state 1 or below a quarter of base speed unless forced;
 		// braking refuses even forced changes.
-		if(Player.instance.isInState(1)
+		if(Player.instance.isInState(C.PLAYER_STATE_SWITCHINGLANE)
 		   || Tracker.instance.mySplineMove.speed < (LevelManager.instance.fBaseSpeed * .25f))
 		{
 			if(!_force) return;
@@ -103,7 +103,7 @@ public class Container : MonoBehaviour {
 		
 		if(_anim)
 		{
-			Player.instance.switchState(1);
+			Player.instance.switchState(C.PLAYER_STATE_SWITCHINGLANE);
 		}
 		
 		resetPosition(_anim);
