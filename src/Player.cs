@@ -613,16 +613,16 @@ public class Player : MonoBehaviour {
 			switch(_reason)
 			{
 			case("QTEVirages"):
-                Persistant.AddFailMessage(1);
+                Persistant.AddFailMessage(C.FAIL_ID_VIRAGES);
                 break;
             case("Whoops"):
-                Persistant.AddFailMessage(0);
+                Persistant.AddFailMessage(C.FAIL_ID_WHOOPS);
                 break;
             case("QTEGrind"):
-                Persistant.AddFailMessage(5);
+                Persistant.AddFailMessage(C.FAIL_ID_QTE_GRIND);
                 break;
             case("QTE"):
-                Persistant.AddFailMessage(7);
+                Persistant.AddFailMessage(C.FAIL_ID_QTE);
                 break;
             case("Elan"):
                 
@@ -630,11 +630,11 @@ public class Player : MonoBehaviour {
 			case("Rider"):
 				if(iModulePart > 0)
 				{
-					Persistant.AddFailMessage(8);
+					Persistant.AddFailMessage(C.FAIL_ID_RIDER_RECEPTION);
 				}
 				else
 				{
-					Persistant.AddFailMessage(9);
+					Persistant.AddFailMessage(C.FAIL_ID_RIDER_ENTRY);
 				}
 				
 				break;
@@ -673,7 +673,7 @@ public class Player : MonoBehaviour {
         if(!hasStoppedAtModule)
 		{
 			hasStoppedAtModule = true;
-            Singleton<PanelBottom>.Get.ShowMessage(8);
+            Singleton<PanelBottom>.Get.ShowMessage(C.TUTO_MODULE_RECKLESS);
 		}
     }
 
@@ -701,7 +701,7 @@ public class Player : MonoBehaviour {
 		switch(currentModule.iType)
 		{
             case(0):
-                Singleton<PanelBottom>.Get.ShowMessage(2);
+                Singleton<PanelBottom>.Get.ShowMessage(C.TUTO_MODULE_ELAN);
                 mySplineMove.ChangeSpeed(1 * LevelManager.instance.fSpeedMod);
 				Snowdrop.playbackSpeed = 1f;
                 
@@ -712,14 +712,14 @@ public class Player : MonoBehaviour {
                 break;
 
             case(3):
-                Singleton<PanelBottom>.Get.ShowMessage(10);
+                Singleton<PanelBottom>.Get.ShowMessage(C.TUTO_MODULE_WHOOPS);
                 // On whoops modules the run-up speed grows with the bonus from perfect presses.
                 mySplineMove.ChangeSpeed((1f + iSpeedWhoops) * LevelManager.instance.fSpeedMod);
 				Snowdrop.playbackSpeed = 1f;
                 break;
 
             default:
-                Singleton<PanelBottom>.Get.ShowMessage(11);
+                Singleton<PanelBottom>.Get.ShowMessage(C.TUTO_MODULE_RECEPTIONGRIND);
                 mySplineMove.ChangeSpeed(0.5f * LevelManager.instance.fSpeedMod);
 				Snowdrop.playbackSpeed = 0.5f;
                 isInElanSlowMotion = true;
@@ -1019,7 +1019,7 @@ public class Player : MonoBehaviour {
             case("SkipEvent"):
                 AudioManager.instance.playSound(7, 0.25f);
 
-                Singleton<PanelBottom>.Get.ShowMessage(14, true, true);
+                Singleton<PanelBottom>.Get.ShowMessage(C.TUTO_WOUNDED_NOT_SAVED, true, true);
 
                 if(currentEvent != null)
                 {
@@ -1173,7 +1173,7 @@ public class Player : MonoBehaviour {
                 {
                     if(currentEvent.id == 0)
                     {
-                        Persistant.AddFailMessage(13);
+                        Persistant.AddFailMessage(C.FAIL_ID_WOUNDED);
                     }
                     currentEvent.gameObject.SetActive(false);
                     currentEvent = null;
@@ -1221,7 +1221,7 @@ public class Player : MonoBehaviour {
 
 	public void displayQTETrickTuto()
     {
-		Singleton<PanelBottom>.Get.ShowMessage(4);
+		Singleton<PanelBottom>.Get.ShowMessage(C.TUTO_MODULE_QTE2);
 	}
 
     public void hideQTETrick()
@@ -1303,7 +1303,7 @@ public class Player : MonoBehaviour {
 
     public void displayQTEGrindTuto()
     {
-		Singleton<PanelBottom>.Get.ShowMessage(9);
+		Singleton<PanelBottom>.Get.ShowMessage(C.TUTO_MODULE_GRIND);
 	}
 
     public void loseQTEGrind()
@@ -1384,7 +1384,7 @@ public class Player : MonoBehaviour {
 
     public void displayQTEVirageTuto()
     {
-		Singleton<PanelBottom>.Get.ShowMessage(12);
+		Singleton<PanelBottom>.Get.ShowMessage(C.TUTO_MODULE_VIRAGERELEVES);
 	}
 
     public void winQTEVirage()
@@ -1562,12 +1562,12 @@ public class Player : MonoBehaviour {
     
     public void ShowMessageTutoLaunch()
     {
-        Singleton<PanelBottom>.Get.ShowMessage(1);
+        Singleton<PanelBottom>.Get.ShowMessage(C.TUTO_MODULE_LAUNCH);
     }
     
     public void ShowMessageTutoSignal()
     {
-        Singleton<PanelBottom>.Get.ShowMessage(0);
+        Singleton<PanelBottom>.Get.ShowMessage(C.TUTO_MODULE_SIGNAL);
     }
     
     public void signalImpact()
@@ -1685,7 +1685,7 @@ public class Player : MonoBehaviour {
         
         myAnimation.ChangeAnim("AuSol",0f,false,false);
         
-        Singleton<PanelBottom>.Get.ShowMessage(15, true, false);
+        Singleton<PanelBottom>.Get.ShowMessage(C.TUTO_GETUP, true, false);
 		
 		Invoke("endFadeChute",0.2f);
 
@@ -1869,20 +1869,20 @@ public class Player : MonoBehaviour {
                         case("Rider"):
                             if(isDeadByStop)
                             {
-                                Persistant.AddFailMessage(10);
+                                Persistant.AddFailMessage(C.FAIL_ID_RIDER_STOP);
                             }
                             else if(isDeadByGetUp)
                             {
-                                Persistant.AddFailMessage(12);
+                                Persistant.AddFailMessage(C.FAIL_ID_RIDER_GETUP);
                             }
                             else if(isDeadByPhoto)
                             {
-                                Persistant.AddFailMessage(11);
+                                Persistant.AddFailMessage(C.FAIL_ID_RIDER_PHOTO);
                                 isDeadByPhoto = false;
                             }
                             else
                             {
-                                Persistant.AddFailMessage(16);
+                                Persistant.AddFailMessage(C.FAIL_ID_GENERIC);
                             }
 
                             int _iSpecialId = _obstacle.GetComponent<Rider>().iSpecialId;
@@ -1890,22 +1890,22 @@ public class Player : MonoBehaviour {
                             switch(_iSpecialId)
                             {
                                 case(0):
-                                Persistant.AddFailMessage(10);
+                                Persistant.AddFailMessage(C.FAIL_ID_RIDER_STOP);
                                 break;
 
                                 case(1):
                                 break;
 
                                 case(2):
-                                Persistant.AddFailMessage(14);
+                                Persistant.AddFailMessage(C.FAIL_ID_TRAVERSY);
                                 break;
 
                                 case(3):
-                                Persistant.AddFailMessage(15);
+                                Persistant.AddFailMessage(C.FAIL_ID_REMONTE);
                                 break;
 
                                 case(4):
-                                Persistant.AddFailMessage(11);
+                                Persistant.AddFailMessage(C.FAIL_ID_RIDER_PHOTO);
                                 break;
                             }
 
@@ -1916,21 +1916,21 @@ public class Player : MonoBehaviour {
                         case("Pinpin"):
                             if(isDeadByStop)
                             {
-                                Persistant.AddFailMessage(10);
+                                Persistant.AddFailMessage(C.FAIL_ID_RIDER_STOP);
                             }
                             else if(isDeadByGetUp)
                             {
-                                Persistant.AddFailMessage(12);
+                                Persistant.AddFailMessage(C.FAIL_ID_RIDER_GETUP);
                             }
                             else
                             {
-                                Persistant.AddFailMessage(16);
+                                Persistant.AddFailMessage(C.FAIL_ID_GENERIC);
                             }
                             _ragdoll.transform.localScale = new Vector3(1.7f,1.7f,1.7f);
                             break;
 
                         default:
-                            Persistant.AddFailMessage(16);
+                            Persistant.AddFailMessage(C.FAIL_ID_GENERIC);
                             _ragdoll.transform.localScale = Vector3.one;
                             break;
                     }
@@ -1938,7 +1938,7 @@ public class Player : MonoBehaviour {
 				
 				if(_name == "Module")
                 {
-                    Persistant.AddFailMessage(16);
+                    Persistant.AddFailMessage(C.FAIL_ID_GENERIC);
 				}
 
 				if(isDeadByStop)
@@ -1973,7 +1973,7 @@ public class Player : MonoBehaviour {
                         break;
                     
                     case("Retablissement"):
-                        Persistant.AddFailMessage(4);
+                        Persistant.AddFailMessage(C.FAIL_ID_RETABLISSEMENT);
 					    Singleton<PanelTop>.Get.ShowMessage("Rétablissement raté ...", true);
                         sceneSequence.InitSequence(SequenceType.Fall);
                         break;
@@ -1990,13 +1990,13 @@ public class Player : MonoBehaviour {
                     case("ElanEarly"):
                         sceneSequence.InitSequence(SequenceType.FallEarly);
 					    Singleton<PanelTop>.Get.ShowMessage("Trajectoire trop courte !", true);
-					    Persistant.AddFailMessage(3);
+					    Persistant.AddFailMessage(C.FAIL_ID_PATH_SHORT);
 					    break;
 					
 				    case("ElanLate"):
 					    sceneSequence.InitSequence(SequenceType.FallAfter);
 					    Singleton<PanelTop>.Get.ShowMessage("Trajectoire trop longue !", true);
-					    Persistant.AddFailMessage(2);
+					    Persistant.AddFailMessage(C.FAIL_ID_PATH_LONG);
 					    break;
 
                     default:
@@ -2012,7 +2012,7 @@ public class Player : MonoBehaviour {
 
             if(isDeadByNoSpotting)
             {
-                Persistant.AddFailMessage(6);
+                Persistant.AddFailMessage(C.FAIL_ID_NOSPOT);
             }
 			if(iState == (int)State.MORT)
 				sceneSequence.StartSequenceFall(null, loseLevel, _name);
@@ -2038,14 +2038,14 @@ public class Player : MonoBehaviour {
             case("Gear_Head_1"):
             case("Gear_Head_3"):
             case("Gear_Head_5"):
-                Persistant.AddFailMessage(18,true);
+                Persistant.AddFailMessage(C.FAIL_ID_NOHELMET,true);
                 break;
         }
 
         switch(GameData.data.gearEquipped[3])
         {
             case("Gear_Dorsal_0"):
-                Persistant.AddFailMessage(17,true);
+                Persistant.AddFailMessage(C.FAIL_ID_NODORSAL,true);
                 break;
         }
     }
