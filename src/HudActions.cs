@@ -20,13 +20,13 @@ public class HudActions : Singleton<HudActions> {
     public void QuitModuleLeft()
     {
         // iResultQTE is set before QuitModule so the call sees the value 3.
-        Player.instance.iResultQTE = 3;
+        Player.instance.iResultQTE = C.RESULT_QUIT;
         Player.instance.QuitModule(true, false, string.Empty, null);
     }
 
     public void QuitModuleRight()
     {
-        Player.instance.iResultQTE = 3;
+        Player.instance.iResultQTE = C.RESULT_QUIT;
         Player.instance.QuitModule(true, true, string.Empty, null);
     }
 

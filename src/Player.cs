@@ -266,21 +266,21 @@ public class Player : MonoBehaviour {
 
 			// The elan and trick challenges start as failures and only become successes when a
 			// press is registered.
-			iResultQTE = 1;
+			iResultQTE = C.RESULT_RED;
 			hasPressedForQTE = false;
 
 			break;
 
 		case(int)State.QTE_TRICK_VALIDATION:
 
-			iResultQTE = 1;
+			iResultQTE = C.RESULT_RED;
 			hasPressedForQTE = false;
 
 			break;
 
 		case(int)State.QTE_GRIND_VALIDATION:
 
-			iResultQTE = 1;
+			iResultQTE = C.RESULT_RED;
 			
 			break;
 
@@ -581,9 +581,9 @@ public class Player : MonoBehaviour {
 		// Any result other than 1 continues the ride. A result of 3 leaves the tracker almost
 		// stopped, so there is a 50% chance a rider spawns and hits the player. The near-zero
 		// speed is used instead of Stop so the path stays active.
-		if(iResultQTE != 1)
+		if(iResultQTE != C.RESULT_RED)
 		{
-			if(iResultQTE == 3)
+			if(iResultQTE == C.RESULT_QUIT)
 			{
 				isDeadByQuittingModule = true;
 
@@ -815,14 +815,14 @@ public class Player : MonoBehaviour {
 				case("BandeVerte"):
                     if(currentModule.isRepere)
                     {
-                        iResultQTE = 0;
+                        iResultQTE = C.RESULT_GREEN;
 				        ParticleQTE.startColor = new Color(0,1,0,0.5f);
 				        ParticleQTE.Play();
 				        AudioManager.instance.playSoundElan(5,0.25f);
                     }
                     else
                     {
-                        iResultQTE = 2;
+                        iResultQTE = C.RESULT_ORANGE;
 				        ParticleQTE.startColor = new Color(1,0.6f,0,0.5f);
 				        ParticleQTE.Play();
 				        AudioManager.instance.playSoundElan(4,0.25f);
@@ -835,7 +835,7 @@ public class Player : MonoBehaviour {
     
 					isTooEarly = hit.transform.GetComponent<ResultElan>().isTooEarly;
 
-					iResultQTE = 1;
+					iResultQTE = C.RESULT_RED;
 					ParticleQTE.startColor = new Color(1,0,0,0.5f);
 					ParticleQTE.Play();
 					AudioManager.instance.playSoundElan(3,0.25f);
@@ -848,14 +848,14 @@ public class Player : MonoBehaviour {
 
 					if(currentModule.isRepere)
                     {
-                        iResultQTE = 2;
+                        iResultQTE = C.RESULT_ORANGE;
                     }
                     else
                     {
-                        iResultQTE = 1;
+                        iResultQTE = C.RESULT_RED;
                     }
 
-				    if(iResultQTE == 1)
+				    if(iResultQTE == C.RESULT_RED)
 				    {
                         isTooEarly = hit.transform.GetComponent<ResultElan>().isTooEarly;
 				        ParticleQTE.startColor = new Color(1,0,0,0.5f);
@@ -877,20 +877,20 @@ public class Player : MonoBehaviour {
 		            // This branch reads refBandeElan, so setBandeElan must have run before it.
 		            if(refBandeElan.GetComponent<BandeElan>().cursor.transform.localPosition.z <= 0.5f)
 					{
-						iResultQTE = 1;
+						iResultQTE = C.RESULT_RED;
 		                isTooEarly = true;
 					}
 					else if(refBandeElan.GetComponent<BandeElan>().cursor.transform.localPosition.z >= 2f)
 					{
-						iResultQTE = 1;
+						iResultQTE = C.RESULT_RED;
 		                isTooEarly = false;
 					}
 					else
 					{
-						iResultQTE = 0;
+						iResultQTE = C.RESULT_GREEN;
 					}
 
-					if(iResultQTE == 0)
+					if(iResultQTE == C.RESULT_GREEN)
 					{
 						ParticleQTE.startColor = new Color(0,1,0,0.5f);
 						ParticleQTE.Play();
@@ -914,7 +914,7 @@ public class Player : MonoBehaviour {
         {
             switch(iResultQTE)
             {
-            case(0):
+            case(C.RESULT_GREEN):
                 Singleton<PanelTop>.Get.ShowMessage("Parfait !", false, 1.3f);
                 
                 if(currentModule.iType == 3)
@@ -925,7 +925,7 @@ public class Player : MonoBehaviour {
 
                 break;
                 
-            case(2):
+            case(C.RESULT_ORANGE):
                 if(currentModule.iType == 3)
                 {
                     if(instance.isWhoopsSuccess)
@@ -944,7 +944,7 @@ public class Player : MonoBehaviour {
                 }
                 break;
                 
-            case(1):
+            case(C.RESULT_RED):
                 if(currentModule.iType == 3)
                 {
                     Singleton<PanelTop>.Get.ShowMessage("Perte de contrôle !", false, 1.3f);
@@ -999,7 +999,7 @@ public class Player : MonoBehaviour {
 	public void FakeCollideRider(GameObject _rider)
 	{
 		SetColliderState(false);
-		iResultQTE = 1;
+		iResultQTE = C.RESULT_RED;
 		QuitModule(true,true,"Rider",_rider);
 	}
 	
@@ -1149,7 +1149,7 @@ public class Player : MonoBehaviour {
                     if(mySplineMove.speed != 0)
                     {
                         SetColliderState(false);
-                        iResultQTE = 1;
+                        iResultQTE = C.RESULT_RED;
                         QuitModule(true,true,"Rider",_collider.gameObject);
                     }
 					return;
@@ -1195,7 +1195,7 @@ public class Player : MonoBehaviour {
         
         fSavedSpeedBeforeQTE = mySplineMove.speed;
         
-        iResultQTE = 0;
+        iResultQTE = C.RESULT_GREEN;
         
 		pathWinQTE = _pathwin;
 
@@ -1238,7 +1238,7 @@ public class Player : MonoBehaviour {
     /// </summary>
     public void loseQTETrick()
     {
-		if(iResultQTE == 1)
+		if(iResultQTE == C.RESULT_RED)
 		{
 			mySplineMove.GoToEnd();
 		}
@@ -1267,7 +1267,7 @@ public class Player : MonoBehaviour {
         
         fSavedSpeedBeforeQTE = mySplineMove.speed;
         
-        iResultQTE = 0;
+        iResultQTE = C.RESULT_GREEN;
         
         // The rail is ridden at half the base speed, and the saved speed is restored on a win.
         mySplineMove.ChangeSpeed(LevelManager.instance.fBaseSpeed / 2);
@@ -1312,7 +1312,7 @@ public class Player : MonoBehaviour {
 
 		sequenceQTE.SetActive(false);
 
-		iResultQTE = 1;
+		iResultQTE = C.RESULT_RED;
         QuitModule(true,true,"QTEGrind");
     }
 
@@ -1336,7 +1336,7 @@ public class Player : MonoBehaviour {
         switchState((int)State.QTE_VIRAGES_VALIDATION);
         fSavedSpeedBeforeQTE = mySplineMove.speed;
         // A banked turn counts as failed until continueQTEVirage marks a success.
-        iResultQTE = 1;
+        iResultQTE = C.RESULT_RED;
 
         AudioManager.instance.crossFadeMusic(1, 0.09f, 1);
 
@@ -1411,7 +1411,7 @@ public class Player : MonoBehaviour {
         camModule.GetComponent<CameraModule>().RevertMode(true);
 
 		sequenceQTE.SetActive(false);
-		iResultQTE = 1;
+		iResultQTE = C.RESULT_RED;
         QuitModule(true,true,"QTEVirages");
     }
 
@@ -1428,7 +1428,7 @@ public class Player : MonoBehaviour {
 		    if(iVirageReleveCount > 6)
                 iVirageReleveCount = 6;
             
-            iResultQTE = 0;
+            iResultQTE = C.RESULT_GREEN;
             
 		    Singleton<PanelQTEVirage>.Get.Hide();
         }
@@ -1440,7 +1440,7 @@ public class Player : MonoBehaviour {
 		
 		fSavedSpeedBeforeQTE = mySplineMove.speed;
 		
-		iResultQTE = 0;
+		iResultQTE = C.RESULT_GREEN;
         
         Singleton<PanelButtons>.Get.HideLayout();
         

@@ -503,7 +503,7 @@ public class WaypointsEvents : MonoBehaviour
     {
         if (isPlayer)
         {
-            if (Player.instance.iResultQTE == 0)
+            if (Player.instance.iResultQTE == C.RESULT_GREEN)
             {
                 // Without a current module no path is taken.
                 if (Player.instance.currentModule == null)
@@ -535,7 +535,7 @@ public class WaypointsEvents : MonoBehaviour
     {
         if (isPlayer)
         {
-            if (Player.instance.iResultQTE == 2)
+            if (Player.instance.iResultQTE == C.RESULT_ORANGE)
             {
                 if (Player.instance.currentModule == null)
                     return;
@@ -551,7 +551,7 @@ public class WaypointsEvents : MonoBehaviour
                         }
                         else
                         {
-                            Player.instance.iResultQTE = 1;
+                            Player.instance.iResultQTE = C.RESULT_RED;
                             Player.instance.QuitModule(true, true, "Whoops");
                         }
                         break;
@@ -573,7 +573,7 @@ public class WaypointsEvents : MonoBehaviour
     {
         if (isPlayer)
         {
-            if (Player.instance.iResultQTE == 1)
+            if (Player.instance.iResultQTE == C.RESULT_RED)
             {
                 if (Player.instance.currentModule == null)
                     return;
@@ -598,7 +598,7 @@ public class WaypointsEvents : MonoBehaviour
     {
         if (isPlayer)
         {
-            if (Player.instance.iResultQTE != 1)
+            if (Player.instance.iResultQTE != C.RESULT_RED)
             {
                 Player.instance.SwitchToModulePath(_path);
             }
@@ -616,7 +616,7 @@ public class WaypointsEvents : MonoBehaviour
     {
         if (isPlayer)
         {
-            if (Player.instance.iResultQTE != 0)
+            if (Player.instance.iResultQTE != C.RESULT_GREEN)
             {
                 Player.instance.SwitchToModulePath(_path);
             }
@@ -630,7 +630,7 @@ public class WaypointsEvents : MonoBehaviour
     {
         if (isPlayer)
         {
-            if (Player.instance.iResultQTE == 1)
+            if (Player.instance.iResultQTE == C.RESULT_RED)
             {
                 // Red results split by timing between the Early and Late handlers.
                 if (Player.instance.isTooEarly)
@@ -645,7 +645,7 @@ public class WaypointsEvents : MonoBehaviour
     {
         if (isPlayer)
         {
-            if (Player.instance.iResultQTE == 1)
+            if (Player.instance.iResultQTE == C.RESULT_RED)
             {
                 if (!Player.instance.isTooEarly)
                 {
@@ -659,7 +659,7 @@ public class WaypointsEvents : MonoBehaviour
     {
         if (isPlayer)
         {
-            if (Player.instance.iResultQTE != 1)
+            if (Player.instance.iResultQTE != C.RESULT_RED)
             {
                 // Lane 2 and below count as left, so the Right and Left variants never both take a
                 // path.
@@ -682,7 +682,7 @@ public class WaypointsEvents : MonoBehaviour
     {
         if (isPlayer)
         {
-            if (Player.instance.iResultQTE != 1)
+            if (Player.instance.iResultQTE != C.RESULT_RED)
             {
                 if (Container.instance.iLane <= 2)
                 {
@@ -704,7 +704,7 @@ public class WaypointsEvents : MonoBehaviour
         if (isPlayer)
         {
             // The trick QTE starts only after a green result.
-            if (Player.instance.iResultQTE == 0)
+            if (Player.instance.iResultQTE == C.RESULT_GREEN)
             {
                 Player.instance.iModulePart = 2;
                 
@@ -752,7 +752,7 @@ public class WaypointsEvents : MonoBehaviour
     {
         if (isPlayer)
         {
-            if (Player.instance.iResultQTE == 0)
+            if (Player.instance.iResultQTE == C.RESULT_GREEN)
             {
                 Player.instance.launchSequenceRetablissement();
             }
