@@ -377,7 +377,7 @@ public class Player : MonoBehaviour {
 		// player.
 		LevelManager.instance.clearRiders(false);
 
-        iModulePart = 0;
+        iModulePart = C.MODULE_PART_ENTRY;
 
 		ParticleRide.gameObject.SetActive(false);
 		ParticleRide2.gameObject.SetActive(false);
@@ -485,7 +485,7 @@ public class Player : MonoBehaviour {
 
 		// A type 4 module left normally moves the player one lane to the right before the lane
 		// change below.
-		if(_changeLane && currentModule.iType == 4 && _reason == string.Empty)
+		if(_changeLane && currentModule.iType == C.MODULE_TYPE_VIRAGE && _reason == string.Empty)
 		{
 			Container.instance.iLane++;
 		}
@@ -688,7 +688,7 @@ public class Player : MonoBehaviour {
         {
             switch(currentModule.iType)
             {
-                case(3):
+                case(C.MODULE_TYPE_WHOOPS):
 				    _bandeElan.GetComponent<BandeElan>().display(isWhoopsSuccess);
                     break;
 
@@ -700,7 +700,7 @@ public class Player : MonoBehaviour {
            
 		switch(currentModule.iType)
 		{
-            case(0):
+            case(C.MODULE_TYPE_JUMP):
                 Singleton<PanelBottom>.Get.ShowMessage(C.TUTO_MODULE_ELAN);
                 mySplineMove.ChangeSpeed(1 * LevelManager.instance.fSpeedMod);
 				Snowdrop.playbackSpeed = 1f;
@@ -711,7 +711,7 @@ public class Player : MonoBehaviour {
 
                 break;
 
-            case(3):
+            case(C.MODULE_TYPE_WHOOPS):
                 Singleton<PanelBottom>.Get.ShowMessage(C.TUTO_MODULE_WHOOPS);
                 // On whoops modules the run-up speed grows with the bonus from perfect presses.
                 mySplineMove.ChangeSpeed((1f + iSpeedWhoops) * LevelManager.instance.fSpeedMod);
@@ -756,7 +756,7 @@ public class Player : MonoBehaviour {
 		currentModule.camElan.gameObject.SetActive(false);
 
 		// The run-up animation is played only for module types other than 1, 2 and 3.
-		if(currentModule.iType != 3 && currentModule.iType != 1 && currentModule.iType != 2)
+		if(currentModule.iType != C.MODULE_TYPE_WHOOPS && currentModule.iType != C.MODULE_TYPE_RAIL && currentModule.iType != C.MODULE_TYPE_BOX)
 			myAnimation.PlayAnim("PriseElan_Normal",false);
 
 		if(refBandeElan != null)
@@ -773,7 +773,7 @@ public class Player : MonoBehaviour {
 
         switch(currentModule.iType)
 		{
-		    case(0):
+		    case(C.MODULE_TYPE_JUMP):
 				Snowdrop.playbackSpeed = 1f;
 				mySplineMove.ChangeSpeed(1 * LevelManager.instance.fSpeedMod);
                 break;
@@ -917,7 +917,7 @@ public class Player : MonoBehaviour {
             case(C.RESULT_GREEN):
                 Singleton<PanelTop>.Get.ShowMessage("Parfait !", false, 1.3f);
                 
-                if(currentModule.iType == 3)
+                if(currentModule.iType == C.MODULE_TYPE_WHOOPS)
                 {
                     iSpeedWhoops += 0.25f;
                     Singleton<PanelTop>.Get.score.AddPoints(10);
@@ -926,7 +926,7 @@ public class Player : MonoBehaviour {
                 break;
                 
             case(C.RESULT_ORANGE):
-                if(currentModule.iType == 3)
+                if(currentModule.iType == C.MODULE_TYPE_WHOOPS)
                 {
                     if(instance.isWhoopsSuccess)
                     {
@@ -945,7 +945,7 @@ public class Player : MonoBehaviour {
                 break;
                 
             case(C.RESULT_RED):
-                if(currentModule.iType == 3)
+                if(currentModule.iType == C.MODULE_TYPE_WHOOPS)
                 {
                     Singleton<PanelTop>.Get.ShowMessage("Perte de contrôle !", false, 1.3f);
                 }
@@ -1190,7 +1190,7 @@ public class Player : MonoBehaviour {
     /// </summary>
     public void startQTETrick(PathManager _pathwin)
     {
-        iModulePart = 2;
+        iModulePart = C.MODULE_PART_QTETRICK;
         switchState((int)State.QTE_TRICK_VALIDATION);
         
         fSavedSpeedBeforeQTE = mySplineMove.speed;
@@ -1262,7 +1262,7 @@ public class Player : MonoBehaviour {
 
     public void startQTEGrind()
     {
-        iModulePart = 4;
+        iModulePart = C.MODULE_PART_QTEGRIND;
         switchState((int)State.QTE_GRIND_VALIDATION);
         
         fSavedSpeedBeforeQTE = mySplineMove.speed;
@@ -1285,7 +1285,7 @@ public class Player : MonoBehaviour {
         
         sequenceQTE.SetActive(true);
 
-        if (currentModule.iType == 2)
+        if (currentModule.iType == C.MODULE_TYPE_BOX)
         {
             myAnimation.PlayAnim("Slide_50_Start", false);
             myAnimation.QueueAnim("Slide_50_Middle");
@@ -1332,7 +1332,7 @@ public class Player : MonoBehaviour {
 
     public void startQTEVirage(bool _sensDroit)
     {
-        iModulePart = 8;
+        iModulePart = C.MODULE_PART_QTEVIRAGE;
         switchState((int)State.QTE_VIRAGES_VALIDATION);
         fSavedSpeedBeforeQTE = mySplineMove.speed;
         // A banked turn counts as failed until continueQTEVirage marks a success.
@@ -1963,8 +1963,8 @@ public class Player : MonoBehaviour {
             case(1):
             switch(iModuleType)
             {
-                case(1):
-                case(2):
+                case(C.MODULE_TYPE_RAIL):
+                case(C.MODULE_TYPE_BOX):
                 switch(_name)
                 {
                     case("QTEGrind"):
@@ -1984,7 +1984,7 @@ public class Player : MonoBehaviour {
                 }
                 break;
 
-                case(0):
+                case(C.MODULE_TYPE_JUMP):
                 switch(_name)
                 {
                     case("ElanEarly"):
@@ -2071,7 +2071,7 @@ public class Player : MonoBehaviour {
 		camModule.gameObject.SetActive(false);
 
 		// The module is switched to type 0 before the recovery trick plays.
-		currentModule.iType = 0;
+		currentModule.iType = C.MODULE_TYPE_JUMP;
 
         sceneSequence.InitSequence(instance.refFigureType);
         sceneSequence.StartSequenceTrick(instance.refFigureRotation, OnSequenceGrindEnd);

@@ -348,7 +348,7 @@ public class WaypointsEvents : MonoBehaviour
     {
         if (isPlayer)
         {
-            Player.instance.iModulePart = 5;
+            Player.instance.iModulePart = C.MODULE_PART_TRANSITION;
             Player.instance.SwitchToModulePath(_path);
             Player.instance.currentModule.camReception.gameObject.SetActive(false);
             PanelButtons.Get.HideLayout();
@@ -363,7 +363,7 @@ public class WaypointsEvents : MonoBehaviour
     {
         if (isPlayer)
         {
-            Player.instance.iModulePart = 3;
+            Player.instance.iModulePart = C.MODULE_PART_RECEPTION;
             Player.instance.SwitchToModulePath(_path);            
         }
         else
@@ -376,7 +376,7 @@ public class WaypointsEvents : MonoBehaviour
     {
         if (isPlayer)
         {
-            Player.instance.iModulePart = 6;
+            Player.instance.iModulePart = C.MODULE_PART_RETABLISSEMENT;
             Player.instance.SwitchToModulePath(_path);
         }
         else
@@ -389,7 +389,7 @@ public class WaypointsEvents : MonoBehaviour
     {
         if (isPlayer)
         {
-            Player.instance.iModulePart = 1;
+            Player.instance.iModulePart = C.MODULE_PART_ELAN;
             Player.instance.SwitchToModulePath(_path);
         }
         else
@@ -402,7 +402,7 @@ public class WaypointsEvents : MonoBehaviour
     {
         if (isPlayer)
         {
-            Player.instance.iModulePart = 7;
+            Player.instance.iModulePart = C.MODULE_PART_JUMP;
             Player.instance.SwitchToModulePath(_path);
         }
         else
@@ -468,9 +468,9 @@ public class WaypointsEvents : MonoBehaviour
             PanelButtons.Get.HideLayout();
             // Module types 0 to 2 open the type chooser, with the rookie slot only for type 0.
             // Other types show the Module button layout.
-            if (Player.instance.currentModule.iType == 0 || Player.instance.currentModule.iType == 1 || Player.instance.currentModule.iType == 2)
+            if (Player.instance.currentModule.iType == C.MODULE_TYPE_JUMP || Player.instance.currentModule.iType == C.MODULE_TYPE_RAIL || Player.instance.currentModule.iType == C.MODULE_TYPE_BOX)
             {
-                bool isRookieSlot = Player.instance.currentModule.iType == 0;
+                bool isRookieSlot = Player.instance.currentModule.iType == C.MODULE_TYPE_JUMP;
                 PanelChooseType.Get.Show(isRookieSlot);
             }
             else
@@ -510,7 +510,7 @@ public class WaypointsEvents : MonoBehaviour
                     return;
                 switch (Player.instance.currentModule.iType)
                 {
-                    case 3:
+                    case C.MODULE_TYPE_WHOOPS:
                         // Type 3 records the green result so a later orange result can still
                         // continue.
                         Player.instance.isWhoopsSuccess = true;
@@ -541,7 +541,7 @@ public class WaypointsEvents : MonoBehaviour
                     return;
                 switch (Player.instance.currentModule.iType)
                 {
-                    case 3:
+                    case C.MODULE_TYPE_WHOOPS:
                         // The flag is consumed once. Orange without a prior green on type 3 is
                         // rewritten to red and ends the module as a crash.
                         if (Player.instance.isWhoopsSuccess)
@@ -579,11 +579,11 @@ public class WaypointsEvents : MonoBehaviour
                     return;
                 switch (Player.instance.currentModule.iType)
                 {
-                    case 3:
+                    case C.MODULE_TYPE_WHOOPS:
                         Player.instance.QuitModule(true, true, "Whoops");
                         break;
                     // Type 4 loses the virage QTE instead of taking a path.
-                    case 4:
+                    case C.MODULE_TYPE_VIRAGE:
                         Player.instance.loseQTEVirage();
                         break;
                     default:
@@ -706,7 +706,7 @@ public class WaypointsEvents : MonoBehaviour
             // The trick QTE starts only after a green result.
             if (Player.instance.iResultQTE == C.RESULT_GREEN)
             {
-                Player.instance.iModulePart = 2;
+                Player.instance.iModulePart = C.MODULE_PART_QTETRICK;
                 
                 Player.instance.startQTETrick(_pathWin);                
             }
@@ -717,7 +717,7 @@ public class WaypointsEvents : MonoBehaviour
     {
         if (isPlayer)
         {
-            Player.instance.iModulePart = 8;
+            Player.instance.iModulePart = C.MODULE_PART_QTEVIRAGE;
             Player.instance.startQTEVirage(_sensDroit);
         }
     }
@@ -735,7 +735,7 @@ public class WaypointsEvents : MonoBehaviour
     {
         if (isPlayer)
         {
-            Player.instance.iModulePart = 4;
+            Player.instance.iModulePart = C.MODULE_PART_QTEGRIND;
             Player.instance.startQTEGrind();
         }
     }
