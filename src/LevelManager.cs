@@ -100,7 +100,7 @@ public class LevelManager : MonoBehaviour
 
 	public void prepareLevel(int _id)
 	{
-		AudioManager.instance.crossFadeMusic(0, 0.09f, 1f);
+		AudioManager.instance.crossFadeMusic(C.MUSIC_GAME, C.MUSICVOLUME, 1f);
 		
 		//PHASE 1
 		RandomGenerator.setPseudoRandomSeed(SaveManager.getSeedLevel(_id));
@@ -243,7 +243,7 @@ public class LevelManager : MonoBehaviour
 
 		AudioManager.instance.stopMusic();
 		AudioManager.instance.stopSound();
-		AudioManager.instance.playMusic(2, 0.09f);
+		AudioManager.instance.playMusic(C.MUSIC_MENU, C.MUSICVOLUME);
 	}
 	#endregion
 

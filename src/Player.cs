@@ -576,7 +576,7 @@ public class Player : MonoBehaviour {
 		// no rotation.
 		myTransform.eulerAngles = tmpVector3;
 
-        AudioManager.instance.crossFadeMusic(0, 0.09f, 1);
+        AudioManager.instance.crossFadeMusic(C.MUSIC_GAME, C.MUSICVOLUME, 1);
 
 		// Any result other than 1 continues the ride. A result of 3 leaves the tracker almost
 		// stopped, so there is a 50% chance a rider spawns and hits the player. The near-zero
@@ -734,7 +734,7 @@ public class Player : MonoBehaviour {
 		currentModule.camReception.gameObject.SetActive(false);
 		refBandeElan = _bandeElan;
         
-        AudioManager.instance.crossFadeMusic(1, 0.09f, 1);
+        AudioManager.instance.crossFadeMusic(C.MUSIC_EVENT, C.MUSICVOLUME, 1);
 	}
 
 	/// <summary>
@@ -818,14 +818,14 @@ public class Player : MonoBehaviour {
                         iResultQTE = C.RESULT_GREEN;
 				        ParticleQTE.startColor = new Color(0,1,0,0.5f);
 				        ParticleQTE.Play();
-				        AudioManager.instance.playSoundElan(5,0.25f);
+				        AudioManager.instance.playSoundElan(C.AUDIO_ELAN_GREEN,0.25f);
                     }
                     else
                     {
                         iResultQTE = C.RESULT_ORANGE;
 				        ParticleQTE.startColor = new Color(1,0.6f,0,0.5f);
 				        ParticleQTE.Play();
-				        AudioManager.instance.playSoundElan(4,0.25f);
+				        AudioManager.instance.playSoundElan(C.AUDIO_ELAN_ORANGE,0.25f);
                     }
 					hasPressedForQTE = true;
 					
@@ -838,7 +838,7 @@ public class Player : MonoBehaviour {
 					iResultQTE = C.RESULT_RED;
 					ParticleQTE.startColor = new Color(1,0,0,0.5f);
 					ParticleQTE.Play();
-					AudioManager.instance.playSoundElan(3,0.25f);
+					AudioManager.instance.playSoundElan(C.AUDIO_ELAN_RED,0.25f);
 
 					hasPressedForQTE = true;
 					
@@ -860,13 +860,13 @@ public class Player : MonoBehaviour {
                         isTooEarly = hit.transform.GetComponent<ResultElan>().isTooEarly;
 				        ParticleQTE.startColor = new Color(1,0,0,0.5f);
 				        ParticleQTE.Play();
-				        AudioManager.instance.playSoundElan(3,0.25f);
+				        AudioManager.instance.playSoundElan(C.AUDIO_ELAN_RED,0.25f);
 				    }
 				    else
 				    {
 				        ParticleQTE.startColor = new Color(1,0.6f,0,0.5f);
 				        ParticleQTE.Play();
-				        AudioManager.instance.playSoundElan(4,0.25f);
+				        AudioManager.instance.playSoundElan(C.AUDIO_ELAN_ORANGE,0.25f);
 				    }
 					
 					hasPressedForQTE = true;
@@ -894,13 +894,13 @@ public class Player : MonoBehaviour {
 					{
 						ParticleQTE.startColor = new Color(0,1,0,0.5f);
 						ParticleQTE.Play();
-						AudioManager.instance.playSoundElan(5,0.25f);
+						AudioManager.instance.playSoundElan(C.AUDIO_ELAN_GREEN,0.25f);
 					}
 					else
 					{
 						ParticleQTE.startColor = new Color(1,0,0,0.5f);
 						ParticleQTE.Play();
-						AudioManager.instance.playSoundElan(3,0.25f);
+						AudioManager.instance.playSoundElan(C.AUDIO_ELAN_RED,0.25f);
 					}
 
 					hasPressedForQTE = true;
@@ -1017,7 +1017,7 @@ public class Player : MonoBehaviour {
                 break;
             
             case("SkipEvent"):
-                AudioManager.instance.playSound(7, 0.25f);
+                AudioManager.instance.playSound(C.AUDIO_FAIL, 0.25f);
 
                 Singleton<PanelBottom>.Get.ShowMessage(C.TUTO_WOUNDED_NOT_SAVED, true, true);
 
@@ -1057,7 +1057,7 @@ public class Player : MonoBehaviour {
 				if(currentModule != null)
 					return;
 
-				AudioManager.instance.playSound(0, 1f);
+				AudioManager.instance.playSound(C.AUDIO_GETSTAR, 1f);
 
 				Singleton<PanelTop>.Get.score.AddPoints(_collider.GetComponent<Collectable>().points);
 
@@ -1338,7 +1338,7 @@ public class Player : MonoBehaviour {
         // A banked turn counts as failed until continueQTEVirage marks a success.
         iResultQTE = C.RESULT_RED;
 
-        AudioManager.instance.crossFadeMusic(1, 0.09f, 1);
+        AudioManager.instance.crossFadeMusic(C.MUSIC_EVENT, C.MUSICVOLUME, 1);
 
         currentModule.additionalPart.gameObject.SetActive(true);
 
@@ -1398,7 +1398,7 @@ public class Player : MonoBehaviour {
 
 		sequenceQTE.SetActive(false);
 
-        AudioManager.instance.crossFadeMusic(0, 0.09f, 1);
+        AudioManager.instance.crossFadeMusic(C.MUSIC_GAME, C.MUSICVOLUME, 1);
     }
 
     public void loseQTEVirage()
@@ -1473,7 +1473,7 @@ public class Player : MonoBehaviour {
         Singleton<PanelButtons>.Get.ShowLayout(PanelButtons.LayoutName.Sliding);
         Singleton<PanelButtons>.Get.Show();
 
-        AudioManager.instance.crossFadeMusic(0, 0.09f, 1);
+        AudioManager.instance.crossFadeMusic(C.MUSIC_GAME, C.MUSICVOLUME, 1);
     }
 
     public void loseQTEPhoto()
@@ -1909,7 +1909,7 @@ public class Player : MonoBehaviour {
                                 break;
                             }
 
-                            _ragdoll.GetComponent<Rider>().iState = 0;
+                            _ragdoll.GetComponent<Rider>().iState = C.RIDER_NORMAL;
                             _ragdoll.transform.localScale = new Vector3(1.7f,1.7f,1.7f);
                             break;
 
@@ -2059,7 +2059,7 @@ public class Player : MonoBehaviour {
 
 		AudioManager.instance.stopMusic();
 		AudioManager.instance.stopSound();
-		AudioManager.instance.playMusic(2,0.09f);
+		AudioManager.instance.playMusic(C.MUSIC_MENU,C.MUSICVOLUME);
 	}
 
     public void launchSequenceRetablissement()
