@@ -20,7 +20,7 @@ public class WaypointsEvents : MonoBehaviour
     /// Counts catch-up invocations within one launchEvents call; reset at its start so the cap of
     /// 20 applies per call.
     /// </summary>
-    private int tmpTime;
+    private int iCatchUpCount;
     /// <summary>
     /// Index of the next waypoint whose events have not yet fired for the player.
     /// </summary>
@@ -52,7 +52,7 @@ public class WaypointsEvents : MonoBehaviour
     /// </summary>
     public void launchEvents(GameObject _invoker, int _index)
     {
-        tmpTime = 0;
+        iCatchUpCount = 0;
         // A TrackerRider reaches its rider through myRider, a Rider tag uses its own component,
         // and any other tag counts as the player.
         if (_invoker.tag == "TrackerRider")
@@ -65,7 +65,7 @@ public class WaypointsEvents : MonoBehaviour
                 {
                     // After 20 catch-ups the loop logs and stops, and the final invoke then fires
                     // the entry at the cursor rather than _index.
-                    if (tmpTime >= 20)
+                    if (iCatchUpCount >= 20)
                     {
                         Debug.LogError("problème index event 1 : " + _invoker + " " + _index + " " +
                                             iCurrentWayPointRider + " " + this.gameObject.name);
@@ -75,7 +75,7 @@ public class WaypointsEvents : MonoBehaviour
                     // and rider values assigned above.
                     waypoints[iCurrentWayPointRider].events.Invoke();
                     iCurrentWayPointRider++;
-                    tmpTime++;
+                    iCatchUpCount++;
                 }
             }
             else
@@ -97,7 +97,7 @@ public class WaypointsEvents : MonoBehaviour
             {
                 while (_index > iCurrentWayPointRider)
                 {
-                    if (tmpTime >= 20)
+                    if (iCatchUpCount >= 20)
                     {
                         Debug.LogError("problème index event 2 : " + _invoker + " " + _index + " " +
                                             iCurrentWayPointRider + " " + this.gameObject.name);
@@ -105,7 +105,7 @@ public class WaypointsEvents : MonoBehaviour
                     }
                     waypoints[iCurrentWayPointRider].events.Invoke();
                     iCurrentWayPointRider++;
-                    tmpTime++;
+                    iCatchUpCount++;
                 }
             }
             else
@@ -124,7 +124,7 @@ public class WaypointsEvents : MonoBehaviour
             {
                 while (_index > iCurrentWayPointPlayer)
                 {
-                    if (tmpTime >= 20)
+                    if (iCatchUpCount >= 20)
                     {
                         Debug.LogError("problème index event 3 : " + _invoker + " " + _index + " " +
                                             iCurrentWayPointPlayer + " " + this.gameObject.name);
@@ -132,7 +132,7 @@ public class WaypointsEvents : MonoBehaviour
                     }
                     waypoints[iCurrentWayPointPlayer].events.Invoke();
                     iCurrentWayPointPlayer++;
-                    tmpTime++;
+                    iCatchUpCount++;
                 }
             }
             else
