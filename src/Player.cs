@@ -1885,9 +1885,7 @@ public class Player : MonoBehaviour {
                                 Persistant.AddFailMessage(C.FAIL_ID_GENERIC);
                             }
 
-                            int _iSpecialId = _obstacle.GetComponent<Rider>().iSpecialId;
-
-                            switch(_iSpecialId)
+                            switch(_obstacle.GetComponent<Rider>().iSpecialId)
                             {
                                 case(0):
                                 Persistant.AddFailMessage(C.FAIL_ID_RIDER_STOP);
