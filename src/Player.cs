@@ -644,12 +644,12 @@ public class Player : MonoBehaviour {
 			// Other failures use the module fall, which has no obstacle.
 			if(_reason == "Rider")
 			{
-				fall(0,"Rider",false, _obstacle);
+				fall(C.SEQUENCE_CHUTE_OBSTACLE,"Rider",false, _obstacle);
 				LevelManager.instance.clearRiders(true);
 			}
 			else
 			{
-				fall(1,_reason,false,null);
+				fall(C.SEQUENCE_CHUTE_MODULE,_reason,false,null);
 			}
         }
 
@@ -1106,7 +1106,7 @@ public class Player : MonoBehaviour {
 						Container.instance.putAside();
 					}
 
-					fall(0,"Module",false,null);
+					fall(C.SEQUENCE_CHUTE_OBSTACLE,"Module",false,null);
 				}
 				else if(_collider.transform.GetComponent(typeof(Obstacle)) != null)
 				{
@@ -1126,7 +1126,7 @@ public class Player : MonoBehaviour {
 
 					Container.instance.putAside();
 					
-					fall(0,_collider.transform.GetComponent<Obstacle>()._name,false,_collider.gameObject);
+					fall(C.SEQUENCE_CHUTE_OBSTACLE,_collider.transform.GetComponent<Obstacle>()._name,false,_collider.gameObject);
 				}
 				else
 				{
@@ -1134,7 +1134,7 @@ public class Player : MonoBehaviour {
 
 					Container.instance.putAside();
 
-					fall(0,string.Empty,false,_collider.gameObject);
+					fall(C.SEQUENCE_CHUTE_OBSTACLE,string.Empty,false,_collider.gameObject);
 				}
 				
 
@@ -1161,13 +1161,13 @@ public class Player : MonoBehaviour {
 
 				SetColliderState(false);
 
-				fall(0,"Rider",false, _collider.gameObject);
+				fall(C.SEQUENCE_CHUTE_OBSTACLE,"Rider",false, _collider.gameObject);
 				
 				break;
 
 			case("Event"):
 				SetColliderState(false);
-				fall(0,"Rider",false,_collider.gameObject);
+				fall(C.SEQUENCE_CHUTE_OBSTACLE,"Rider",false,_collider.gameObject);
 
 				if(currentEvent != null)
                 {
@@ -1856,7 +1856,7 @@ public class Player : MonoBehaviour {
 
         switch(_type)
 		{
-		    case(0):
+		    case(C.SEQUENCE_CHUTE_OBSTACLE):
 
 		        if(_obstacle != null)
                 {
@@ -1958,7 +1958,7 @@ public class Player : MonoBehaviour {
 					sceneSequence.StartSequenceFall(_ragdoll, chute, _name);
 			break;
 
-            case(1):
+            case(C.SEQUENCE_CHUTE_MODULE):
             switch(iModuleType)
             {
                 case(C.MODULE_TYPE_RAIL):

@@ -112,7 +112,7 @@ public class Tracker : MonoBehaviour {
 		// Reaching half base speed on a too-hard track forces a fall every frame the condition
 		// holds.
 		if(Persistant.isTrackTooHard && mySplineMove.speed >= LevelManager.instance.fBaseSpeed/2f){
-			Player.instance.fall(0, "hard", true, null);
+			Player.instance.fall(C.SEQUENCE_CHUTE_OBSTACLE, "hard", true, null);
 		}
 		
 		//GestionSkyBox
