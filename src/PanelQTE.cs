@@ -223,7 +223,7 @@ public class PanelQTE : Singleton<PanelQTE>
 
       switch (Player.instance.currentModule.iType)
       {
-        case 0:
+        case C.MODULE_TYPE_JUMP:
             // Figure qte
             if (canHazGrab && iButtonPressed <= iButtonGrab)
             {
@@ -261,7 +261,7 @@ public class PanelQTE : Singleton<PanelQTE>
 
             refSeq.InitSequence(Player.instance.refFigureType);
           break;
-        case 1:
+        case C.MODULE_TYPE_RAIL:
             // Slide Grab aléatoire
             int random = RandomGenerator.getRandomRange(0, 3);
             switch (random)
@@ -280,7 +280,7 @@ public class PanelQTE : Singleton<PanelQTE>
           }
 
           break;
-        case 2:
+        case C.MODULE_TYPE_BOX:
             // Slide Grab aléatoire
             int random2 = RandomGenerator.getRandomRange(0, 4);
             switch (random2)
@@ -315,7 +315,7 @@ public class PanelQTE : Singleton<PanelQTE>
       Hide();
 
       // Lost points
-      Player.instance.iResultQTE = 1;
+      Player.instance.iResultQTE = C.RESULT_RED;
 
       // Jump end
       Player.instance.QuitModule(true, true, "QTE", null);
@@ -357,7 +357,7 @@ public class PanelQTE : Singleton<PanelQTE>
     // Show the camera again
     Player.instance.camModule.gameObject.SetActive(true);
 
-    Player.instance.iResultQTE = 0;
+    Player.instance.iResultQTE = C.RESULT_GREEN;
     Player.instance.winQTETrick();
     Player.instance.teleportToPathWin();
     Singleton<PanelTop>.Get.Show(true, true);

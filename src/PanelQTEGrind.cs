@@ -220,7 +220,7 @@ public class PanelQTEGrind : Singleton<PanelQTEGrind>
     Player.instance.camModule.gameObject.SetActive(true);
 
     // Win !
-    Player.instance.iResultQTE = 0;
+    Player.instance.iResultQTE = C.RESULT_GREEN;
     Player.instance.winQTEGrind();
     Singleton<PanelTop>.Get.Show(true, true);
     Singleton<PanelTop>.Get.score.AddPoints(20, ScoreGauge.FillType.ShowSegment);

@@ -96,7 +96,7 @@ public class PanelQTEVirage : Singleton<PanelQTEVirage>
 	/// </summary>
 	public void CheckBarProgress(){
 		if(bargauche.fillAmount==1||bardroite.fillAmount==1){
-			AudioManager.instance.playSound(5,0.25f);
+			AudioManager.instance.playSound(C.AUDIO_ELAN_GREEN,0.25f);
 			Player.instance.continueQTEVirage();}
 		else if(bargauche.fillAmount==0||bardroite.fillAmount==0){
 			Player.instance.loseQTEVirage();}
@@ -104,7 +104,7 @@ public class PanelQTEVirage : Singleton<PanelQTEVirage>
 	public void OnSequenceEnd(){
 		Singleton<PanelFlash>.Get.FadeOut(0.25f);
 		Player.instance.camModule.gameObject.SetActive(true);
-		Player.instance.iResultQTE=0;
+		Player.instance.iResultQTE=C.RESULT_GREEN;
 		Player.instance.winQTEGrind();
 
 		Singleton<PanelTop>.Get.Show(true,true);
