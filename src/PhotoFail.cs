@@ -38,21 +38,21 @@ public class PhotoFail: MonoBehaviour {
 		{
         // Single-avatar cases pose only the player; cases with avatar2 also need _pnj for the
         // other rider.
-        case 6:
+        case C.FAIL_ID_NOSPOT:
             avatar1.gameObject.SetActive(true);
             avatar1.InitGear(_player);
             avatar1.SetHandStuff(false);
             avatar1.PlayAnim("PhotoAlbum_27", false);
             mat.mainTexture = tex_Yeux;
 			break;
-        case 7:
+        case C.FAIL_ID_QTE:
             avatar1.gameObject.SetActive(true);
             avatar1.InitGear(_player);
             avatar1.SetHandStuff(false);
             avatar1.PlayAnim("PhotoAlbum_08", false);
             mat.mainTexture = tex_Figure;
 			break;
-        case 8:
+        case C.FAIL_ID_RIDER_RECEPTION:
             avatar1.gameObject.SetActive(true);
             avatar1.InitGear(_player);
             avatar1.SetHandStuff(false);
@@ -63,7 +63,7 @@ public class PhotoFail: MonoBehaviour {
             avatar2.PlayAnim("PhotoAlbum_10", false);
             mat.mainTexture = tex_Impatience;
 			break;
-        case 9:
+        case C.FAIL_ID_RIDER_ENTRY:
             avatar1.gameObject.SetActive(true);
             avatar1.InitGear(_player);
             avatar1.SetHandStuff(false);
@@ -74,7 +74,7 @@ public class PhotoFail: MonoBehaviour {
             avatar2.PlayAnim("PhotoAlbum_11", false);
             mat.mainTexture = tex_Impolitesse;
 			break;
-        case 10:
+        case C.FAIL_ID_RIDER_STOP:
             avatar1.gameObject.SetActive(true);
             avatar1.InitGear(_player);
             avatar1.SetHandStuff(false);
@@ -85,7 +85,7 @@ public class PhotoFail: MonoBehaviour {
             avatar2.PlayAnim("PhotoAlbum_14", false);
             mat.mainTexture = tex_Immobilisme;
 			break;
-        case 11:
+        case C.FAIL_ID_RIDER_PHOTO:
             avatar1.gameObject.SetActive(true);
             avatar1.InitGear(_player);
             avatar1.SetHandStuff(false);
@@ -96,8 +96,8 @@ public class PhotoFail: MonoBehaviour {
             avatar2.PlayAnim("PhotoAlbum_15", false);
             mat.mainTexture = tex_Narcissime;
 			break;
-        // Cases 10, 12 and 16 share the same texture with different poses.
-        case 12:
+        // RIDER_STOP, RIDER_GETUP and GENERIC share the same texture with different poses.
+        case C.FAIL_ID_RIDER_GETUP:
             avatar1.gameObject.SetActive(true);
             avatar1.InitGear(_player);
             avatar1.SetHandStuff(false);
@@ -109,22 +109,22 @@ public class PhotoFail: MonoBehaviour {
             mat.mainTexture = tex_Immobilisme;
 			break;
 			
-		// Cases are not in number order; look a case up by its value.
-		case 17:
+		// Cases are not in id order; look a case up by its name.
+		case C.FAIL_ID_NODORSAL:
             avatar1.gameObject.SetActive(true);
             avatar1.InitGear(_player);
             avatar1.SetHandStuff(false);
             avatar1.PlayAnim("PhotoAlbum_24", false);
             mat.mainTexture = tex_Narcissime;
 			break;
-		case 18:
+		case C.FAIL_ID_NOHELMET:
             avatar1.gameObject.SetActive(true);
             avatar1.InitGear(_player);
             avatar1.SetHandStuff(false);
             avatar1.PlayAnim("PhotoAlbum_23", false);
             mat.mainTexture = tex_Wounded;
 			break;
-		case 16:
+		case C.FAIL_ID_GENERIC:
             avatar1.gameObject.SetActive(true);
             avatar1.InitGear(_player);
             avatar1.SetHandStuff(false);
@@ -132,49 +132,49 @@ public class PhotoFail: MonoBehaviour {
             mat.mainTexture = tex_Immobilisme;
 			break;	
 			
-        case 2:
+        case C.FAIL_ID_PATH_LONG:
             avatar1.gameObject.SetActive(true);
             avatar1.InitGear(_player);
             avatar1.SetHandStuff(false);
             avatar1.PlayAnim("PhotoAlbum_04", false);
             mat.mainTexture = tex_Frein;
 			break;
-        case 3:
+        case C.FAIL_ID_PATH_SHORT:
             avatar1.gameObject.SetActive(true);
             avatar1.InitGear(_player);
             avatar1.SetHandStuff(false);
             avatar1.PlayAnim("PhotoAlbum_07", false);
             mat.mainTexture = tex_Hesitation;
 			break;
-        case 4:
+        case C.FAIL_ID_RETABLISSEMENT:
             avatar1.gameObject.SetActive(true);
             avatar1.InitGear(_player);
             avatar1.SetHandStuff(false);
             avatar1.PlayAnim("PhotoAlbum_05", false);
             mat.mainTexture = tex_Desequillibriste;
 			break;
-        case 5:
+        case C.FAIL_ID_QTE_GRIND:
             avatar1.gameObject.SetActive(true);
             avatar1.InitGear(_player);
             avatar1.SetHandStuff(false);
             avatar1.PlayAnim("PhotoAlbum_06", false);
             mat.mainTexture = tex_Deraillement;
 			break;
-        case 0:
+        case C.FAIL_ID_WHOOPS:
             avatar1.gameObject.SetActive(true);
             avatar1.InitGear(_player);
             avatar1.SetHandStuff(false);
             avatar1.PlayAnim("PhotoAlbum_03", false);
             mat.mainTexture = tex_Whoops;
 			break;
-        case 1:
+        case C.FAIL_ID_VIRAGES:
             avatar1.gameObject.SetActive(true);
             avatar1.InitGear(_player);
             avatar1.SetHandStuff(false);
             avatar1.PlayAnim("PhotoAlbum_00", false);
             mat.mainTexture = tex_Virage;
 			break;
-        case 13:
+        case C.FAIL_ID_WOUNDED:
             avatar1.gameObject.SetActive(true);
             avatar1.InitGear(_player);
             avatar1.SetHandStuff(false);
@@ -185,9 +185,9 @@ public class PhotoFail: MonoBehaviour {
             avatar2.PlayAnim("PhotoAlbum_02", false);
             mat.mainTexture = tex_Wounded;
 			break;
-        // Case 14 reuses the pose of case 5, and the other rider's hands are enabled here and in
-        // case 15.
-        case 14:
+        // TRAVERSY reuses the pose of QTE_GRIND, and the other rider's hands are enabled here and
+        // in REMONTE.
+        case C.FAIL_ID_TRAVERSY:
             avatar1.gameObject.SetActive(true);
             avatar1.InitGear(_player);
             avatar1.SetHandStuff(false);
@@ -198,7 +198,7 @@ public class PhotoFail: MonoBehaviour {
             avatar2.PlayAnim("PhotoAlbum_20", false);
             mat.mainTexture = tex_Narcissime;
 			break;
-        case 15:
+        case C.FAIL_ID_REMONTE:
             avatar1.gameObject.SetActive(true);
             avatar1.InitGear(_player);
             avatar1.SetHandStuff(false);
