@@ -67,7 +67,7 @@ public class CameraModule : MonoBehaviour {
 			// already rendered.
 			myCam.clearFlags = CameraClearFlags.Depth;
 			myCam.cullingMask = (1 << LayerMask.NameToLayer ("Perso")) | (1 << LayerMask.NameToLayer ("Module")) | (1 << LayerMask.NameToLayer ("Ski"));
-			AudioManager.instance.crossFadeMusic(1, C.MUSICVOLUME, 1);
+			AudioManager.instance.crossFadeMusic(C.MUSIC_EVENT, C.MUSICVOLUME, 1);
 		}
 	}
 	

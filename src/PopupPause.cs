@@ -145,6 +145,6 @@ public class PopupPause : MonoBehaviour
 		AudioManager.instance.stopSound();
 		
 		//changement musique environnement
-		AudioManager.instance.playMusic(2, 0.09f);
+		AudioManager.instance.playMusic(C.MUSIC_MENU, C.MUSICVOLUME);
     }
 }

@@ -638,7 +638,7 @@ public class SceneSequence : MonoBehaviour
         DOVirtual.DelayedCall(delay3, delegate { EndSequence(); });
 
         // The crossfade here is undone by the crossfade back in EndSequence.
-        AudioManager.instance.crossFadeMusic(1, 0.09F, 1F);
+        AudioManager.instance.crossFadeMusic(C.MUSIC_EVENT, C.MUSICVOLUME, 1F);
     }
 
     /// <summary>
@@ -683,7 +683,7 @@ public class SceneSequence : MonoBehaviour
             PanelTrickSequence.Get.ShowCombo(nbCombo, delay3 - 0.5F);
         }
 
-        AudioManager.instance.crossFadeMusic(1, 0.09F, 1F);
+        AudioManager.instance.crossFadeMusic(C.MUSIC_EVENT, C.MUSICVOLUME, 1F);
     }
 
     /// <summary>
@@ -761,7 +761,7 @@ public class SceneSequence : MonoBehaviour
         DOVirtual.DelayedCall(delay3 - 0.25F, delegate { PanelFlash.Get.FadeIn(0.25F); });
         DOVirtual.DelayedCall(delay3, delegate { EndSequence(); });
 
-        AudioManager.instance.crossFadeMusic(1, 0.09F, 1F);
+        AudioManager.instance.crossFadeMusic(C.MUSIC_EVENT, C.MUSICVOLUME, 1F);
     }
 
     /// <summary>
@@ -782,7 +782,7 @@ public class SceneSequence : MonoBehaviour
     private void ShowAvatar(BodyAnimation avatar, string anim, bool isGrab = false)
     {
         PanelFlash.Get.Flash(0.25F);
-        AudioManager.instance.playSound(11, 1F);
+        AudioManager.instance.playSound(C.AUDIO_CAMERA, 1F);
 
         avatar.gameObject.SetActive(true);
         avatar.PlayAnim(anim, false);
@@ -824,7 +824,7 @@ public class SceneSequence : MonoBehaviour
     public void EndSequence()
     {
         Player.instance.isInSequence = false;
-        AudioManager.instance.crossFadeMusic(0, 0.09F, 1F);
+        AudioManager.instance.crossFadeMusic(C.MUSIC_GAME, C.MUSICVOLUME, 1F);
 
         // Cleared here so the next TakePhoto brightens avatar2 exactly once per sequence.
         isMaterialReset = false;
