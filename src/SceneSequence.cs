@@ -535,9 +535,9 @@ public class SceneSequence : MonoBehaviour
             switch (_sequence.type)
             {
                 case SequenceType.Fall:
-                    InitPantin(avatar1, GameData.data.gearEquipped, false, GameData.data.avatar == 0);
-                    InitPantin(avatar2, GameData.data.gearEquipped, false, GameData.data.avatar == 0);
-                    InitPantin(avatar3, GameData.data.gearEquipped, false, GameData.data.avatar == 0);
+                    InitPantin(avatar1, GameData.data.gearEquipped, false, GameData.data.avatar == C.AVATAR_BOY);
+                    InitPantin(avatar2, GameData.data.gearEquipped, false, GameData.data.avatar == C.AVATAR_BOY);
+                    InitPantin(avatar3, GameData.data.gearEquipped, false, GameData.data.avatar == C.AVATAR_BOY);
                     InitPantin(body, body.gearsEquipped, false, body.isMale);
 
                     // Clips are tried in order and only the first one the body has is played; if
@@ -562,7 +562,7 @@ public class SceneSequence : MonoBehaviour
                     InitPantin(avatar1, body.gearsEquipped, false, body.isMale);
                     InitPantin(avatar2, body.gearsEquipped, false, body.isMale);
                     InitPantin(avatar3, body.gearsEquipped, false, body.isMale);
-                    InitPantin(body, GameData.data.gearEquipped, false, GameData.data.avatar == 0);
+                    InitPantin(body, GameData.data.gearEquipped, false, GameData.data.avatar == C.AVATAR_BOY);
 
                     if (body.hasAnim("Accident_Debout"))
                     {
@@ -579,7 +579,7 @@ public class SceneSequence : MonoBehaviour
                     InitPantin(avatar1, body.gearsEquipped, false, body.isMale);
                     InitPantin(avatar2, body.gearsEquipped, false, body.isMale);
                     InitPantin(avatar3, body.gearsEquipped, false, body.isMale);
-                    InitPantin(body, GameData.data.gearEquipped, false, GameData.data.avatar == 0);
+                    InitPantin(body, GameData.data.gearEquipped, false, GameData.data.avatar == C.AVATAR_BOY);
 
                     if (body.hasAnim("Accident_Sol"))
                     {
@@ -593,9 +593,9 @@ public class SceneSequence : MonoBehaviour
                     break;
 
                 case SequenceType.FallWounded:
-                    InitPantin(avatar1, GameData.data.gearEquipped, false, GameData.data.avatar == 0);
-                    InitPantin(avatar2, GameData.data.gearEquipped, false, GameData.data.avatar == 0);
-                    InitPantin(avatar3, GameData.data.gearEquipped, false, GameData.data.avatar == 0);
+                    InitPantin(avatar1, GameData.data.gearEquipped, false, GameData.data.avatar == C.AVATAR_BOY);
+                    InitPantin(avatar2, GameData.data.gearEquipped, false, GameData.data.avatar == C.AVATAR_BOY);
+                    InitPantin(avatar3, GameData.data.gearEquipped, false, GameData.data.avatar == C.AVATAR_BOY);
                     InitPantin(body, body.gearsEquipped, false, body.isMale);
 
                     if (body.hasAnim("Accident_Sol"))
@@ -613,9 +613,9 @@ public class SceneSequence : MonoBehaviour
 
         else
         {
-            InitPantin(avatar1, GameData.data.gearEquipped, false, GameData.data.avatar == 0);
-            InitPantin(avatar2, GameData.data.gearEquipped, false, GameData.data.avatar == 0);
-            InitPantin(avatar3, GameData.data.gearEquipped, false, GameData.data.avatar == 0);
+            InitPantin(avatar1, GameData.data.gearEquipped, false, GameData.data.avatar == C.AVATAR_BOY);
+            InitPantin(avatar2, GameData.data.gearEquipped, false, GameData.data.avatar == C.AVATAR_BOY);
+            InitPantin(avatar3, GameData.data.gearEquipped, false, GameData.data.avatar == C.AVATAR_BOY);
         }
 
         // Prepare frames
@@ -654,9 +654,9 @@ public class SceneSequence : MonoBehaviour
         Player.instance.camModule.gameObject.SetActive(false);
         gameObject.SetActive(true);
 
-        InitPantin(avatar1, GameData.data.gearEquipped, false, GameData.data.avatar == 0);
-        InitPantin(avatar2, GameData.data.gearEquipped, false, GameData.data.avatar == 0);
-        InitPantin(avatar3, GameData.data.gearEquipped, false, GameData.data.avatar == 0);
+        InitPantin(avatar1, GameData.data.gearEquipped, false, GameData.data.avatar == C.AVATAR_BOY);
+        InitPantin(avatar2, GameData.data.gearEquipped, false, GameData.data.avatar == C.AVATAR_BOY);
+        InitPantin(avatar3, GameData.data.gearEquipped, false, GameData.data.avatar == C.AVATAR_BOY);
 
         float delay1 = 1F;
         float delay2 = delay1 + 1F;
@@ -724,9 +724,9 @@ public class SceneSequence : MonoBehaviour
         BodyAnimation body = obj.GetComponentInChildren<BodyAnimation>();
 
         // Load gear
-        InitPantin(avatar1, gearSecourist, true, GameData.data.avatar == 0);
-        InitPantin(avatar2, gearSecourist, true, GameData.data.avatar == 0);
-        InitPantin(avatar3, gearSecourist, true, GameData.data.avatar == 0);
+        InitPantin(avatar1, gearSecourist, true, GameData.data.avatar == C.AVATAR_BOY);
+        InitPantin(avatar2, gearSecourist, true, GameData.data.avatar == C.AVATAR_BOY);
+        InitPantin(avatar3, gearSecourist, true, GameData.data.avatar == C.AVATAR_BOY);
         InitPantin(body, body.gearsEquipped, false, body.isMale);
 
         if (body.hasAnim("Secours_Cadavre") && !body.isSnow)
