@@ -42,7 +42,7 @@ public class ScoreGauge:MonoBehaviour {
         _initialized = true;
         lblPoints.text = string.Empty;
         // A maxPoints of 0 makes this division yield NaN or infinity rather than throw.
-        float _scoreP = (float)_score / (float)maxPoints;
+        float _scoreP = (float)_score / maxPoints;
         gauge.fillAmount = _scoreP;
         gaugeBis.fillAmount = _scoreP;
         star.gameObject.SetActive(false);
@@ -72,20 +72,20 @@ public class ScoreGauge:MonoBehaviour {
             // The displayed score is clamped to the cap, but _tempTotalScore keeps the full
             // amount, so 20 points with 5 left still adds 20 to the total.
             if (_score > _capScore) _score = _capScore;
-            float alpha = (float) _score / (float)_capScore;
+            float _scoreP = (float)_score / _capScore;
             if (fillType == FillType.Classic)
             {
-                DOTween.To(() => gauge.fillAmount, x => gauge.fillAmount = x, alpha, 0.5f)
+                DOTween.To(() => gauge.fillAmount, x => gauge.fillAmount = x, _scoreP, 0.5f)
                        .SetEase(Ease.OutQuad);
             }
             else if (fillType == FillType.ShowSegment)
             {
                 // ShowSegment first flashes the new fill on gaugeBis, then the main gauge catches
                 // up after a 0.5s delay.
-                gaugeBis.fillAmount = alpha;
+                gaugeBis.fillAmount = _scoreP;
                 gaugeBis.alpha = 0f;
                 DOTween.To(() => gaugeBis.alpha, x => gaugeBis.alpha = x, 1f, 0.2f);
-                DOTween.To(() => gauge.fillAmount, x => gauge.fillAmount = x, alpha, 1f).SetEase(Ease.OutQuad).SetDelay(0.5f);
+                DOTween.To(() => gauge.fillAmount, x => gauge.fillAmount = x, _scoreP, 1f).SetEase(Ease.OutQuad).SetDelay(0.5f);
                 lblPoints.text = "+" + points.ToString();
                 star.gameObject.SetActive(true);
                 // DOKill keeps a previous star pulse from fighting this one and firing an early
