@@ -158,8 +158,8 @@ public class PanelPhotoQTE : Singleton<PanelPhotoQTE>
     if (PanelBottom.isInTuto)
     {
       int iTutoIndex = Array.IndexOf(images, button.GetComponent<UITexture>().mainTexture);
-      float tutoAddedTime = levels[Persistant.iDifficulty].buttonPercentAdded[iTutoIndex];
-      if (tutoAddedTime < 0)
+      float tutoPercentAdded = levels[Persistant.iDifficulty].buttonPercentAdded[iTutoIndex];
+      if (tutoPercentAdded < 0)
         return;
 
       Singleton<PanelBottom>.Get.QuitMessage();
@@ -173,12 +173,12 @@ public class PanelPhotoQTE : Singleton<PanelPhotoQTE>
 
     // Check type
     int iIndex = Array.IndexOf(images, button.GetComponent<UITexture>().mainTexture);
-    float addedTime = levels[Persistant.iDifficulty].buttonPercentAdded[iIndex];
+    float percentAdded = levels[Persistant.iDifficulty].buttonPercentAdded[iIndex];
     // This value is not clamped. CheckBarProgress wins only on exactly 1 and loses only on exactly
     // 0.
-    float newFillAmount = barFill.fillAmount + addedTime;
+    float newFillAmount = barFill.fillAmount + percentAdded;
 
-    if (addedTime > 0)
+    if (percentAdded > 0)
     {
       Singleton<PanelTop>.Get.ShowMessage(PhotoManager.GetRandomCaption(true), false, 1.3f);
 
@@ -187,8 +187,7 @@ public class PanelPhotoQTE : Singleton<PanelPhotoQTE>
 
       // Picks one of eight grab animations. If that grab is already playing, another one is used
       // so the pose visibly changes.
-      int iRand = RandomGenerator.getRandomRange(0, 8);
-      switch (iRand)
+      switch (RandomGenerator.getRandomRange(0, 8))
       {
         case 0:
           if (!Player.instance.myAnimation.AnimIsPlaying("Grab_Critical"))

@@ -263,8 +263,7 @@ public class PanelQTE : Singleton<PanelQTE>
           break;
         case C.MODULE_TYPE_RAIL:
             // Slide Grab aléatoire
-            int random = RandomGenerator.getRandomRange(0, 3);
-            switch (random)
+            switch (RandomGenerator.getRandomRange(0, 3))
           {
             case 0:
               refSeq.InitSequence(SequenceType.Slide50);
@@ -282,8 +281,7 @@ public class PanelQTE : Singleton<PanelQTE>
           break;
         case C.MODULE_TYPE_BOX:
             // Slide Grab aléatoire
-            int random2 = RandomGenerator.getRandomRange(0, 4);
-            switch (random2)
+            switch (RandomGenerator.getRandomRange(0, 4))
           {
             case 0:
               refSeq.InitSequence(SequenceType.Slide50);

@@ -122,11 +122,11 @@ public class PanelQTEGrind : Singleton<PanelQTEGrind>
 
       if (_emptySpeed >= levels[Persistant.iDifficulty].emptySpeedMin)
       {
-        float conditionValue;
-        conditionValue = (1f - barPos.fillAmount);
+        float fillLeft;
+        fillLeft = (1f - barPos.fillAmount);
         // The fill tween keeps _emptySpeed as the rate over the part left. For example, 0.6 left
         // at 0.2 per second gives 3 seconds.
-        float timer = conditionValue / _emptySpeed;
+        float timer = fillLeft / _emptySpeed;
         _barTween = DOTween.To(() => barPos.fillAmount, x => barPos.fillAmount = x, 1, timer)
          .OnComplete(CheckBarProgress);
       } else {
@@ -143,9 +143,9 @@ public class PanelQTEGrind : Singleton<PanelQTEGrind>
 
       if (_emptySpeed >= levels[Persistant.iDifficulty].emptySpeedMin)
       {
-        float conditionValue;
-        conditionValue = (1f - barNeg.fillAmount);
-        float timer = conditionValue / _emptySpeed;
+        float fillLeft;
+        fillLeft = (1f - barNeg.fillAmount);
+        float timer = fillLeft / _emptySpeed;
         _barTween = DOTween.To(() => barNeg.fillAmount, x => barNeg.fillAmount = x, 1, timer)
          .OnComplete(CheckBarProgress);
       } else {
