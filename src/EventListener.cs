@@ -4,13 +4,13 @@ public class EventListener : MonoBehaviour {
 	private Vector3 tmpVector3;
 	
 	private Player myPlayer;
-	private SWS.splineMove mySpineMove;
+	private SWS.splineMove mySplineMove;
 	
 	void Start() {
 		myPlayer = Player.instance;
 		// The player needs a splineMove component; otherwise the cast gives null and
 		// VNTSpeedChange throws.
-		mySpineMove = myPlayer.transform.GetComponent(typeof(SWS.splineMove)) as SWS.splineMove;
+		mySplineMove = myPlayer.transform.GetComponent(typeof(SWS.splineMove)) as SWS.splineMove;
 	}
 	
 	public void VNTRotationXChange(float _value) {
@@ -37,7 +37,7 @@ public class EventListener : MonoBehaviour {
 	
 	public void VNTSpeedChange(float _speed) {
 		// Speed is scaled by the level modifier, e.g. 10 at fSpeedMod 1.5 gives 15.
-		mySpineMove.ChangeSpeed(_speed * LevelManager.instance.fSpeedMod);
+		mySplineMove.ChangeSpeed(_speed * LevelManager.instance.fSpeedMod);
 	}
 	
 	public void VNTModuleEnd() {
