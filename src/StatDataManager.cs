@@ -129,9 +129,9 @@ public class StatDataManager : MonoBehaviour {
 	
 	
 	#region Get and Set Stat Data By Enum Name
-	private string GetDataIdentifier(StatDataIdentifier theIdenfier)
+	private string GetDataIdentifier(StatDataIdentifier theIdentifier)
 	{		
-		switch(theIdenfier)
+		switch(theIdentifier)
 		{
 		case StatDataIdentifier.Score:
 			return "stat_score";
@@ -437,10 +437,10 @@ public class StatDataManager : MonoBehaviour {
 		{
 			try
 			{
-				HttpWebRequest continueready	=(HttpWebRequest)HttpWebRequest.Create(URL);
-				continueready.Timeout			= 500;
-				continueready.Credentials		= CredentialCache.DefaultNetworkCredentials;
-				HttpWebResponse response		=(HttpWebResponse)continueready.GetResponse();
+				HttpWebRequest request	=(HttpWebRequest)HttpWebRequest.Create(URL);
+				request.Timeout			= 500;
+				request.Credentials		= CredentialCache.DefaultNetworkCredentials;
+				HttpWebResponse response		=(HttpWebResponse)request.GetResponse();
 				
 				if(response.StatusCode == HttpStatusCode.OK)
 					statusOk = true;
