@@ -285,7 +285,7 @@ public class BodyAnimation : MonoBehaviour {
             // For the player the saved avatar choice picks the model: 0 is the boy, any other
             // value the girl.
             attachments =
-                GameData.data.avatar == 0 ?
+                GameData.data.avatar == C.AVATAR_BOY ?
                     data.attachmentsBoy : data.attachmentsGirl;
                
         } else {

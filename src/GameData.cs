@@ -37,7 +37,7 @@ public class DataPlayer
 
     public DataPlayer()
     {
-        avatar = -1;
+        avatar = C.AVATAR_UNDEFINED;
         totalScore = 0;
         gearUnlocked = new List<string>();
         gearEquipped = new List<string>();

@@ -21,7 +21,7 @@ public class ScreenAvatarSelection : AScreen
 
     public override void Open()
     {
-        if (GameData.data.avatar == -1)
+        if (GameData.data.avatar == C.AVATAR_UNDEFINED)
         {
             base.Open();
             InitAvatars();    
@@ -45,14 +45,14 @@ public class ScreenAvatarSelection : AScreen
 
 	public void SetAvatarBoy()
 	{
-        GameData.data.avatar = 0;
+        GameData.data.avatar = C.AVATAR_BOY;
         Close();
         Singleton<Screens>.Get.GetScreen("ScreenCoolZone").Open();
 	}
 	
 	public void SetAvatarGirl()
 	{
-        GameData.data.avatar = 1;
+        GameData.data.avatar = C.AVATAR_GIRL;
         Close();
         Singleton<Screens>.Get.GetScreen("ScreenCoolZone").Open();
 	}
@@ -63,11 +63,11 @@ public class ScreenAvatarSelection : AScreen
         
         // avatar is set temporarily before each InitGear, which reads it; it is left at 1, so -1
         // is gone until a button sets the final value.
-        GameData.data.avatar = 0;
+        GameData.data.avatar = C.AVATAR_BOY;
         avatarBoy.InitGear(GameData.data.gearEquipped);
         avatarBoy.ChangeAnimCusto("Idle_Normal");
 
-        GameData.data.avatar = 1;
+        GameData.data.avatar = C.AVATAR_GIRL;
         avatarGirl.InitGear(GameData.data.gearEquipped);
 		avatarGirl.ChangeAnimCusto("Idle_Normal");
 	}

@@ -251,7 +251,7 @@ public class ScreenGear : AScreen
     
     public void UpdateDescription()
     {
-		if(GameData.data.avatar==0)
+		if(GameData.data.avatar==C.AVATAR_BOY)
 		{
 			gearInfo.text = textDescH;
 		}else
@@ -270,12 +270,12 @@ public class ScreenGear : AScreen
 
 	public void OnClickChangeAvatar()
 	{
-		if(GameData.data.avatar==0)
+		if(GameData.data.avatar==C.AVATAR_BOY)
 		{
-            GameData.data.avatar = 1;
+            GameData.data.avatar = C.AVATAR_GIRL;
 		}else
 		{
-            GameData.data.avatar = 0;    
+            GameData.data.avatar = C.AVATAR_BOY;    
 		}
 
         InitAvatar();

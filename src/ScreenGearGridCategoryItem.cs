@@ -44,7 +44,7 @@ public class ScreenGearGridCategoryItem : MonoBehaviour
         icon.depth = 3; //default value is 1 to be over background
         // The avatar index decides which icon shows: 0 uses the man's icon, anything else the
         // woman's.
-        icon.spriteName = GameData.data.avatar == 0 ? _data.iconNameMan : _data.iconNameWoman;
+        icon.spriteName = GameData.data.avatar == C.AVATAR_BOY ? _data.iconNameMan : _data.iconNameWoman;
 
         gauge.enabled = false;
         gaugeBkg.enabled = false;
@@ -57,7 +57,7 @@ public class ScreenGearGridCategoryItem : MonoBehaviour
 
     public void UpdateIcon()
     {
-        icon.spriteName = GameData.data.avatar == 0 ? _data.iconNameMan : _data.iconNameWoman;   
+        icon.spriteName = GameData.data.avatar == C.AVATAR_BOY ? _data.iconNameMan : _data.iconNameWoman;   
     }
 
     public void Select()

@@ -54,7 +54,7 @@ public class ScreenGearGridItem : MonoBehaviour {
         lblName.text = _data.description;
 
         icon.atlas = _data.iconAtlas;
-        icon.spriteName = ((GameData.data.avatar == 0) ? _data.iconNameMan : _data.iconNameWoman);
+        icon.spriteName = ((GameData.data.avatar == C.AVATAR_BOY) ? _data.iconNameMan : _data.iconNameWoman);
 
         // A non-empty sprite name means the icon stands in for the text, so the name label is
         // cleared.

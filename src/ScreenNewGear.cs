@@ -95,10 +95,10 @@ public class ScreenNewGear : AScreen {
             GearData g = GearManager.GetGearData(_newGearUnlocked[_gearIndex]);
             gearType.text = C.TEXT_SLOT[(int)g.slot];
 			// The second avatar uses info2 when it is not empty, else the shared info.
-			gearInfo.text = ((GameData.data.avatar == 0) ? g.info : ((g.info2 != string.Empty) ? g.info2 : g.info));
+			gearInfo.text = ((GameData.data.avatar == C.AVATAR_BOY) ? g.info : ((g.info2 != string.Empty) ? g.info2 : g.info));
 
             gearIcon.atlas = g.iconAtlas;
-            gearIcon.spriteName = ((GameData.data.avatar == 0) ? g.iconNameMan : g.iconNameWoman);
+            gearIcon.spriteName = ((GameData.data.avatar == C.AVATAR_BOY) ? g.iconNameMan : g.iconNameWoman);
 
             gaugeBkg.enabled = false;
             gaugeFill.enabled = false;
@@ -129,7 +129,7 @@ public class ScreenNewGear : AScreen {
                 {
                     gearType.text = C.TEXT_SLOT[(int)levelGear.data.slot];
                     gearIcon.atlas = levelGear.data.iconAtlas;
-                    gearIcon.spriteName = ((GameData.data.avatar == 0) ? levelGear.data.iconNameMan : levelGear.data.iconNameWoman);
+                    gearIcon.spriteName = ((GameData.data.avatar == C.AVATAR_BOY) ? levelGear.data.iconNameMan : levelGear.data.iconNameWoman);
 
                     gaugeBkg.enabled = true;
                     gaugeFill.enabled = true;
