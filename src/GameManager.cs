@@ -36,7 +36,7 @@ public class GameManager : Singleton<GameManager>
 
 		PhotoManager.Init();
 
-		AudioManager.instance.playMusic(2, 0.09f);
+		AudioManager.instance.playMusic(C.MUSIC_MENU, C.MUSICVOLUME);
 
 		SetQuality(GameData.data.iQuality);
 

@@ -89,7 +89,7 @@ public class ScreenNewGear : AScreen {
             // Remembered so the closing screen can choose the gear screen over the cool zone.
             hasUnlockedSomething = true;
             title.text = "Nouveau matos débloqué !";
-            AudioManager.instance.playSound(10, 1);
+            AudioManager.instance.playSound(C.AUDIO_NEWITEM, 1);
 
             // basic animation for the item at startup
             GearData g = GearManager.GetGearData(_newGearUnlocked[_gearIndex]);

@@ -121,7 +121,7 @@ public class ScreenPhoto : AScreen {
 			iIndexNote = _index;
 		}
 		
-		AudioManager.instance.playSound(8);
+		AudioManager.instance.playSound(C.AUDIO_ALBUM);
 		
 		isTrickPhoto = _trick;
 		
@@ -307,7 +307,7 @@ public class ScreenPhoto : AScreen {
 				
 			}
 			
-			AudioManager.instance.playSound(8);
+			AudioManager.instance.playSound(C.AUDIO_ALBUM);
 	}
 	
 	public void DeletePhoto()
