@@ -82,12 +82,12 @@ public class ScreenScore : AScreen
 		}
 		else
 		{
-			LevelGear _g = GearManager.GetNextGearToUnlock();
+			LevelGear nextGear = GearManager.GetNextGearToUnlock();
 			LevelData _levelData = Singleton<GameManager>.Get.database.levelDataTable[Persistant.iDifficulty];
 		
 			// Offers gear when the next gear needs fewer points than this difficulty's nextLevel;
 			// a null row, as in Open, counts as reached.
-			if(_g != null && _levelData != null && _g.scoreRequired < _levelData.nextLevel)
+			if(nextGear != null && _levelData != null && nextGear.scoreRequired < _levelData.nextLevel)
 			{
 				Singleton<Screens>.Get.GetScreen("ScreenNewGear").Open();
 			}
