@@ -121,7 +121,7 @@ public class C : MonoBehaviour {
 	
 	// Victory Dialogue
 	public const string TEXT_NEW_TRACK							= "Nouveau parcours !";
-	public const string TEXT_NEW_GAR							= "Nouveau matos !";
+	public const string TEXT_NEW_GEAR							= "Nouveau matos !";
 	/// <summary>
 	/// Texts containing {0} expect one argument filled in by string.Format.
 	/// </summary>
