@@ -191,8 +191,6 @@ public class FacebookManager: MonoBehaviour
 
                     if(Facebook.Unity.FB.IsLoggedIn) {
 
-                        var aToken = Facebook.Unity.AccessToken.CurrentAccessToken;
-
                         if (_mustSendPictureAfterLoggedIn) {
                             CheckIfCanSendPicture();
                         }
@@ -336,7 +334,6 @@ public class FacebookManager: MonoBehaviour
     {
         try
         {
-            string cdata = result.RawResult;
             Dictionary<string, object> node = null;
             Dictionary<string, object> dataObject = null;
             if (!Application.isEditor ) {    //do not have the login dialog box if we are deploying for mobile
@@ -415,7 +412,7 @@ public class FacebookManager: MonoBehaviour
             testReq.Timeout = 500;    
             testReq.Credentials = CredentialCache.DefaultNetworkCredentials;
             using (HttpWebResponse resp = (HttpWebResponse) testReq.GetResponse())
-                return ((int)resp.StatusCode == 200);
+                return (resp.StatusCode == HttpStatusCode.OK);
         }
         catch
         {

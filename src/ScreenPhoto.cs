@@ -338,7 +338,6 @@ public class ScreenPhoto : AScreen {
 			if(FacebookManager._instance != null)
 			{
 					overlay.SetActive(true);
-					FacebookManager fbMan = FacebookManager._instance;
 					
 					if(isTrickPhoto)
 						StartCoroutine(cSharePicture(photoData, PhotoManager.GetCaption(iIndexNote), "http://game-site.example/", string.Empty, sendToFacebookComplete));
