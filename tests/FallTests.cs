@@ -30,7 +30,7 @@ public class FallTests
 		SceneSequence sequence = Singleton<SceneManager>.Get.sceneSequence.GetComponent<SceneSequence>();
 		Assert.True(sequence.gameObject.activeSelf);
 		Assert.Equal(SequenceType.Fall, sequence.refType);
-		Assert.Contains(16, Persistant.arrFailMessage);
+		Assert.Contains(C.FAIL_ID_GENERIC, Persistant.arrFailMessage);
 
 		PanelFallQTE qte = Singleton<PanelFallQTE>.Get;
 		Assert.True(Launcher.FramesUntil(() => qte.GetComponent<UIPanel>().enabled, 5));
@@ -72,17 +72,17 @@ public class FallTests
 		ToObstacle(-1);
 		Program.Run("trigger Obstacle");
 		Assert.Equal((int)Player.State.MORT, P.iState);
-		Assert.Equal(new[] { 18, 17, 16 }, Persistant.arrFailMessage);
+		Assert.Equal(new[] { C.FAIL_ID_NOHELMET, C.FAIL_ID_NODORSAL, C.FAIL_ID_GENERIC }, Persistant.arrFailMessage);
 		Assert.Equal(1, GameData.data.iDeathCount);
 		Assert.True(LevelTests.RideToTheMenu(8));
 		Launcher.Frames(0.1f);
-		foreach (int fail in new[] { 16, 17, 18 })
+		foreach (int fail in new[] { C.FAIL_ID_GENERIC, C.FAIL_ID_NODORSAL, C.FAIL_ID_NOHELMET })
 			Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "Album", C.ACHIEVEMENTS_NAME[fail])));
 		Assert.Equal("ScreenPhoto", AScreen.currentScreen);
 		ScreenPhoto photo = (ScreenPhoto)Singleton<Screens>.Get.GetScreen("ScreenPhoto");
-		Assert.Equal(C.ACHIEVEMENTS_NAME[16], photo.photoFail.GetComponentInChildren<UILabel>().text);
-		Assert.Equal(C.FAIL_TEXT[16], photo.note.text);
-		Assert.Same(PhotoManager.GetPictureFail(16), photo.photoFail.mainTexture);
+		Assert.Equal(C.ACHIEVEMENTS_NAME[C.FAIL_ID_GENERIC], photo.photoFail.GetComponentInChildren<UILabel>().text);
+		Assert.Equal(C.FAIL_TEXT[C.FAIL_ID_GENERIC], photo.note.text);
+		Assert.Same(PhotoManager.GetPictureFail(C.FAIL_ID_GENERIC), photo.photoFail.mainTexture);
 	}
 
 	[Fact]
@@ -97,7 +97,7 @@ public class FallTests
 		Application.LoadLevel(Scenes.LevelName);
 		Launcher.Frames(0.1f);
 		P.fall(1, "Whoops", true, null);
-		Assert.Empty(Persistant.arrFailMessage.Intersect(new[] { 17, 18 }));
+		Assert.Empty(Persistant.arrFailMessage.Intersect(new[] { C.FAIL_ID_NODORSAL, C.FAIL_ID_NOHELMET }));
 	}
 
 	[Fact]
@@ -118,8 +118,8 @@ public class FallTests
 		Assert.Equal(Container.instance.iLane, killer.myContainer.iLane);
 		Program.Run("trigger RiderBody");
 		Assert.Equal((int)Player.State.MORT, P.iState);
-		Assert.Contains(12, Persistant.arrFailMessage);
-		Assert.DoesNotContain(14, Persistant.arrFailMessage);
+		Assert.Contains(C.FAIL_ID_RIDER_GETUP, Persistant.arrFailMessage);
+		Assert.DoesNotContain(C.FAIL_ID_TRAVERSY, Persistant.arrFailMessage);
 		Assert.Equal(SequenceType.FallGround, Singleton<SceneManager>.Get.sceneSequence.GetComponent<SceneSequence>().refType);
 		Assert.True(LevelTests.RideToTheMenu(8));
 		Assert.False(Persistant.hasWin);
@@ -179,7 +179,7 @@ public class FallTests
 		wounded = ToEvent(0);
 		Program.Run("trigger Body");
 		Assert.Equal((int)Player.State.CHUTE, P.iState);
-		Assert.Contains(13, Persistant.arrFailMessage);
+		Assert.Contains(C.FAIL_ID_WOUNDED, Persistant.arrFailMessage);
 		Assert.False(wounded.gameObject.activeSelf);
 	}
 

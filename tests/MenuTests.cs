@@ -239,14 +239,14 @@ public class MenuTests
 		OpenMenu("ScreenCoolZone");
 		PhotoManager.AddPhotoTrick(new Texture2D(8, 6), 3);
 		PhotoManager.AddPhotoTrick(new Texture2D(8, 6), 7);
-		PhotoManager.AddPhotoFail(new Texture2D(8, 6), 0);
+		PhotoManager.AddPhotoFail(new Texture2D(8, 6), C.FAIL_ID_WHOOPS);
 		Run("click ScreenCoolZone.Close");
 		Run("click ScreenAlbum.Open");
 		ScreenAlbum album = Screen<ScreenAlbum>("ScreenAlbum");
 		Assert.Equal("FAILS", album.title.text);
 		Assert.Equal(19, album.grid.GetChildList().Count);
 		Assert.Equal("Whoops !", album.grid.GetChild(0).GetComponent<ScreenAlbumPhotoItem>().label.text);
-		Assert.Same(PhotoManager.GetPictureFail(0), album.grid.GetChild(0).GetComponent<ScreenAlbumPhotoItem>().image.mainTexture);
+		Assert.Same(PhotoManager.GetPictureFail(C.FAIL_ID_WHOOPS), album.grid.GetChild(0).GetComponent<ScreenAlbumPhotoItem>().image.mainTexture);
 		Assert.Same(album.textureNone, album.grid.GetChild(1).GetComponent<ScreenAlbumPhotoItem>().image.mainTexture);
 
 		Run("click ScreenAlbum.SwitchCategory");
@@ -327,10 +327,10 @@ public class MenuTests
 	public void ALostRunShowsItsFailPhotosInOrderWithTheirNotesThenTheScore()
 	{
 		OpenMenu("ScreenCoolZone");
-		PhotoManager.AddPhotoFail(new Texture2D(8, 6), 3);
+		PhotoManager.AddPhotoFail(new Texture2D(8, 6), C.FAIL_ID_PATH_SHORT);
 		Persistant.ResetFailMessage();
-		Persistant.AddFailMessage(18);
-		Persistant.AddFailMessage(3);
+		Persistant.AddFailMessage(C.FAIL_ID_NOHELMET);
+		Persistant.AddFailMessage(C.FAIL_ID_PATH_SHORT);
 		Persistant.hasWin = false;
 		Persistant.sMenuScreenToDisplay = "ScreenPhoto";
 		Application.LoadLevel("Screens");
@@ -339,12 +339,12 @@ public class MenuTests
 		Assert.True(IsOpen("ScreenPhoto"));
 		Assert.False(photo.btnDelete.gameObject.activeSelf);
 		Assert.Equal("Hésitation", photo.photoFail.GetComponentInChildren<UILabel>().text);
-		Assert.Same(PhotoManager.GetPictureFail(3), photo.photoFail.mainTexture);
-		Assert.Equal(C.FAIL_TEXT[3], photo.note.text);
+		Assert.Same(PhotoManager.GetPictureFail(C.FAIL_ID_PATH_SHORT), photo.photoFail.mainTexture);
+		Assert.Equal(C.FAIL_TEXT[C.FAIL_ID_PATH_SHORT], photo.note.text);
 
 		Run("click ScreenPhoto.Close");
 		Assert.Equal("Casse-cou", photo.photoFail.GetComponentInChildren<UILabel>().text);
-		Assert.Equal(C.FAIL_TEXT[18], photo.note.text);
+		Assert.Equal(C.FAIL_TEXT[C.FAIL_ID_NOHELMET], photo.note.text);
 		Run("click ScreenPhoto.Close");
 		Assert.True(IsOpen("ScreenScore"));
 		Assert.Empty(Persistant.arrFailMessage);

@@ -183,8 +183,8 @@ public class ModuleTests
 		Assert.True(module.isRepere);
 		Assert.Equal(0, LevelManager.instance.iModuleNotSpottedCount);
 		Assert.Equal((int)Player.State.MORT, P.iState);
-		Assert.Contains(2, Persistant.arrFailMessage);
-		Assert.Contains(6, Persistant.arrFailMessage);
+		Assert.Contains(C.FAIL_ID_PATH_LONG, Persistant.arrFailMessage);
+		Assert.Contains(C.FAIL_ID_NOSPOT, Persistant.arrFailMessage);
 		Assert.Equal("Trajectoire trop longue !", Singleton<PanelTop>.Get.message.text);
 	}
 
@@ -213,7 +213,7 @@ public class ModuleTests
 		Assert.Equal(3, first.iState);
 		Launcher.Frames(1.1f);
 		Assert.Null(P.currentModule);
-		Assert.Contains(9, Persistant.arrFailMessage);
+		Assert.Contains(C.FAIL_ID_RIDER_ENTRY, Persistant.arrFailMessage);
 		Assert.True(P.isInSequence);
 	}
 
@@ -232,7 +232,7 @@ public class ModuleTests
 			Program.Run("click PanelQTE.ClickQTButton " + normal.name);
 			Launcher.Frames(0.6f);
 			Assert.Null(P.currentModule);
-			Assert.Contains(7, Persistant.arrFailMessage);
+			Assert.Contains(C.FAIL_ID_QTE, Persistant.arrFailMessage);
 			Assert.Equal("Figure ratée !", Singleton<PanelTop>.Get.message.text);
 			Assert.Equal((int)Player.State.CHUTE, P.iState);
 		}
@@ -308,7 +308,7 @@ public class ModuleTests
 		LevelManager.instance.iTotalSecurity = 100;
 		Assert.True(Launcher.FramesUntil(() => Singleton<PanelQTEGrind>.Get.gameObject.activeSelf, 5));
 		Assert.True(Launcher.FramesUntil(() => P.currentModule == null, 10));
-		Assert.Contains(5, Persistant.arrFailMessage);
+		Assert.Contains(C.FAIL_ID_QTE_GRIND, Persistant.arrFailMessage);
 		Assert.Equal("Mauvais équilibre !", Singleton<PanelTop>.Get.message.text);
 		Assert.Equal(SequenceType.FallSlide50, Singleton<SceneManager>.Get.sceneSequence.GetComponent<SceneSequence>().refType);
 		Assert.True(Shown("PropRail"));
@@ -358,7 +358,7 @@ public class ModuleTests
 		Module module = StartRunUp(true, 2, C.MODULE_TYPE_BOX);
 		LevelManager.instance.iTotalSecurity = 100;
 		Assert.True(Launcher.FramesUntil(() => P.currentModule == null, 20));
-		Assert.Contains(4, Persistant.arrFailMessage);
+		Assert.Contains(C.FAIL_ID_RETABLISSEMENT, Persistant.arrFailMessage);
 		Assert.Equal("Rétablissement raté ...", Singleton<PanelTop>.Get.message.text);
 		Assert.Equal(SequenceType.Fall, Singleton<SceneManager>.Get.sceneSequence.GetComponent<SceneSequence>().refType);
 		Assert.True(Shown("PropBox") && !Shown("PropRail"));
@@ -395,7 +395,7 @@ public class ModuleTests
 		PressOn(module, "click HudActions.PlayerLower", "BandeElan0");
 		LevelManager.instance.iTotalSecurity = 100;
 		Assert.True(Launcher.FramesUntil(() => P.currentModule == null, 20));
-		Assert.Contains(0, Persistant.arrFailMessage);
+		Assert.Contains(C.FAIL_ID_WHOOPS, Persistant.arrFailMessage);
 		Assert.Equal(SequenceType.Fall, Singleton<SceneManager>.Get.sceneSequence.GetComponent<SceneSequence>().refType);
 		Assert.True(Shown("PropWhoops"));
 	}
@@ -448,7 +448,7 @@ public class ModuleTests
 			Assert.True(Launcher.FramesUntil(() => Singleton<PanelQTEVirage>.Get.gameObject.activeSelf, 10));
 			if (press != null) Program.Run(press);
 			Assert.True(Launcher.FramesUntil(() => P.currentModule == null, 10));
-			Assert.Contains(1, Persistant.arrFailMessage);
+			Assert.Contains(C.FAIL_ID_VIRAGES, Persistant.arrFailMessage);
 			Assert.False(Singleton<PanelQTEVirage>.Get.gameObject.activeSelf);
 			Assert.Equal(1f, Time.timeScale);
 			Assert.True(Shown("PropVirage"));
