@@ -62,7 +62,7 @@ public class FallTests
 		LevelManager.instance.iTotalSecurity = -1;
 		Assert.True(Enumerable.Range(0, 50).All(_ => !P.securityRoll()));
 		LevelManager.instance.iTotalSecurity = 100;
-		P.fall(0, "Module", false, null);
+		P.fall(C.SEQUENCE_CHUTE_OBSTACLE, "Module", false, null);
 		Assert.Equal(85, LevelManager.instance.iTotalSecurity);
 	}
 
@@ -96,7 +96,7 @@ public class FallTests
 		Persistant.iDifficulty = 0;
 		Application.LoadLevel(Scenes.LevelName);
 		Launcher.Frames(0.1f);
-		P.fall(1, "Whoops", true, null);
+		P.fall(C.SEQUENCE_CHUTE_MODULE, "Whoops", true, null);
 		Assert.Empty(Persistant.arrFailMessage.Intersect(new[] { C.FAIL_ID_NODORSAL, C.FAIL_ID_NOHELMET }));
 	}
 

@@ -16,7 +16,7 @@ public class LaunchTests
 		Assert.True(Directory.Exists(Path.Combine(dir, "Album")));
 		DataPlayer first = GameData.data;
 		Database database = Singleton<GameManager>.Get.database;
-		Assert.Equal(-1, first.avatar);
+		Assert.Equal(C.AVATAR_UNDEFINED, first.avatar);
 		Assert.Equal(database.gearEquipped.ConvertAll(g => g.name), first.gearEquipped);
 		Assert.Equal(database.gearUnlocked.ConvertAll(g => g.name), first.gearUnlocked);
 		Assert.Equal(30, first.tuto.Count);
@@ -99,20 +99,20 @@ public class LaunchTests
 		Launcher.Launch();
 		AudioManager audio = AudioManager.instance;
 		Assert.True(audio.sourceMusic.isPlaying);
-		Assert.Same(audio.musics[2], audio.sourceMusic.clip);
-		Assert.Equal(0.09f, audio.sourceMusic.volume, 3);
+		Assert.Same(audio.musics[C.MUSIC_MENU], audio.sourceMusic.clip);
+		Assert.Equal(C.MUSICVOLUME, audio.sourceMusic.volume, 3);
 
-		audio.crossFadeMusic(0, 0.5f, 0.5f);
+		audio.crossFadeMusic(C.MUSIC_GAME, 0.5f, 0.5f);
 		Launcher.Frames(0.6f);
-		Assert.Same(audio.musics[0], audio.sourceMusic.clip);
-		Assert.Same(audio.musics[2], audio.sourceMusicFade.clip);
+		Assert.Same(audio.musics[C.MUSIC_GAME], audio.sourceMusic.clip);
+		Assert.Same(audio.musics[C.MUSIC_MENU], audio.sourceMusicFade.clip);
 		Assert.Equal(0.5f, audio.sourceMusic.volume, 3);
 		Assert.Equal(0f, audio.sourceMusicFade.volume, 3);
 		// At the same volume the new track still fades in; a new track cuts the old one off.
-		audio.crossFadeMusic(1, 0.5f, 0.5f);
+		audio.crossFadeMusic(C.MUSIC_EVENT, 0.5f, 0.5f);
 		Launcher.Frames(0.1f);
 		Assert.Equal(0.1f, audio.sourceMusic.volume, 2);
-		audio.playMusic(2);
+		audio.playMusic(C.MUSIC_MENU);
 		Assert.False(audio.sourceMusicFade.isPlaying);
 
 		audio.ToggleMusic();

@@ -10,7 +10,7 @@ public class LevelTests
 	{
 		Launcher.NewSaveFolder();
 		Launcher.Launch();
-		GameData.data.avatar = 0;
+		GameData.data.avatar = C.AVATAR_BOY;
 		if (tutorialsSeen) for (int i = 0; i < 30; i++) GameData.data.tuto[i] = true;
 		Persistant.iDifficulty = difficulty;
 		Application.LoadLevel(Scenes.LevelName);

@@ -85,7 +85,7 @@ public class MenuTests
 		Assert.True(IsOpen("ScreenCoolZone"));
 		Assert.False(selection.sceneAvatarSelection.gameObject.activeSelf);
 		Launcher.Launch();
-		Assert.Equal(0, GameData.data.avatar);
+		Assert.Equal(C.AVATAR_BOY, GameData.data.avatar);
 
 		Application.LoadLevel("Screens");
 		Launcher.Frames(0.1f);
@@ -183,7 +183,7 @@ public class MenuTests
 	public void TheGearGridLocksByScoreEquipsInPlaceOfTheSlotsGearAndSavesOnClose()
 	{
 		OpenMenu("ScreenCoolZone");
-		GameData.data.avatar = 0;
+		GameData.data.avatar = C.AVATAR_BOY;
 		GameData.data.totalScore = 700;
 		GameData.data.gearUnlocked.Add("Gear_Head_0");
 		Run("click ScreenCoolZone.Close");
@@ -213,13 +213,13 @@ public class MenuTests
 		Assert.Equal("Gear_Head_0", GameData.data.gearEquipped[0]);
 
 		Run("click ScreenGear.OnClickChangeAvatar");
-		Assert.Equal(1, GameData.data.avatar);
+		Assert.Equal(C.AVATAR_GIRL, GameData.data.avatar);
 		Assert.Equal("icon_Gear_Head_0_F", items[0].icon.spriteName);
 
 		Run("key Escape");
 		Launcher.Launch();
 		Assert.Equal("Gear_Head_0", GameData.data.gearEquipped[0]);
-		Assert.Equal(1, GameData.data.avatar);
+		Assert.Equal(C.AVATAR_GIRL, GameData.data.avatar);
 	}
 
 	[Fact]
@@ -306,17 +306,17 @@ public class MenuTests
 		Assert.False(FB.IsLoggedIn);
 		Assert.False(settings.btnFbLogout.gameObject.activeSelf);
 
-		GameData.data.avatar = 1;
+		GameData.data.avatar = C.AVATAR_GIRL;
 		PhotoManager.AddPhotoTrick(new Texture2D(8, 6), 2);
 		PopupConfirm confirm = Program.FindNamed("PopupConfirm").GetComponent<PopupConfirm>();
 		Run("click PopupConfirm.Open PopupConfirmData");
 		Assert.Equal("Effacer ta progression et ton album photo ?", confirm.message.text);
 		Run("click PopupConfirm.OnClickNo");
-		Assert.Equal(1, GameData.data.avatar);
+		Assert.Equal(C.AVATAR_GIRL, GameData.data.avatar);
 		Run("click PopupConfirm.Open PopupConfirmData");
 		Run("click PopupConfirm.OnClickYes");
 		Assert.False(confirm.gameObject.activeSelf);
-		Assert.Equal(-1, GameData.data.avatar);
+		Assert.Equal(C.AVATAR_UNDEFINED, GameData.data.avatar);
 		Assert.Empty(Directory.GetFiles(Path.Combine(Application.persistentDataPath, "Album")));
 		Assert.Null(PhotoManager.GetPictureTrick(2));
 		Run("click PopupSettings.QuitGame");
@@ -397,7 +397,7 @@ public class MenuTests
 	{
 		OpenMenu("ScreenEnd");
 		ScreenEnd end = Screen<ScreenEnd>("ScreenEnd");
-		GameData.data.avatar = 0;
+		GameData.data.avatar = C.AVATAR_BOY;
 		GearManager.UnlockGear("Gear_Jacket_1");
 		GearManager.UnlockGear("Gear_Ski_1");
 		Run("click ScreenEnd.Clic");

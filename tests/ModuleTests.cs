@@ -132,7 +132,7 @@ public class ModuleTests
 		float green = Band(module, "BandeVerte");
 		Assert.True(Launcher.FramesUntil(() => P.transform.position.z >= green, 15));
 		Program.Run("click PanelChooseType.clicButton1");
-		Assert.Equal(0, P.iResultQTE);
+		Assert.Equal(C.RESULT_GREEN, P.iResultQTE);
 		Assert.Equal(SequenceType.Droit, P.refFigureType);
 		Assert.Equal("Parfait !", Singleton<PanelTop>.Get.message.text);
 
@@ -156,7 +156,7 @@ public class ModuleTests
 	{
 		Module module = StartRunUp();
 		(string tag, int which, int spotted, int unspotted, bool early)[] cases =
-			{ ("BandeVerte", 0, 0, 2, false), ("BandeOrange", 0, 2, 1, true), ("BandeRouge", 0, 1, 1, true), ("BandeRouge", 1, 1, 1, false) };
+			{ ("BandeVerte", 0, C.RESULT_GREEN, C.RESULT_ORANGE, false), ("BandeOrange", 0, C.RESULT_ORANGE, C.RESULT_RED, true), ("BandeRouge", 0, C.RESULT_RED, C.RESULT_RED, true), ("BandeRouge", 1, C.RESULT_RED, C.RESULT_RED, false) };
 		foreach ((string tag, int which, int spotted, int unspotted, bool early) in cases)
 			foreach (bool isRepere in new[] { true, false })
 			{
@@ -169,7 +169,7 @@ public class ModuleTests
 				P.isTooEarly = !early;
 				P.checkQTEElan();
 				Assert.Equal(isRepere ? spotted : unspotted, P.iResultQTE);
-				if (P.iResultQTE == 1) Assert.Equal(early, P.isTooEarly);
+				if (P.iResultQTE == C.RESULT_RED) Assert.Equal(early, P.isTooEarly);
 			}
 	}
 
@@ -201,16 +201,16 @@ public class ModuleTests
 		Program.Run("trigger TriggerModule");
 		Program.Run("click HudActions.StopSlideAtModuleEntry");
 		Rider first = module.arrRider[0].GetComponent<Rider>();
-		Assert.Equal(6, first.iState);
+		Assert.Equal(C.RIDER_PREPARING_SIGNAL, first.iState);
 		Program.Run("click HudActions.Gesture");
 		Assert.Equal((int)Player.State.SIGNAL_SHINE, P.iState);
 		Launcher.Frames(0.8f);
 		Assert.True(first.thumbUp.activeSelf);
 		Assert.InRange(first.fTimeBeforeGoing, 3.8f, 6f);
-		Assert.True(Launcher.FramesUntil(() => first.iState == 2, 8));
+		Assert.True(Launcher.FramesUntil(() => first.iState == C.RIDER_SIGNALING_BEFOREMODULE, 8));
 		LevelManager.instance.iTotalSecurity = 100;
 		Program.Run("click HudActions.StartModuleSlide");
-		Assert.Equal(3, first.iState);
+		Assert.Equal(C.RIDER_MODULE, first.iState);
 		Launcher.Frames(1.1f);
 		Assert.Null(P.currentModule);
 		Assert.Contains(C.FAIL_ID_RIDER_ENTRY, Persistant.arrFailMessage);
@@ -256,7 +256,7 @@ public class ModuleTests
 		PanelQTEGrind grind = Singleton<PanelQTEGrind>.Get;
 		Assert.True(Launcher.FramesUntil(() => grind.gameObject.activeSelf, 5));
 		Assert.Equal((int)Player.State.QTE_GRIND_VALIDATION, P.iState);
-		Assert.Equal(4, P.iModulePart);
+		Assert.Equal(C.MODULE_PART_QTEGRIND, P.iModulePart);
 		for (int i = 0; i < 40 && grind.gameObject.activeSelf; i++)
 		{
 			Program.Run(grind.buttons[0].gameObject.activeSelf ? "click PanelQTEGrind.ClickQTButtonGauche" : "click PanelQTEGrind.ClickQTButtonDroite");
@@ -265,7 +265,7 @@ public class ModuleTests
 		Assert.False(grind.gameObject.activeSelf);
 		Assert.NotNull(P.currentModule);
 		Assert.True(P.isInSequence);
-		Assert.Equal(6, P.iModulePart);
+		Assert.Equal(C.MODULE_PART_RETABLISSEMENT, P.iModulePart);
 		Assert.Equal(SequenceType.Retablissement, Singleton<SceneManager>.Get.sceneSequence.GetComponent<SceneSequence>().refType);
 		Assert.True(Shown("PropRail") && !Shown("PropBox"));
 		Assert.True(Launcher.FramesUntil(() => !P.isInSequence, 6));
@@ -304,7 +304,7 @@ public class ModuleTests
 	{
 		Module module = StartRunUp(true, 2, C.MODULE_TYPE_RAIL);
 		PressOn(module, "click PanelChooseType.clicButton1", tag: "BandeOrange");
-		Assert.Equal(2, P.iResultQTE);
+		Assert.Equal(C.RESULT_ORANGE, P.iResultQTE);
 		LevelManager.instance.iTotalSecurity = 100;
 		Assert.True(Launcher.FramesUntil(() => Singleton<PanelQTEGrind>.Get.gameObject.activeSelf, 5));
 		Assert.True(Launcher.FramesUntil(() => P.currentModule == null, 10));
@@ -339,7 +339,7 @@ public class ModuleTests
 		Singleton<PanelQTE>.Get.levels[0].buttonPercentAdded = 0f;
 		PressOn(module, "click PanelChooseType.clicButton2");
 		Assert.Equal(SequenceType.Rotation_360, P.refFigureType);
-		Assert.Equal(0, P.iResultQTE);
+		Assert.Equal(C.RESULT_GREEN, P.iResultQTE);
 		WinSlideGrab("PropBox", SequenceType.Slide50, SequenceType.Slide50Nose, SequenceType.Slide50Tail, SequenceType.Slide);
 		SceneSequence sequence = Singleton<SceneManager>.Get.sceneSequence.GetComponent<SceneSequence>();
 		Assert.True(Launcher.FramesUntil(() => P.isInSequence && sequence.refType == SequenceType.Rotation_360, 5));
@@ -378,7 +378,7 @@ public class ModuleTests
 			Assert.NotNull(Singleton<PanelButtons>.Get.GetButton("Lower"));
 			Assert.Equal((1f + 0.25f * bump) * LevelManager.instance.fSpeedMod, P.mySplineMove.speed, 3);
 			PressOn(module, "click HudActions.PlayerLower", "BandeElan" + bump);
-			Assert.Equal(0, P.iResultQTE);
+			Assert.Equal(C.RESULT_GREEN, P.iResultQTE);
 			Assert.Equal("Parfait !", Singleton<PanelTop>.Get.message.text);
 		}
 		Assert.True(Launcher.FramesUntil(() => P.currentModule == null, 10));
@@ -422,7 +422,7 @@ public class ModuleTests
 				Launcher.Frames(0.1f);
 			}
 			Assert.False(virage.gameObject.activeSelf);
-			Assert.Equal(0, P.iResultQTE);
+			Assert.Equal(C.RESULT_GREEN, P.iResultQTE);
 			Assert.Equal("Parfait !", Singleton<PanelTop>.Get.message.text);
 			Assert.Equal(1f, Time.timeScale);
 			// At the turn's end the win puts back the sequence rig and the module camera.
