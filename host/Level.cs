@@ -125,7 +125,7 @@ public static partial class Scenes
 		return box;
 	}
 
-	/// <summary>A path along the given local points; events[i] lists (method, argument) calls on WaypointsEvents.</summary>
+	/// <summary>A path along the given local points; each call (waypoint, method, argument) is a persistent call of that waypoint's WaypointsEvents entry.</summary>
 	static PathManager Path(string name, Transform parent, Vector3[] points, params (int waypoint, string method, object argument)[] calls)
 	{
 		PathManager path = Add<PathManager>(name, parent);
@@ -281,7 +281,7 @@ public static partial class Scenes
 	/// orange, early and late red.</summary>
 	static GameObject Module()
 	{
-		Module module = ModuleBase("Module", "Tremplin", 0, 0, 20);
+		Module module = ModuleBase("Module", "Tremplin", 0, C.MODULE_TYPE_JUMP, 20);
 		Transform t = module.transform;
 		BandeElan band = Band("BandeElan", t, 0);
 		module.bandeElan = band.gameObject;
@@ -304,7 +304,7 @@ public static partial class Scenes
 	/// recovery) and the exit.</summary>
 	static GameObject Rail()
 	{
-		Module module = ModuleBase("Module_Rail", "Rail", 1, 1, 56);
+		Module module = ModuleBase("Module_Rail", "Rail", 1, C.MODULE_TYPE_RAIL, 56);
 		Transform t = module.transform;
 		BandeElan band = Band("BandeElan", t, 0);
 		module.bandeElan = band.gameObject;
@@ -325,7 +325,7 @@ public static partial class Scenes
 	/// along the top and the exit.</summary>
 	static GameObject BoxModule()
 	{
-		Module module = ModuleBase("Module_Box", "Box", 2, 2, 40);
+		Module module = ModuleBase("Module_Box", "Box", 2, C.MODULE_TYPE_BOX, 40);
 		Transform t = module.transform;
 		BandeElan band = Band("BandeElan", t, 0);
 		module.bandeElan = band.gameObject;
@@ -342,7 +342,7 @@ public static partial class Scenes
 	/// falling; then the exit.</summary>
 	static GameObject Whoops()
 	{
-		Module module = ModuleBase("Module_Whoops", "Whoops", 3, 3, 46, true);
+		Module module = ModuleBase("Module_Whoops", "Whoops", 3, C.MODULE_TYPE_WHOOPS, 46, true);
 		Transform t = module.transform;
 		PathManager next = Path("PathExit", t, new[] { P(40), P(46) }, (1, "VNTModuleEnd", true));
 		for (int i = 2; i >= 0; i--)
@@ -361,7 +361,7 @@ public static partial class Scenes
 	/// exit, one lane further right.</summary>
 	static GameObject Virage()
 	{
-		Module module = ModuleBase("Module_Virage", "Virage relevé", 4, 4, 44);
+		Module module = ModuleBase("Module_Virage", "Virage relevé", 4, C.MODULE_TYPE_VIRAGE, 44);
 		Transform t = module.transform;
 		Go("Banking", module.additionalPart);
 		Camera[] cams = new Camera[3];
@@ -629,11 +629,11 @@ public static partial class Scenes
 		// module ridden) in the sequences its ride plays: the tricks, slides, landings and falls of
 		// the rail and the box, the fall of the whoops and of the banked turn.
 		List<(Transform prop, System.Func<SequenceType, bool> shows)> moduleProps = new List<(Transform, System.Func<SequenceType, bool>)>();
-		foreach ((string name, int type) in new[] { ("PropRail", 1), ("PropBox", 2), ("PropWhoops", 3), ("PropVirage", 4) })
+		foreach ((string name, int type) in new[] { ("PropRail", C.MODULE_TYPE_RAIL), ("PropBox", C.MODULE_TYPE_BOX), ("PropWhoops", C.MODULE_TYPE_WHOOPS), ("PropVirage", C.MODULE_TYPE_VIRAGE) })
 		{
 			Transform prop = Go(name, props).transform;
 			prop.gameObject.AddComponent<FakePropSequence>().iType = type;
-			bool slides = type <= 2;
+			bool slides = type <= C.MODULE_TYPE_BOX;
 			moduleProps.Add((prop, s => s == SequenceType.Fall || slides && (s <= SequenceType.FallSlide50 || s == SequenceType.Retablissement)));
 		}
 		PhotoCapture camera = Add<PhotoCapture>("Photo", t);
@@ -651,7 +651,7 @@ public static partial class Scenes
 		foreach (System.Reflection.FieldInfo field in typeof(SceneSequence).GetFields())
 		{
 			if (field.FieldType != typeof(SequenceParams)) continue;
-			SequenceType type = (SequenceType)System.Enum.Parse(typeof(SequenceType), Type(field.Name.Substring("sequence".Length)));
+			SequenceType type = (SequenceType)System.Enum.Parse(typeof(SequenceType), SequenceTypeName(field.Name.Substring("sequence".Length)));
 			string[] steps = { "Start", "Middle", "End" };
 			field.SetValue(sequence, new SequenceParams
 			{
@@ -666,7 +666,7 @@ public static partial class Scenes
 		return sequence.gameObject;
 	}
 
-	static string Type(string field)
+	static string SequenceTypeName(string field)
 	{
 		return field.Replace("Rotation180", "Rotation_180").Replace("Rotation360", "Rotation_360");
 	}
