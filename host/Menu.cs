@@ -250,15 +250,15 @@ public static partial class Scenes
 		}
 		gear.categoryTemplate = Engine.Prefab(category.gameObject);
 
-		ScreenGearGridItem old = Add<ScreenGearGridItem>("GridItem", t, false);
-		old.gameObject.AddComponent<UIButton>();
-		old.gameObject.AddComponent<UIButtonScale>();
-		old.background = Add<UISprite>("Background", old.transform);
-		old.lblName = Label("Name", old.transform);
-		old.icon = Add<UISprite>("Icon", old.transform);
-		old.padlock = Add<UISprite>("Padlock", old.transform);
-		old.gauge = Add<UITexture>("Gauge", old.transform);
-		old.gaugeBkg = Add<UITexture>("GaugeBkg", old.transform);
+		ScreenGearGridItem gridItem = Add<ScreenGearGridItem>("GridItem", t, false);
+		gridItem.gameObject.AddComponent<UIButton>();
+		gridItem.gameObject.AddComponent<UIButtonScale>();
+		gridItem.background = Add<UISprite>("Background", gridItem.transform);
+		gridItem.lblName = Label("Name", gridItem.transform);
+		gridItem.icon = Add<UISprite>("Icon", gridItem.transform);
+		gridItem.padlock = Add<UISprite>("Padlock", gridItem.transform);
+		gridItem.gauge = Add<UITexture>("Gauge", gridItem.transform);
+		gridItem.gaugeBkg = Add<UITexture>("GaugeBkg", gridItem.transform);
 	}
 
 	static void Album(ScreenAlbum album)
