@@ -41,7 +41,7 @@ namespace UnityEngine.Events
 				bool hasArgument = call.objectArgument != null || call.argument != null;
 				MethodInfo m = Engine.Find(call.target.GetType(), call.method, hasArgument ? 1 : 0);
 				if (m == null) { Debug.LogError("UnityEvent: no method " + call.method + " on " + call.target); continue; }
-				object[] args = hasArgument ? new object[] { call.objectArgument != null ? (object)call.objectArgument : Convert.ChangeType(call.argument, m.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) } : new object[0];
+				object[] args = hasArgument ? new object[] { call.objectArgument != null ? call.objectArgument : Convert.ChangeType(call.argument, m.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) } : new object[0];
 				Engine.Send(call.target, call.method, args);
 			}
 		}
