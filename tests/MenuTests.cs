@@ -85,7 +85,7 @@ public class MenuTests
 		Assert.True(IsOpen("ScreenCoolZone"));
 		Assert.False(selection.sceneAvatarSelection.gameObject.activeSelf);
 		Launcher.Launch();
-		Assert.Equal(0, GameData.data.avatar);
+		Assert.Equal(C.AVATAR_BOY, GameData.data.avatar);
 
 		Application.LoadLevel("Screens");
 		Launcher.Frames(0.1f);
@@ -183,7 +183,7 @@ public class MenuTests
 	public void TheGearGridLocksByScoreEquipsInPlaceOfTheSlotsGearAndSavesOnClose()
 	{
 		OpenMenu("ScreenCoolZone");
-		GameData.data.avatar = 0;
+		GameData.data.avatar = C.AVATAR_BOY;
 		GameData.data.totalScore = 700;
 		GameData.data.gearUnlocked.Add("Gear_Head_0");
 		Run("click ScreenCoolZone.Close");
@@ -213,13 +213,13 @@ public class MenuTests
 		Assert.Equal("Gear_Head_0", GameData.data.gearEquipped[0]);
 
 		Run("click ScreenGear.OnClickChangeAvatar");
-		Assert.Equal(1, GameData.data.avatar);
+		Assert.Equal(C.AVATAR_GIRL, GameData.data.avatar);
 		Assert.Equal("icon_Gear_Head_0_F", items[0].icon.spriteName);
 
 		Run("key Escape");
 		Launcher.Launch();
 		Assert.Equal("Gear_Head_0", GameData.data.gearEquipped[0]);
-		Assert.Equal(1, GameData.data.avatar);
+		Assert.Equal(C.AVATAR_GIRL, GameData.data.avatar);
 	}
 
 	[Fact]
@@ -239,14 +239,14 @@ public class MenuTests
 		OpenMenu("ScreenCoolZone");
 		PhotoManager.AddPhotoTrick(new Texture2D(8, 6), 3);
 		PhotoManager.AddPhotoTrick(new Texture2D(8, 6), 7);
-		PhotoManager.AddPhotoFail(new Texture2D(8, 6), 0);
+		PhotoManager.AddPhotoFail(new Texture2D(8, 6), C.FAIL_ID_WHOOPS);
 		Run("click ScreenCoolZone.Close");
 		Run("click ScreenAlbum.Open");
 		ScreenAlbum album = Screen<ScreenAlbum>("ScreenAlbum");
 		Assert.Equal("FAILS", album.title.text);
 		Assert.Equal(19, album.grid.GetChildList().Count);
 		Assert.Equal("Whoops !", album.grid.GetChild(0).GetComponent<ScreenAlbumPhotoItem>().label.text);
-		Assert.Same(PhotoManager.GetPictureFail(0), album.grid.GetChild(0).GetComponent<ScreenAlbumPhotoItem>().image.mainTexture);
+		Assert.Same(PhotoManager.GetPictureFail(C.FAIL_ID_WHOOPS), album.grid.GetChild(0).GetComponent<ScreenAlbumPhotoItem>().image.mainTexture);
 		Assert.Same(album.textureNone, album.grid.GetChild(1).GetComponent<ScreenAlbumPhotoItem>().image.mainTexture);
 
 		Run("click ScreenAlbum.SwitchCategory");
@@ -306,17 +306,17 @@ public class MenuTests
 		Assert.False(FB.IsLoggedIn);
 		Assert.False(settings.btnFbLogout.gameObject.activeSelf);
 
-		GameData.data.avatar = 1;
+		GameData.data.avatar = C.AVATAR_GIRL;
 		PhotoManager.AddPhotoTrick(new Texture2D(8, 6), 2);
 		PopupConfirm confirm = Program.FindNamed("PopupConfirm").GetComponent<PopupConfirm>();
 		Run("click PopupConfirm.Open PopupConfirmData");
 		Assert.Equal("Effacer ta progression et ton album photo ?", confirm.message.text);
 		Run("click PopupConfirm.OnClickNo");
-		Assert.Equal(1, GameData.data.avatar);
+		Assert.Equal(C.AVATAR_GIRL, GameData.data.avatar);
 		Run("click PopupConfirm.Open PopupConfirmData");
 		Run("click PopupConfirm.OnClickYes");
 		Assert.False(confirm.gameObject.activeSelf);
-		Assert.Equal(-1, GameData.data.avatar);
+		Assert.Equal(C.AVATAR_UNDEFINED, GameData.data.avatar);
 		Assert.Empty(Directory.GetFiles(Path.Combine(Application.persistentDataPath, "Album")));
 		Assert.Null(PhotoManager.GetPictureTrick(2));
 		Run("click PopupSettings.QuitGame");
@@ -327,10 +327,10 @@ public class MenuTests
 	public void ALostRunShowsItsFailPhotosInOrderWithTheirNotesThenTheScore()
 	{
 		OpenMenu("ScreenCoolZone");
-		PhotoManager.AddPhotoFail(new Texture2D(8, 6), 3);
+		PhotoManager.AddPhotoFail(new Texture2D(8, 6), C.FAIL_ID_PATH_SHORT);
 		Persistant.ResetFailMessage();
-		Persistant.AddFailMessage(18);
-		Persistant.AddFailMessage(3);
+		Persistant.AddFailMessage(C.FAIL_ID_NOHELMET);
+		Persistant.AddFailMessage(C.FAIL_ID_PATH_SHORT);
 		Persistant.hasWin = false;
 		Persistant.sMenuScreenToDisplay = "ScreenPhoto";
 		Application.LoadLevel("Screens");
@@ -339,12 +339,12 @@ public class MenuTests
 		Assert.True(IsOpen("ScreenPhoto"));
 		Assert.False(photo.btnDelete.gameObject.activeSelf);
 		Assert.Equal("Hésitation", photo.photoFail.GetComponentInChildren<UILabel>().text);
-		Assert.Same(PhotoManager.GetPictureFail(3), photo.photoFail.mainTexture);
-		Assert.Equal(C.FAIL_TEXT[3], photo.note.text);
+		Assert.Same(PhotoManager.GetPictureFail(C.FAIL_ID_PATH_SHORT), photo.photoFail.mainTexture);
+		Assert.Equal(C.FAIL_TEXT[C.FAIL_ID_PATH_SHORT], photo.note.text);
 
 		Run("click ScreenPhoto.Close");
 		Assert.Equal("Casse-cou", photo.photoFail.GetComponentInChildren<UILabel>().text);
-		Assert.Equal(C.FAIL_TEXT[18], photo.note.text);
+		Assert.Equal(C.FAIL_TEXT[C.FAIL_ID_NOHELMET], photo.note.text);
 		Run("click ScreenPhoto.Close");
 		Assert.True(IsOpen("ScreenScore"));
 		Assert.Empty(Persistant.arrFailMessage);
@@ -397,7 +397,7 @@ public class MenuTests
 	{
 		OpenMenu("ScreenEnd");
 		ScreenEnd end = Screen<ScreenEnd>("ScreenEnd");
-		GameData.data.avatar = 0;
+		GameData.data.avatar = C.AVATAR_BOY;
 		GearManager.UnlockGear("Gear_Jacket_1");
 		GearManager.UnlockGear("Gear_Ski_1");
 		Run("click ScreenEnd.Clic");
