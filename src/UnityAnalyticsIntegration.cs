@@ -19,7 +19,7 @@ public class UnityAnalyticsIntegration : MonoBehaviour
 		UnityAnalytics.CustomEvent(stat_name, obj_params);
 	}
 
-	public static void SetPlayerGender(Gender theGender)
+	public static void SetPlayerGender(SexEnum theGender)
 	{
 		UnityAnalytics.SetUserGender(theGender);
 	}

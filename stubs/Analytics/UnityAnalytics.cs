@@ -7,8 +7,8 @@ namespace UnityEngine.Cloud.Analytics
 {
 	public enum AnalyticsResult { Ok, NotInitialized }
 
-	/// <summary>The player's gender, as SetUserGender takes it.</summary>
-	public enum Gender { Male, Female, Unknown }
+	/// <summary>The player's sex, as SetUserGender takes it: male, female, unknown.</summary>
+	public enum SexEnum { M, F, U }
 
 	public static class UnityAnalytics
 	{
@@ -26,7 +26,7 @@ namespace UnityEngine.Cloud.Analytics
 			return Send("event " + customEventName + " " + string.Join(", ", eventData));
 		}
 
-		public static AnalyticsResult SetUserGender(Gender gender) { return Send("gender " + gender); }
+		public static AnalyticsResult SetUserGender(SexEnum gender) { return Send("gender " + gender); }
 		public static AnalyticsResult SetUserBirthYear(int birthYear) { return Send("birth year " + birthYear); }
 
 		static AnalyticsResult Send(string what)
