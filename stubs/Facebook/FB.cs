@@ -30,12 +30,6 @@ namespace Facebook.Unity
 		public IDictionary<string, object> ResultDictionary { get { return Json.Deserialize(RawResult ?? "") as Dictionary<string, object>; } }
 	}
 
-	public class AccessToken
-	{
-		public string UserId { get; private set; }
-		public static AccessToken CurrentAccessToken { get { return FB.IsLoggedIn ? new AccessToken { UserId = FB.UserId } : null; } }
-	}
-
 	public sealed class FB : ScriptableObject
 	{
 		internal const string UserId = "100000000000001";
