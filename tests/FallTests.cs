@@ -14,7 +14,8 @@ public class FallTests
 		Launcher.Frames(3f);
 		LevelManager.instance.iTotalSecurity = security;
 		Assert.True(Launcher.FramesUntil(() => LevelManager.instance.arrLevelObstacles.Any(o => o.activeInHierarchy), 30));
-		Obstacle obstacle = LevelManager.instance.arrLevelObstacles.First(o => o.activeInHierarchy).GetComponent<Obstacle>();
+		// The trigger reaches the nearest obstacle, as the player would.
+		Obstacle obstacle = LevelManager.instance.arrLevelObstacles.Where(o => o.activeInHierarchy).OrderBy(o => Vector3.Distance(o.transform.position, P.transform.position)).First().GetComponent<Obstacle>();
 		Container.instance.iLane = obstacle.iLane;
 		Container.instance.resetPosition(false);
 	}

@@ -134,7 +134,8 @@ public class LevelTests
 
 		Program.Run("click HudActions.StopSlide");
 		Assert.Equal((int)Player.State.STATIONING, Player.instance.iState);
-		Assert.InRange(Player.instance.fTimeStopped, 3f, 5f);
+		// 3 to 5 seconds, less the frame the click ran.
+		Assert.InRange(Player.instance.fTimeStopped, 3f - Engine.FrameTime, 5f);
 		Launcher.Frames(1f);
 		Assert.Equal(0f, Tracker.instance.mySplineMove.speed);
 		Assert.NotNull(Singleton<PanelButtons>.Get.GetButton("Go"));
