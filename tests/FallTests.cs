@@ -14,10 +14,14 @@ public class FallTests
 		Launcher.Frames(3f);
 		LevelManager.instance.iTotalSecurity = security;
 		Assert.True(Launcher.FramesUntil(() => LevelManager.instance.arrLevelObstacles.Any(o => o.activeInHierarchy), 30));
-		// The trigger reaches the nearest obstacle, as the player would.
-		Obstacle obstacle = LevelManager.instance.arrLevelObstacles.Where(o => o.activeInHierarchy).OrderBy(o => Vector3.Distance(o.transform.position, P.transform.position)).First().GetComponent<Obstacle>();
-		Container.instance.iLane = obstacle.iLane;
+		Container.instance.iLane = NearestObstacle().iLane;
 		Container.instance.resetPosition(false);
+	}
+
+	/// <summary>The active obstacle nearest to the player, the one `trigger Obstacle` reaches.</summary>
+	internal static Obstacle NearestObstacle()
+	{
+		return LevelManager.instance.arrLevelObstacles.Where(o => o.activeInHierarchy).OrderBy(o => Vector3.Distance(o.transform.position, P.transform.position)).First().GetComponent<Obstacle>();
 	}
 
 	[Fact]

@@ -292,8 +292,7 @@ public class ModuleTests
 		GameObject track = LevelManager.instance.currentTrack;
 		LevelManager.instance.iTotalSecurity = 100;
 		Assert.True(Launcher.FramesUntil(() => LevelManager.instance.currentTrack != track && LevelManager.instance.arrLevelObstacles.Any(o => o.activeInHierarchy), 60));
-		// The trigger reaches the nearest obstacle, as the player would.
-		Container.instance.iLane = LevelManager.instance.arrLevelObstacles.Where(o => o.activeInHierarchy).OrderBy(o => Vector3.Distance(o.transform.position, P.transform.position)).First().GetComponent<Obstacle>().iLane;
+		Container.instance.iLane = FallTests.NearestObstacle().iLane;
 		Container.instance.resetPosition(false);
 		Program.Run("trigger Obstacle");
 		Assert.Equal((int)Player.State.CHUTE, P.iState);
